@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Velrazo.Core.Services.Log
+{
+    /// <summary>
+    /// PxLogService writes each message to these appenders in list order.
+    /// </summary>
+    public class PxAppendersCollection : List<IPxLogAppender>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Velrazo.Core.Services.Log
+{
+    public class PxRemoteLogAppender : PxLogAppenderBase
+    {
+    }
+}

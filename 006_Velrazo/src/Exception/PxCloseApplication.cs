@@ -1,0 +1,17 @@
+namespace Velrazo.Exception
+{
+    #region  Using statements.
+
+    using System;
+
+    #endregion
+
+    #region  Delegate statements.
+
+    /// <summary>
+    /// Method delegate hook to CloseApplication event.
+    /// </summary>
+    public delegate void CloseApplication(object sender, EventArgs e);
+
+    #endregion
+}

@@ -1,0 +1,2 @@
+namespace EvvaTo.Compilers.VTB {
+}

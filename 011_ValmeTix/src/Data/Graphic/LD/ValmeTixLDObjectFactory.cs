@@ -1,0 +1,29 @@
+namespace ValmeTix.Data.Graphic.LD
+{
+	public static class ValmeTixLDObjectFactory
+	{
+		/// <summary>
+		/// Maps an XML element name to a fresh object; unknown names, function blocks and Return
+		/// give null.
+		/// </summary>
+		public static ValmeTixLDObject CreateObject(string typ)
+		{
+			switch (typ)
+			{
+				case "Input":
+					return new ValmeTixLDInputBlock();
+				case "And":
+					return new ValmeTixLDAndBlock();
+				case "Or":
+					return new ValmeTixLDOrBlock();
+				case "Contact":
+					return new ValmeTixLDContact();
+				case "Coil":
+					return new ValmeTixLDCoil();
+				case "Label":
+					return new ValmeTixLDLabel();
+			}
+			return null;
+		}
+	}
+}
