@@ -1,5 +1,4 @@
 using System;
-using Velrazo.Core.Data;
 using System.Globalization;
 
 namespace Velrazo.Core.NGManagers

@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml;
 using Velrazo.Core.Globalization;
 using Velrazo.Core.Services.Log;
-using Velrazo.Core.Types;
 
 namespace Velrazo.Core.NGManagers
 {

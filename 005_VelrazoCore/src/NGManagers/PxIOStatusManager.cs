@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using Velrazo.Core.Types;
 using Velrazo.Core.Services.Log;
 
 namespace Velrazo.Core.NGManagers

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Xml;
 using Velrazo.Core.Services.Log;
-using Velrazo.Core.Types;
 using Velrazo.Core.Xml;
 
 namespace Velrazo.Core.NGManagers

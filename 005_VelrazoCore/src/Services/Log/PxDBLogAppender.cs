@@ -1,5 +1,3 @@
-using Velrazo.Core.ExceptionRules;
-using Velrazo.Core.Db;
 
 namespace Velrazo.Core.Services.Log
 {

@@ -1,5 +1,4 @@
 using System;
-using Velrazo.Core.Data;
 
 namespace Velrazo.Core.Services.Log
 {

@@ -16,7 +16,7 @@ namespace Velrazo.Core.Services.Log
         /// The initializer does not run the EnableFlag setter, so every Is*Enabled flag stays false
         /// until EnableFlag is assigned (Initialize assigns it).
         /// </summary>
-        private static int _enableFlag = (int)PxLogLevels.EnabledAll;
+        private static int _enableFlag = (int)LogEnableFlag.leAll;
         private static bool _isWriteDataEnabled = true;
 
         #endregion
@@ -35,7 +35,7 @@ namespace Velrazo.Core.Services.Log
                 Appenders.Add(appender);
             }
 
-            EnableFlag = (int)PxLogLevels.EnabledAll;
+            EnableFlag = (int)LogEnableFlag.leAll;
         }
 
         private static void Write(object message, Exception exception)
@@ -64,7 +64,7 @@ namespace Velrazo.Core.Services.Log
         }
 
         /// <summary>
-        /// A bit mask of PxLogLevels. Every flag is cleared and then set from the bits, so bits not
+        /// A bit mask of LogEnableFlag. Every flag is cleared and then set from the bits, so bits not
         /// given are turned off. Error|Fatal enables only those two levels and turns timestamps off
         /// for every appender.
         /// </summary>
@@ -86,32 +86,32 @@ namespace Velrazo.Core.Services.Log
                 IsDebugEnabled = false;
                 IsWriteDateEnabled = false;
 
-                if ((value & (int)PxLogLevels.Fatal) != 0)
+                if ((value & (int)LogEnableFlag.leFatalError) != 0)
                 {
                     IsFatalEnabled = true;
                 }
 
-                if ((value & (int)PxLogLevels.Error) != 0)
+                if ((value & (int)LogEnableFlag.leError) != 0)
                 {
                     IsErrorEnabled = true;
                 }
 
-                if ((value & (int)PxLogLevels.Warn) != 0)
+                if ((value & (int)LogEnableFlag.leWarning) != 0)
                 {
                     IsWarnEnabled = true;
                 }
 
-                if ((value & (int)PxLogLevels.Info) != 0)
+                if ((value & (int)LogEnableFlag.leInfo) != 0)
                 {
                     IsInfoEnabled = true;
                 }
 
-                if ((value & (int)PxLogLevels.Debug) != 0)
+                if ((value & (int)LogEnableFlag.leDebug) != 0)
                 {
                     IsDebugEnabled = true;
                 }
                 
-                if ((value & (int)PxLogLevels.Date) != 0)
+                if ((value & (int)LogEnableFlag.leWrite) != 0)
                 {
                     IsWriteDateEnabled = true;
                 }
