@@ -92,10 +92,11 @@ namespace VTB2Cl
 			}
 			//Compile
 			if (_parser.CompilePrj) {
-				CompileProject();
-				// The loop below ends only when ProjectGenerated or ProjectGenerationFailed clears
-				// this flag; it polls every 100 ms and has no time limit.
+				// Set before the build starts, so a build that ends first still releases the loop
+				// below; it ends only when ProjectGenerated or ProjectGenerationFailed clears this
+				// flag, polls every 100 ms and has no time limit.
 				_waitCompiled = true;
+				CompileProject();
 				while (_waitCompiled) {
 					Thread.Sleep(100);
 				}
