@@ -271,9 +271,10 @@ namespace VTB2ObjectConverter
 				int n=0;
 				foreach(LinesList block in blocks)
 				{
+					n++;
 					string name = block.ObjectName;
 					if(string.IsNullOrEmpty(name)){
-						_worker.ReportProgress(i+1, "Nome oggetto " + (n + 1) + "non valido\n");
+						_worker.ReportProgress(i+1, "Nome oggetto " + n + " non valido\n");
 						continue;
 					}
 					_worker.ReportProgress(i+1, "Conversione oggetto '" +  name + "'...");
@@ -353,7 +354,7 @@ namespace VTB2ObjectConverter
 			if(_iniManager.TargetVersion == "1") // Vtb 1
 			{
 				//Create XML Document:
-				Velrazo.Xml.PxXmlOutput xml = new Velrazo.Xml.PxXmlOutput();
+				Velrazo.Core.Xml.PxXmlOutput xml = new Velrazo.Core.Xml.PxXmlOutput();
 				xml
 			    		.XmlDeclaration("1.0", "UTF-16", "")
 			    		.Node("VTBObject").Within()
@@ -493,7 +494,7 @@ namespace VTB2ObjectConverter
 		private void btnVTBObjectDestinationFolder_Click(object sender, EventArgs e)
 		{
 			FolderBrowserDialog dlg =  new FolderBrowserDialog();
-			dlg.SelectedPath = tbVTBObjectSourceFolder.Text;
+			dlg.SelectedPath = tbVTBObjectDestinationFolder.Text;
 			if(dlg.ShowDialog() != DialogResult.OK)
 				return;
 			DestinationFolder = dlg.SelectedPath;
@@ -561,8 +562,9 @@ namespace VTB2ObjectConverter
 				return;
 			}
 			
-			// The worker reads these two options from _iniManager, so they are copied before it
+			// The worker reads these options from _iniManager, so they are copied before it
 			// starts.
+			_iniManager.LastDestinationPath = this.DestinationFolder;
 			_iniManager.NoCreateObjectFolder = this.NoCreateObjectFolder;
 			_iniManager.TargetVersion = this.TargetVersion;
 			
