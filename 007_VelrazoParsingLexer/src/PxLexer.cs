@@ -82,15 +82,15 @@ namespace Velrazo.Parsing.Lexer
             if (Settings.IsValidIdentifierChar(_ch, true))
             {
                 StringBuilder sb = new StringBuilder();
+                // NextChar moves past the last character, so the start column is kept here.
+                int startColumn = _currentColumn;
                 do
                 {
                     sb.Append(_ch);
                     _ch = NextChar();
                 } while (Settings.IsValidIdentifierChar(_ch, false));
-                // By now NextChar has moved past the last character, so Column is the end index,
-                // not the start. For "abc" at column 0, Column is 3.
                 PxToken token = new PxToken(sb.ToString(), TokenType.Identifier,
-                    _currentLine, _currentColumn);
+                    _currentLine, startColumn);
                 return token;
             }
             // char.IsNumber also accepts non-ASCII numerals. Only the first character is tested
@@ -98,13 +98,14 @@ namespace Velrazo.Parsing.Lexer
             if (Settings.IsNumberChar(_ch))
             {
                 StringBuilder sb = new StringBuilder();
+                int startColumn = _currentColumn;
                 do
                 {
                     sb.Append(_ch);
                     _ch = NextChar();
                 } while (Settings.IsDigit(_ch) || Settings.IsDigitSeparator(_ch));
                 PxToken tk = new PxToken(sb.ToString(), TokenType.Numeric,
-                    _currentLine, _currentColumn);
+                    _currentLine, startColumn);
                 return tk;
             }
             // a comment - ignore
