@@ -336,12 +336,13 @@ namespace EldeTro.CANOpen
         /// <summary>
         /// Example: Index 0x6040, Subindex 0, Dimension 2, Value 15, hex flag set gives
         /// "OBJ,h6040,0", "NBYTE,2", "VAL,hF". Without the hex flag the last line is "VAL,15".
+        /// The .cop readers take the subindex after OBJ as hex.
         /// </summary>
         public string ToString(string indent, VTBCANOpenDeviceFile edsData)
         {
             StringBuilder sb = new StringBuilder();
 
-            sb.AppendFormat("{0}OBJ,h{1:X04},{2}\n", indent, this.Index, this.Subindex);
+            sb.AppendFormat("{0}OBJ,h{1:X04},{2:X}\n", indent, this.Index, this.Subindex);
             sb.AppendFormat("{0}NBYTE,{1}\n", indent, this.Dimension);
             if (!this.IsHexadecimal)
                 sb.AppendFormat("{0}VAL,{1}\n", indent, this.Value); 
@@ -1083,10 +1084,11 @@ namespace EldeTro.CANOpen
             return pl;
         }
 		
-		public void CopyFrom(VTBObjectCANOpenParametersCollection src)
+		public void CopyFrom(VTBObjectCANOpenPDOCollection src)
         {
             this.Clear();
-            foreach (VTBObjectCANOpenPDO p in this)
+            if (src == null) return;
+            foreach (VTBObjectCANOpenPDO p in src)
             {
                 VTBObjectCANOpenPDO np = p.Clone();
                 Add(np);

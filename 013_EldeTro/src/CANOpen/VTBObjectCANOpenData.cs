@@ -178,11 +178,12 @@ namespace EldeTro.CANOpen
         public virtual string ToString(string indent)
         {
             // Example with indent "", Name "Speed", Index 0x6041, Subindex 0 and Dimension 2:
-            // "VCB,Speed\n\t\tOBJECT,h6041,0\n\t\tLEN,16\n".
+            // "VCB,Speed\n\t\tOBJECT,h6041,0\n\t\tLEN,16\n". The .cop readers take the
+            // subindex after OBJECT as decimal.
             StringBuilder sb = new StringBuilder();
             sb.AppendFormat("{0}VCB,{1}\n", indent, Name);
             string curIndent = indent + "\t\t";
-            sb.AppendFormat("{0}OBJECT,h{1:X04},{2:X}\n", curIndent, Index, Subindex);
+            sb.AppendFormat("{0}OBJECT,h{1:X04},{2}\n", curIndent, Index, Subindex);
             // Dimension is in bytes and LEN is in bits, so 2 bytes give LEN,16.
             sb.AppendFormat("{0}LEN,{1}\n", curIndent, Dimension * 8);
             return sb.ToString();

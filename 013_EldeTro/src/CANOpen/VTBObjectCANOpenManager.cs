@@ -110,7 +110,8 @@ namespace EldeTro.CANOpen
         /// <returns></returns>
         public int CalculateCANOpenAddr(ref int addr)
         {
-            // addr is an absolute address that is moved forward in place. The return value is the
+            // addr is an absolute address that is moved forward in place; each node's StartAddr
+            // is addr at its start. The return value is the
             // size of the CANopen area in bytes, counted from zero. Nodes are handled in the
             // sorted order of GetNodesData. Changing any field size below shifts the address of
             // every later node.
@@ -119,25 +120,22 @@ namespace EldeTro.CANOpen
             for (int n = 0; n < nodes.Count; n++)
             {
                 // -------------------------------------------------------------- indirizzo del nodo (cmd di configurazione)
-                nodes[n].Node = addr;
+                nodes[n].StartAddr = addr;
                 for (int p = 0; p < nodes[n].PDOs.Count; p++)
                 {
                     switch (nodes[n].PDOs[p].Mode)
                     {
-                        // Manual and NotConfigured PDOs take no space. Disabled is excluded just
-                        // below, so only the other modes are counted.
-                        case PDOModality.Manual:
+                        // NotConfigured PDOs are not written to the .cop and take no space. Every
+                        // other mode is, Disabled as Manual, and is counted.
                         case PDOModality.NotConfigured:
                             break;
                         default:
                             {
-                                if (nodes[n].PDOs[p].Mode != PDOModality.Disabled)
                                 {
                                     // A PDO block has a fixed 1 + 2 + 2 bytes, then optional
                                     // fields chosen by Flags, then 1 byte for the mapping count
                                     // and 4 bytes per mapped entry. Example: Flags 2|8 with 3
                                     // entries gives 1+2+2+1+2+1+12 = 21 bytes.
-                                    nodes[n].StartAddr = _addrCan;
                                     addr += 1;
                                     _addrCan += 1;
 
