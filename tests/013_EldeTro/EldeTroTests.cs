@@ -1,0 +1,229 @@
+using System.IO;
+using System.Linq;
+using EldeTro.CANOpen;
+using EldeTro.CANOpen.COP;
+using EldeTro.CANOpen.DeviceInfo;
+using EldeTro.CANOpen.DeviceInfo.EDS;
+using EldeTro.CANOpen.Lib;
+using EldeTro.Ethercat;
+using Xunit;
+using ProtocollsCANOpen = Velrazo.Protocolls.HW.CANOpen.CANOpenManager;
+
+namespace VTB2.Tests.EldeTroTests
+{
+    /// <summary>
+    /// One class, so the tests that touch the shared devices store run one after another.
+    /// </summary>
+    public class EldeTroTests
+    {
+        const string FileInfo = "[FileInfo]\nFileName=demo_io.eds\n";
+        const string DeviceInfo = "[DeviceInfo]\nVendorName=Demo\nGranularity=8\nNrOfRXPDO=1\nNrOfTXPDO=2\n";
+        const string Objects = "[6000sub1]\nParameterName=Inputs\nAccessType=ro\nPDOMapping=1\n";
+
+        class Device : IVTBCANOpenInfo
+        {
+            public bool IsCANOpenCfgEnabled { get; set; }
+            public VTBObjectCANOpenNodeData CANOpenData { get; set; }
+        }
+
+        static string Write(string dir, string name, string text)
+        {
+            Directory.CreateDirectory(dir);
+            string f = Path.Combine(dir, name);
+            File.WriteAllText(f, text);
+            return f;
+        }
+
+        static string TempDir()
+        {
+            return Path.Combine(Path.GetTempPath(), "eldetro_" + Path.GetRandomFileName());
+        }
+
+        static VTBObjectCANOpenPDO AddPdo(VTBObjectCANOpenNodeData n, PDOType type, int id, PDOModality mode, int index, int sub, int dim)
+        {
+            VTBObjectCANOpenPDO pdo = new VTBObjectCANOpenPDO { PdoType = type, Id = id, Mode = mode };
+            VTBObjectCANOpenData d = pdo.Nmap.AddNew();
+            d.Name = "V" + index.ToString("X") + "_" + sub;
+            d.Index = index;
+            d.Subindex = sub;
+            d.Dimension = dim;
+            n.PDOs.Add(pdo);
+            return pdo;
+        }
+
+        [Fact]
+        public void EdsReadAndDevicesFolder()
+        {
+            string dir = TempDir();
+            string eds = Write(dir, "demo_io.eds", FileInfo + DeviceInfo + Objects);
+            Write(dir, "noinfo.eds", FileInfo + Objects);
+
+            VTBCANOpenDeviceFile f = new CANOpenEdsReader().LoadFile(eds);
+            Assert.Equal("demo_io.eds", f.FileName);
+            Assert.Equal("Demo", f.Vendor);
+            Assert.Equal(8, f.GranularityValue);
+            VTBCANOpenDeviceObject o = f.FindFromData(0x6000, 1);
+            Assert.Equal("Inputs", o.ParameterName);
+            Assert.Equal(ObjectAccesType.oatRO, o.AccessType);
+            Assert.True(o.PDOMapping);
+
+            VTBObjectCANOpenNodeData node = new VTBObjectCANOpenNodeData();
+            f.SetObjectCANOpenData(node);
+            Assert.Equal("TX1 TX2 RX1", string.Join(" ", node.PDOs.ConvertAll(p => p.Name)));
+
+            VTBCANOpenDevicesDefinitionsManager defs = VTBCANOpenDevicesDefinitionsManager.Instance;
+            defs.LoadDefs(dir);
+            Assert.Single(defs["DEMO"].Files);
+            Assert.NotNull(defs.FindDefinitionsData("DEMO_IO.EDS"));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void EdsWithoutFileInfoOrDeviceInfoIsRejected()
+        {
+            string dir = TempDir();
+            CANOpenEdsReader reader = new CANOpenEdsReader();
+            Assert.Null(reader.LoadFile(Write(dir, "a.eds", FileInfo + Objects)));
+            Assert.Null(reader.LoadFile(Write(dir, "b.eds", DeviceInfo + Objects)));
+            Assert.Null(reader.LoadFile(Path.Combine(dir, "missing.eds")));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void NodeXmlRoundTrip()
+        {
+            VTBCANOpenFileLib lib = new VTBCANOpenFileLib { Version = "2", Description = "I/O <node>" };
+            VTBObjectCANOpenNodeData n = lib.NodeData;
+            n.Node = 7;
+            n.EdsFile = "demo_io.eds";
+            n.CfgTimeout.Ripetitions = "5";
+            n.CfgTimeout.Timeout = "250";
+            VTBObjectCANOpenPDO pdo = AddPdo(n, PDOType.RX, 2, PDOModality.Slow, 0x6200, 0x11, 16);
+            pdo.Pcfg.Flags = 0x0E;
+            pdo.Pcfg.Inh_Time = 10;
+            pdo.Pcfg.Event_Time = 0x1F4;
+            pdo.Nmap[0].ObjectName = "Outputs";
+            n.PDOs.UpdateCobIds(n.Node);
+            VTBObjectCANOpenParameter par = n.Parameters.AddNew();
+            par.Index = 0x1800;
+            par.Subindex = 0x10;
+            par.Dimension = 2;
+            par.Value = 0x1234;
+            par.IsHexadecimal = true;
+
+            string file = Path.GetTempFileName();
+            lib.Save(file);
+            VTBCANOpenFileLib back = new VTBCANOpenFileLib();
+            back.Load(file);
+            File.Delete(file);
+
+            Assert.Equal("2", back.Version);
+            Assert.Equal("I/O <node>", back.Description);
+            Assert.Equal("demo_io.eds", back.NodeData.EdsFile);
+            Assert.Equal("Outputs", back.NodeData.PDOs[0].Nmap[0].ObjectName);
+            Assert.Equal(0x307, back.NodeData.PDOs[0].CobId);
+            Assert.Equal(n.ToString(null), back.NodeData.ToString(null));
+        }
+
+        [Fact]
+        public void PdoCopyFromCopiesTheSource()
+        {
+            VTBObjectCANOpenNodeData n = new VTBObjectCANOpenNodeData();
+            AddPdo(n, PDOType.TX, 1, PDOModality.Fast, 0x6000, 1, 1);
+            VTBObjectCANOpenPDOCollection copy = new VTBObjectCANOpenPDOCollection();
+            copy.CopyFrom(n.PDOs);
+            Assert.Equal(0x6000, copy[0].Nmap[0].Index);
+            Assert.NotSame(n.PDOs[0], copy[0]);
+        }
+
+        [Fact]
+        public void CopWrittenByManagerLoadsAndSizesAsComputed()
+        {
+            // Node 5 comes first in the list but node 3 first in the .cop (sorted).
+            VTBObjectCANOpenNodeData n5 = new VTBObjectCANOpenNodeData { Node = 5 };
+            AddPdo(n5, PDOType.TX, 1, PDOModality.Fast, 0x6401, 2, 2);
+            VTBObjectCANOpenParameter hb = n5.Parameters.AddNew();
+            hb.Index = 0x1017;
+            hb.Dimension = 2;
+            hb.Value = 500;
+            VTBObjectCANOpenNodeData n3 = new VTBObjectCANOpenNodeData { Node = 3 };
+            VTBObjectCANOpenPDO man = AddPdo(n3, PDOType.TX, 1, PDOModality.Manual, 0x6000, 17, 1);
+            man.Pcfg.Flags = 0x0A;
+            man.Pcfg.Comm = 0xFF;
+            man.Pcfg.Event_Time = 100;
+            AddPdo(n3, PDOType.RX, 1, PDOModality.Disabled, 0x6200, 1, 1);
+            AddPdo(n3, PDOType.TX, 2, PDOModality.NotConfigured, 0x6000, 2, 1);
+            VTBObjectCANOpenParameter par = n3.Parameters.AddNew();
+            par.Index = 0x1800;
+            par.Subindex = 0x10;
+            par.Dimension = 2;
+            par.Value = 0x1234;
+            par.IsHexadecimal = true;
+            n3.PDOs.UpdateCobIds(3);
+            n5.PDOs.UpdateCobIds(5);
+
+            VTBObjectCANOpenManager mng = new VTBObjectCANOpenManager();
+            mng.AddObject(new Device { IsCANOpenCfgEnabled = true, CANOpenData = n5 });
+            mng.AddObject(new Device { IsCANOpenCfgEnabled = true, CANOpenData = n3 });
+            mng.AddObject(new Device { IsCANOpenCfgEnabled = false, CANOpenData = new VTBObjectCANOpenNodeData { Node = 9 } });
+            int addr = 200;
+            int size = mng.CalculateCANOpenAddr(ref addr);
+            Assert.Equal(200 + size, addr);
+            Assert.Equal("\nCANOPEN_CFG_NODE_5 as " + n5.StartAddr + "\nCANOPEN_CFG_NODE_3 as 200", mng.GetDefineVars());
+            string cop = Path.GetTempFileName();
+            mng.CreateCopFile(cop);
+
+            CANOpenDataGenerator gen = new CANOpenDataGenerator();
+            Assert.True(gen.LoadCOPFile(cop));
+            Assert.Equal(2, gen.NNodi);
+            Assert.Equal(17, gen.Nodi[0].Pdo[0].Mappa[0].SUB_IDX);
+            Assert.Equal(16, gen.Nodi[0].Para[0].SUB_IDX);
+            Assert.Equal(0x1234, gen.Nodi[0].Para[0].VALO);
+            Assert.Equal(500, gen.Nodi[1].Para[0].VALO);
+            int a = 200;
+            MemoryStream ms = new MemoryStream();
+            Assert.Equal(size, gen.RiempiDatiCan(new BinaryWriter(ms), gen.NNodi, ref a));
+            Assert.Equal(n5.StartAddr, gen.Nodi[1].ADDNODO);
+            // Node 3, TX1 Manual: id, COB-ID 0x183, mode 0x60, PCFG, COMM, EVENT_TIME 100, NMAP 1,
+            // then index 0x6000, subindex 17, 8 bits.
+            byte[] block = ms.ToArray();
+            Assert.Equal(size, block.Length);
+            Assert.Equal(new byte[] { 1, 0x83, 0x01, 0x60, 0x0A, 0xFF, 100, 0, 1, 0x00, 0x60, 17, 8 }, block.Take(13));
+
+            ProtocollsCANOpen p = new ProtocollsCANOpen();
+            Assert.True(p.LoadCOPFile(cop));
+            Assert.Equal(17, p.Nodi[0].Pdo[0].Mappa[0].SUB_IDX);
+            Assert.Equal(16, p.Nodi[0].Para[0].SUB_IDX);
+            int b = 200;
+            Assert.Equal(size, p.RiempiDatiCan(null, p.NNodi, ref b));
+            File.Delete(cop);
+        }
+
+        [Fact]
+        public void PxeGivesTheEthercatBlock()
+        {
+            // As 010 saves it: slave lines end in "\n", the rest in "\r\n".
+            string pxe = "#SLAVES#\r\n0xE,0x0,0xE9,0x3,0x0,0x0,0x2,0x0,0x0,0x0,0x1,0x0,0x0,0x0,0x0,0x0,\n0xFF,0xFF\r\n#ENDSLAVES#\r\n"
+                + "#INIT_CMD#\r\n0x2,0x0,0x80,0xA,\r\n0xFF,0xFF\r\n#ENDINIT_CMD#\r\n"
+                + "#VAR_INPUT#\r\nIN0\r\n#ENDVAR_INPUT#\r\n#VAR_OUTPUT#\r\nOUT0\r\n#ENDVAR_OUTPUT#\r\n"
+                + "#DIMENSION#\r\n4\r\n#END_DIMENSION#\r\n#CODE#\r\nec_process_data(7,0,4,OUT+0,IN+0,1)\r\n#ENDCODE#"
+                + "\r\n#CODE INIT TASK#\r\nsystem_utility(202,3,TAUMICRO*0*1000,0)\r\n#END CODE INIT TASK#\r\n";
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, pxe);
+            VTBPxeFileParser parser = new VTBPxeFileParser();
+            Assert.True(parser.Load(file));
+            File.Delete(file);
+            Assert.Equal("4", parser.Records[VTBPxeFileParser.DIMENSION_REC].Data[0]);
+            Assert.Single(parser.Records[VTBPxeFileParser.TASKPLC_INIT_CODE_REC].Data);
+
+            int addr = 100;
+            MemoryStream ms = new MemoryStream();
+            Assert.Equal(24, parser.RiempiDatiEthercat(new BinaryWriter(ms), ref addr));
+            Assert.Equal(100, parser.StartAddress);
+            Assert.Equal(124, addr);
+            byte[] block = ms.ToArray();
+            Assert.Equal(new byte[] { 0x0E, 0, 0xE9, 3 }, block.Take(4));
+            Assert.Equal(new byte[] { 0xFF, 0xFF, 2, 0, 0x80, 0x0A, 0xFF, 0xFF }, block.Skip(16));
+        }
+    }
+}
