@@ -108,6 +108,22 @@ namespace EvvaTo {
 
     #region Builder
     /// <summary>
+    /// The build step that sends a BuildEventArgs (its SenderId); 0 is the build itself.
+    /// </summary>
+    public enum BuilderTypes {
+        COMPILER = 1,
+        LINKER = 2,
+        EXPORTER = 3
+    }
+
+    /// <summary>
+    /// BuildEventArgs.MessageType; 0 is a plain message.
+    /// </summary>
+    public enum BuildMessageType {
+        ERROR = 1
+    }
+
+    /// <summary>
     /// BuildStarting
     /// </summary>
     public delegate void BuildStarting(object sender, BuildEventArgs e);

@@ -541,8 +541,8 @@ namespace EvvaTo.Linkers
             pspag[2].Task = 0;
             addr = addr + 21;
 
-            /* Pag3.....ContaPag */
-            for (X = 3; X < (Param.ContaPag + 1); X++)
+            /* Pag3.....ContaPag+1, as many entries as CreaBin writes */
+            for (X = 3; X <= (Param.ContaPag + 1); X++)
             {
                 pspag[X].ID = 20;
                 pspag[X].Punta = 0;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using EvvaTo.Utility;
-using EvvaTo.Interface;
 using ValueConverter = EvvaTo.Utility.ValueConverter;
 
 namespace EvvaTo.Compilers.VTB

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using Velrazo.Protocolls;
+using EvvaTo.Utility;
 
-namespace VTBBuilder.VtbCompNet
+namespace EvvaTo.Compilers.VTB
 {
 	/// <summary>
 	/// Versione pura.NET del compilatore VTB
@@ -657,7 +657,7 @@ namespace VTBBuilder.VtbCompNet
 				// themselves are written out as comment lines.
 				if (CriptCode)
 				{
-					VTB2.Utils.VTBCripter.UnCript(f1, ref f1);
+					UnCrpit(f1, ref f1);
 				}
 				// Substitution begins only on the line after "BEGIN CODE", so the header sections
 				// are copied unchanged.
@@ -679,5 +679,429 @@ namespace VTBBuilder.VtbCompNet
 			out_stream.Flush();
 			out_stream.Close();
 		}
+
+        void EliminaSp(string LineT, ref string Rets)
+        {
+            int i, j;
+            char c;
+            int k;
+            string Lint = string.Empty;
+            sbyte nf = 0;
+            sbyte fs = 0;
+            sbyte fa = 0;
+
+            LineT = LineT.Trim();
+            k = 0;
+            // Quoted text is copied unchanged. Inside () or [] spaces and control characters are
+            // removed. The flags do not count nesting, so a single ')' or ']' clears the state.
+            for (j = LineT.Length, i = 0; i < j; i++)
+            {
+                c = LineT[i];
+                if (c == '"')
+                    nf++;
+                if (c == '(')
+                    fs = 1;
+                if (c == ')')
+                    fs = 0;
+                if (c == '[')
+                    fa = 1;
+                if (c == ']')
+                    fa = 0;
+                if (nf != 0)
+                {
+                    BuilderUtils.SetChar(ref Lint, k++, c);
+                    if (nf == 2) nf = 0;
+                }
+                else
+                    if (fa == 1 || fs == 1)
+                {
+                    if (c > ' ')
+                        BuilderUtils.SetChar(ref Lint, k++, c);
+                }
+                else
+                    BuilderUtils.SetChar(ref Lint, k++, c);
+            }
+            Rets = Lint;
+        }
+
+        void EliminaCommento(string LineT, ref string Rets)
+        {
+            int i, j, k;
+            bool Ins = false;
+            string Lint = string.Empty;
+            string StepS = string.Empty;
+
+
+            // The marker is 10 characters long, so the step number is read from just after it.
+            // Detection does not care about quotes or comments.
+            k = BuilderUtils.InStr(0, LineT, "code121$$$");
+            if (k != -1)
+            {
+                VarStep = 1;
+                StepS = LineT.Substring(k + 10);
+                LineaStep = ValueConverter.Val(StepS);
+            }
+            LineT = LineT.Trim();
+            Lint = string.Empty;
+            Ins = false;
+            for (j = LineT.Length, i = 0; i < j; i++)
+            {
+                if (LineT[i] == '"')
+                {
+                    if (Ins)
+                        Ins = false;
+                    else
+                        Ins = true;
+                }
+
+                // An apostrophe outside double quotes starts a comment, and the rest of the line
+                // is dropped.
+                if ((LineT[i] == '\'') && !Ins)
+                    break;
+                Lint = Lint + LineT[i];
+            }
+            EliminaTab(Lint, ref Rets);
+        }
+
+        /// <summary>
+        /// Folds one operator at compile time and emits its instruction. value1 is the left operand
+        /// and value2 the right one; for unary operators the operand is value2 and value1 is 0.
+        /// </summary>
+        double get_result(double value1, double value2, string _operator)
+        {
+            double ret_val = 0;
+            int i;
+            string elem = string.Empty;
+            var n1 = (int)value1;
+            var n2 = (int)value2;
+
+            i = ContrFunMat(_operator);
+            if (i > 0)
+            {
+                ContrInt32Float(0, 1);
+                switch (i)
+                {
+                    case 1: ret_val = Math.Sin(value2); break;
+                    case 2: ret_val = Math.Cos(value2); break;
+                    case 3: ret_val = Math.Log(value2); break;
+                    case 4: ret_val = Math.Exp(value2); break;
+                    case 5: ret_val = Math.Sqrt(value2); break;
+                    case 6: ret_val = Math.Tan(value2); break;
+                    case 7: ret_val = Math.Atan(value2); break;
+                    case 8: ret_val = Math.Asin(value2); break;
+                    case 9: ret_val = Math.Acos(value2); break;
+                }
+                InsertBox(_operator);
+                return ret_val;
+            }
+
+            i = operator_index(_operator);
+            if (i > 0)
+            {
+                if (UnSoloValue != 0)
+                    ErrorRaise(SyntaxError[12], NlineaReal, "", 12);
+                switch (i)
+                {
+                    case 3:
+                        ret_val = value1 + value2;
+                        // FlagU set means unary minus. In that case the emitted instruction is NEG
+                        // rather than a subtraction.
+                        if (FlagU == 0)
+                            InsertBox(_operator);
+                        return ret_val;
+                    case 4:
+                        ret_val = value1 - value2;
+                        if (FlagU == 0)
+                            InsertBox(_operator);
+                        else
+                            InsertBox("NEG");
+                        return ret_val;
+                    case 5: ret_val = value1 * value2; break;
+                    case 6: ret_val = value1 / value2; break;
+                    case 7: ret_val = Math.Pow(value1, value2); break;
+                    case 11:
+                        if (value1 > value2) ret_val = 1;
+                        else ret_val = 0;
+                        break;
+                    case 12:
+                        if (value1 < value2) ret_val = 1;
+                        else ret_val = 0;
+                        break;
+                    case 13:
+                        if (value1 >= value2) ret_val = 1;
+                        else ret_val = 0;
+                        break;
+                    case 14:
+                        if (value1 <= value2) ret_val = 1;
+                        else ret_val = 0;
+                        break;
+                    case 15:
+                        if (value1 != value2) ret_val = 1;
+                        else ret_val = 0;
+                        break;
+                    case 16:
+                        if (value1 == value2) ret_val = 1;
+                        else ret_val = 0;
+                        break;
+                    // Cases 17 and 18 fold logical or/and on the integer parts: a nonzero sum or
+                    // product gives 1.
+                    case 17:
+                        if (n1 + n2 != 0) ret_val = 1;
+                        else ret_val = 0;
+                        break;
+                    case 18:
+                        if (n1 * n2 != 0) ret_val = 1;
+                        else ret_val = 0;
+                        break;
+                    // Bitwise and shift cases set NoFloat. Combined with a float operand, this
+                    // triggers error 10 in ContrLogicF.
+                    case 19:
+                        NoFloat = 1;
+                        ret_val = value1 + value2;
+                        break;
+                    case 20:
+                        NoFloat = 1;
+                        ret_val = n1 & n2;
+                        break;
+                    case 21:
+                        if (n2 != 0) ret_val = 0;
+                        else ret_val = 1;
+                        break;
+                    case 22:
+                        NoFloat = 1;
+                        ret_val = ~n2;
+                        break;
+                    case 23: ret_val = n1 % n2; break;
+                    case 24:
+                        NoFloat = 1;
+                        ret_val = n1 >> n2;
+                        break;
+                    case 25:
+                        NoFloat = 1;
+                        ret_val = n1 << n2;
+                        break;
+                }
+                InsertBox(_operator);
+                return ret_val;
+            }
+
+            // Anything that is neither a math function nor an operator is taken as an indexed
+            // vector. The VECT instruction uses the variable's address and type, and the index
+            // value passes through.
+            Define_Ctrl = -1;
+            ret_val = value2;
+            var lvar = ContrVar(_operator);
+            BuilderUtils.sprintf(ref elem, "VECT @ {0},{1},{2}", ListVar[lvar].Addr,
+                TipiVar[ListVar[lvar].Tipo].Code, TipiVar[ListVar[lvar].Tipo].Tipo);
+            InsertBox(elem);
+            return ret_val;
+        }
+
+        /// <summary>
+        /// Feeds one token into the operator-precedence stacks. It returns true when an error has
+        /// been raised and compilation of the expression must stop, and false otherwise.
+        /// </summary>
+        bool insert_operator(string element, sbyte unary)
+        {
+            int j, l;
+            double value1, value2;
+            bool out_of_stack;
+            double ret;
+
+            string Codice_Operator = string.Empty;
+            string Codice_Operatore = string.Empty;
+            string elemento = string.Empty;
+            sbyte flag_unary = 0;
+            string VarObj = string.Empty;
+            string elem = string.Empty;
+
+            element = element.Trim();
+            if (string.IsNullOrEmpty(element))
+                return false;
+
+            out_of_stack = true;
+            j = operator_index(element);
+
+            //Auto Step
+            if (j == 3 && VarStep == 1)
+                VarStep = 2;
+            // An operator code 2 directly after an operator code 8 is rejected as a syntax error.
+            if (LastElement == 8 && j == 2)
+            {
+                ErrorRaise(SyntaxError[12], NlineaReal, "", 12);
+                return true;
+            }
+            LastElement = (sbyte)j;
+            if (j == 0) //operand
+            {
+                if (ContrFunMat(element) == 0)
+                {
+                    l = ContrVar(element);
+                    if (l < 0)
+                    {
+                        if (l == -1)
+                        {
+                            if (Sost_Define == 0) Define_Ctrl = 0;
+                            ErrorRaise(SyntaxError[4], NlineaReal, element, 4);
+                            return true;
+                        }
+                        return true;
+                    }
+                    //Verifico che tale variabile sia di tipo delegate
+                    if (UseDelegate && IsAddr != 1)
+                    {
+                        if (!ListVar[l].Delegate)
+                        {
+                            ErrorRaise(SyntaxError[ISTR_PLC_TON], NlineaReal, element, ISTR_PLC_TON);
+                            return true;
+                        }
+                        UseDelegate = false;
+                    }
+
+                    // Scalars, and any variable whose address is taken, push one value. Vectors
+                    // fall through and are later resolved through VECT in get_result.
+                    if (ListVar[l].Vettore == 0 || IsAddr == 1)
+                    {
+                        insert_value(1);
+                        Define_Ctrl = -1;
+                        if (ListVar[l].Tipo != 8)
+                        {
+                            // Types 9 and 53 are pushed as LONG. Inside a pointer expression they
+                            // use PUSX with the declared type, and a FLOAT declaration switches
+                            // the line to PROPF.
+                            if (ListVar[l].Tipo == 9 || ListVar[l].Tipo == 53)
+                            {
+                                if (Epunt == 0)
+                                    BuilderUtils.sprintf(ref elem, "PUSH @ {0},{1},{2}", ListVar[l].Addr,
+                                        TipiVar[ListVar[l].Tipo].Code, "LONG");
+                                else
+                                {
+                                    BuilderUtils.sprintf(ref elem, "PUSX @ {0},{1},{2}", ListVar[l].Addr,
+                                        TipiVar[ListVar[l].Tipo].Code, ListVar[l].TipoDef);
+                                    // Contro se il PUSX influisce al PROPF
+                                    if (ListVar[l].TipoDef == "FLOAT" && BuilderUtils.StrNcmp(StrBox, "PROP", 0)) //se inzia per PROP = PROPF
+                                        ContrInt32Float(l, 1);
+                                }
+                                InsertBox(elem);
+                                return false;
+                            }
+                            if (ContrOggetto == 0)
+                            {
+                                CercaVarObjGet(element, ref VarObj);
+                                if (VarObj != "")
+                                {
+                                    InsertBox(VarObj);
+                                    BuilderUtils.sprintf(ref elem, "PUSH @ {0},{1},{2}", ListVar[l].Addr,
+                                        TipiVar[ListVar[l].Tipo].Code, TipiVar[ListVar[l].Tipo].Tipo);
+                                    InsertBox(elem);
+                                }
+                                else
+                                {
+                                    if (IsAddr != 0)
+                                        BuilderUtils.sprintf(ref elem, "PUSP @ {0},{1},{2}", ListVar[l].Addr,
+                                            TipiVar[ListVar[l].Tipo].Code, TipiVar[ListVar[l].Tipo].Tipo);
+                                    else
+                                        BuilderUtils.sprintf(ref elem, "PUSH @ {0},{1},{2}", ListVar[l].Addr,
+                                            TipiVar[ListVar[l].Tipo].Code, TipiVar[ListVar[l].Tipo].Tipo);
+                                    // IsAddr applies to one operand only, so it is cleared after
+                                    // use.
+                                    IsAddr = 0;
+                                    InsertBox(elem);
+                                }
+                            }
+                            else
+                            {
+                                if (IsAddr != 0)
+                                    BuilderUtils.sprintf(ref elem, "PUSP @ {0},{1},{2}", ListVar[l].Addr,
+                                        TipiVar[ListVar[l].Tipo].Code, TipiVar[ListVar[l].Tipo].Tipo);
+                                else
+                                    BuilderUtils.sprintf(ref elem, "PUSH @ {0},{1},{2}", ListVar[l].Addr,
+                                        TipiVar[ListVar[l].Tipo].Code, TipiVar[ListVar[l].Tipo].Tipo);
+                                IsAddr = 0;
+                                InsertBox(elem);
+                            }
+                        }
+                        else
+                        {
+                            // Type 8 is a bit variable. It is pushed with its bit position and the
+                            // type of the variable that holds it.
+                            BuilderUtils.sprintf(ref elem, "PUSB @ {0},{1},{2},{3}", ListVar[l].Addr,
+                                ListVar[l].BitOrg, TipiVar[ListVar[l].TipoOrg].Code, TipiVar[ListVar[l].TipoOrg].Tipo);
+                            InsertBox(elem);
+                        }
+                        return false;
+                    }
+
+                    if (Epunt == 0 && IsArray == 0)
+                        WarningRaise("The Variable " + element +
+                                     "should do reference at a pointer ()[] or at Index (n)...", NlineaReal, "");
+                }
+                if (unary == 0) { ErrorRaise(SyntaxError[12], NlineaReal, "", 12); return true; }
+            }
+            else if (operator_property[j] == "") unary = 0;
+            else
+            {
+                // An operator may be used as unary only if its property text contains "UNARIO",
+                // and as binary only if it contains "BINARIO".
+                var FIndexU = BuilderUtils.InStr(0, operator_property[j], "UNARIO");
+                var FIndexB = BuilderUtils.InStr(0, operator_property[j], "BINARIO");
+                if (((unary == 1) && (FIndexU == -1)) || ((FIndexB == -1) && (unary == 0)))
+                { ErrorRaise(SyntaxError[12], NlineaReal, "", 12); return true; }
+            }
+
+            // Operators are popped and folded while get_priority returns 1. On 0, the popped
+            // operator is pushed back and the loop stops. On -1 (matching brackets or markers),
+            // the pair is discarded and the new element is not pushed.
+            do
+            {
+                out_stack_operator(ref Codice_Operator);
+                if (string.IsNullOrEmpty(Codice_Operator))
+                    break;
+
+                out_stack_unary(ref flag_unary);
+                Codice_Operatore = flag_unary != 0 ? "FUNZIONE UNARIA" : Codice_Operator;
+                elemento = unary != 0 ? "FUNZIONE UNARIA" : element;
+
+
+                var priority = get_priority(Codice_Operatore, elemento);
+                if (priority == -1)
+                {
+                    out_of_stack = false;
+                    break;
+                }
+                if (priority == 1)
+                {
+                    value1 = out_stack_value();
+                    value2 = 0;
+                    if (flag_unary == 0)
+                    {
+                        FlagU = 0;
+                        value2 = out_stack_value();
+                    }
+                    else FlagU = 1;
+
+                    // value1 was popped first, so it is the right operand; the arguments are
+                    // swapped to pass the left operand first.
+                    ret = get_result(value2, value1, Codice_Operator);
+                    insert_value(ret);
+                }
+                else
+                {
+                    in_stack_operator(Codice_Operator);
+                    in_stack_unary(flag_unary);
+                    break;
+                }
+
+            } while (true);
+
+            if (out_of_stack)
+            {
+                in_stack_operator(element);
+                in_stack_unary(unary);
+                last_is_operator = 1;
+            }
+
+            return false;
+        }
 	}
 }

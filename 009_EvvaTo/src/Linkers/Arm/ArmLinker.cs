@@ -1,7 +1,5 @@
 using System;
-using EvvaTo.Verbose;
 using EvvaTo.Utility;
-using EvvaTo.Errors;
 
 namespace EvvaTo.Linkers.Arm
 {

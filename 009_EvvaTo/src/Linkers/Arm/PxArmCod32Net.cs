@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using EvvaTo.Utility;
-using EvvaTo.Parser;
 using EvvaTo.Linkers;
 using EvvaTo.Linkers.Arm;
 

@@ -4,7 +4,6 @@ using System.IO;
 using EvvaTo.Utility;
 using EvvaTo.Linkers;
 using EvvaTo.Linkers.Arm;
-using EvvaTo.Parser;
 
 namespace EvvaTo.Linkers.Arm
 {

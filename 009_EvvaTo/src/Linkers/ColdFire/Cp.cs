@@ -1,8 +1,8 @@
-namespace VTBBuilder.PxCode32Net
+namespace EvvaTo.Linkers.ColdFire
 {
     using System;
     using System.IO;
-    using VTBBuilder;
+    using EvvaTo.Utility;
 
     /// <summary>
     /// Translates one intermediate instruction at a time into target code. All state lives in

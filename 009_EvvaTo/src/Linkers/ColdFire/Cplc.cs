@@ -1,4 +1,4 @@
-namespace VTBBuilder.PxCode32Net
+namespace EvvaTo.Linkers.ColdFire
 {
     public class Cplc
     {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using EvvaTo.Utility;
-using EvvaTo.Errors;
-using EvvaTo.Verbose;
 
 namespace EvvaTo.Linkers.ColdFire
 {
@@ -21,7 +19,7 @@ namespace EvvaTo.Linkers.ColdFire
 		public static StreamWriter jp;
 		public static StreamWriter global;
 		public static StreamWriter notfoundW;
-		public static StreamWriter fstr, fbp, t;
+		public static StreamWriter fstr, fbp, t, ferr;
 		public static string dati;
 		public static string label;
 		public static string cmd;

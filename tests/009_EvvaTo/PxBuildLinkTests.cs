@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Linq;
+using EvvaTo;
+using Xunit;
+
+namespace VTB2.Tests.Builder
+{
+    public class PxBuildLinkTests
+    {
+        /// <summary>
+        /// Writes list.cmd, mem.cfg, the target memory file and one module per page, and a build
+        /// configuration that runs LINK only; returns the configuration file.
+        /// </summary>
+        private static string MakeProject(string cpu, int pages, string module)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string mem = "DATA 0x20000\nVCB 0x30000\nSYSTEM 0x40000\nSTATIC 0x50000\n";
+            File.WriteAllText(Path.Combine(dir, "mem.cfg"), "CODE 0x10000\n" + mem);
+            File.WriteAllText(Path.Combine(dir, "target.mem"), "MEMORY\nCODE\t0x00010000 0x00100000\n" + mem);
+            string list = "LIST v.4\n";
+            for (int i = 1; i <= pages; i++)
+            {
+                list += "pagina" + i + " ABS\n";
+                File.WriteAllText(Path.Combine(dir, "pagina" + i + ".OBJ"), module);
+            }
+            File.WriteAllText(Path.Combine(dir, "list.cmd"), list);
+            PxBuildFileManager cfg = new PxBuildFileManager {
+                CPUType = cpu, ApplicationPath = dir, SystemPath = dir, TargetPath = dir, TargetMemFile = "target.mem",
+                ProjectName = "prj", ContaPag = pages, CANOpenProtocollName = "NESSUNO", EthercatProtocollName = "NESSUNO" };
+            cfg.Tasks.Add(PxBuild.CMD_LINK);
+            string file = Path.Combine(dir, "build.xml");
+            cfg.Save(file);
+            return file;
+        }
+
+        [Theory]
+        [InlineData("COLDFIRE")]
+        [InlineData("ARM")]
+        public void LinkPlacesEveryPageAfterTheFlashHeader(string cpu)
+        {
+            string cfg = MakeProject(cpu, 2, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nRETURN\r\n");
+            PxBuild build = new PxBuild();
+            Assert.True(build.Generate(cfg), string.Join("\n", build.Logs.Select(l => l.Error)));
+
+            string dir = Path.GetDirectoryName(cfg);
+            byte[] bin = File.ReadAllBytes(Path.Combine(dir, "prj.bin"));
+            Assert.StartsWith("S2", File.ReadAllText(Path.Combine(dir, "prj.srec")));
+            // pagina1 sits in table slot 1 and pagina2 in slot 3; each 21-byte record follows the
+            // CAN record and holds the page's offset in the image after its ID byte.
+            foreach (int slot in new[] { 1, 3 })
+            {
+                string cod = File.ReadAllText(Path.Combine(dir, "pagina" + (slot == 1 ? 1 : 2) + ".COD"));
+                byte[] code = cod.Split('\n').Skip(6).SelectMany(l => l.Split(' '))
+                    .Where(s => s.Trim() != "").Select(s => Convert.ToByte(s.Trim(), 16)).ToArray();
+                Assert.NotEmpty(code);
+                Assert.Equal(code, bin.Skip(BitConverter.ToInt32(bin, 21 * slot + 1)).Take(code.Length));
+            }
+        }
+
+        [Fact]
+        public void ColdFireModuleWithoutTaskFailsWithTheEntryPointError()
+        {
+            PxBuild build = new PxBuild();
+            Assert.False(build.Generate(MakeProject("COLDFIRE", 1, "LABEL $INIT\r\nRETURN\r\n")));
+            Assert.Contains(build.LinkerErrors, e => e.Error.StartsWith("EL0009"));
+        }
+    }
+}
