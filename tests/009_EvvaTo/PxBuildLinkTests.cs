@@ -12,7 +12,7 @@ namespace VTB2.Tests.Builder
         /// Writes list.cmd, mem.cfg, the target memory file and one module per page, and a build
         /// configuration that runs LINK only; returns the configuration file.
         /// </summary>
-        private static string MakeProject(string cpu, int pages, string module)
+        internal static string MakeProject(string cpu, int pages, string module)
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);

@@ -135,7 +135,7 @@ namespace VTB2.Core.Project
 			if (list == null)
 				return;
 			foreach (PxBuildError err in list)
-				Print("Line " + err.Nline + ": " + err.Error + " " + err.Code + " " + err.AddInfo + Environment.NewLine, typ);
+				Print((err.Nline > 0 ? "Line " + err.Nline + ": " : "") + err.Error + " " + err.Code + " " + err.AddInfo + Environment.NewLine, typ);
 		}
 
 		private void Print(string text, OutputType typ) {
