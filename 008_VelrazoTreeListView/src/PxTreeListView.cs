@@ -644,7 +644,7 @@ namespace Velrazo.TreeListView
             // The visible list is rebuilt before the event, so handlers see the updated rows.
             Invalidate();
             UpdateVisiblesItems();
-            RaiseItemAdded(new PxTreeListViewEventArgs(Items.Count - 1));
+            RaiseItemAdded(new PxTreeListViewEventArgs(iItem));
         }
         /// <summary>
         /// Internal calls. Called when item removed.
@@ -654,7 +654,7 @@ namespace Velrazo.TreeListView
         {
             Invalidate();
             UpdateVisiblesItems();
-            RaiseItemRemoved(new PxTreeListViewEventArgs(Items.Count - 1));
+            RaiseItemRemoved(new PxTreeListViewEventArgs(iItem));
         }
         #endregion
 
@@ -1149,7 +1149,7 @@ namespace Velrazo.TreeListView
             }
             PxTreeListViewItem it = null;
             // A glyph click only toggles Expanded. It returns before the selection code, so the
-            // selected row does not change.
+            // selected row does not change, and blocks editing for the Click that follows.
             if (HitTest(pt, Velrazo.TreeListView.HitTest.htExpandGlyph))
             {
                 it = FindItemFromPoint(pt);
@@ -1161,6 +1161,7 @@ namespace Velrazo.TreeListView
                         else
                             it.Expanded = false;
                     }
+                _editDisabled = true;
                 return;
             }
 

@@ -94,7 +94,7 @@ namespace Velrazo.TreeListView
             base.Insert(idx, it);
 
             if (View != null)
-                View.InvokeAddItem(this.Count - 1);
+                View.InvokeAddItem(idx);
         }
         /// <summary>
         /// Removes an item from this control

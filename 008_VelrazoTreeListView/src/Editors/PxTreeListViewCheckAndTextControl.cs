@@ -20,11 +20,10 @@ namespace Velrazo.TreeListView.Editors
         /// <summary>
         /// Gets or sets the inplace edit text
         /// </summary>
-        public new String Text
+        public override String Text
         {
-            // This Text hides UserControl.Text with new. It reaches the text box only through a
-            // PxTreeListViewCheckAndTextControl reference. Through a Control reference, the base
-            // Text is used.
+            // Overrides Control.Text, so the editor base, which reads and writes _ctrl.Text, reaches
+            // the text box.
             get
             {
                 return tbValue.Text;

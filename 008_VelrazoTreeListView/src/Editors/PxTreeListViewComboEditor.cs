@@ -30,7 +30,7 @@ namespace Velrazo.TreeListView.Editors
             _cb.DropDownStyle = ComboBoxStyle.DropDownList;
             _ctrl = _cb;
             _ctrl.LostFocus += new EventHandler(ctrl_LostFocus);
-            _ctrl.PreviewKeyDown += new PreviewKeyDownEventHandler(ctrl_LostFocus);
+            _ctrl.PreviewKeyDown += new PreviewKeyDownEventHandler(ctrl_PreviewKeyDown);
         }
 
         /// <summary>

@@ -35,8 +35,10 @@ namespace Velrazo.TreeListView.Editors
             // _ctrl must point at the trackbar because the base StartEdit and StopEdit work only
             // through _ctrl.
             _ctrl = _tb;
+            // The base StopEdit compares and reports _ctrl.Text, so the text follows the position.
+            _tb.ValueChanged += delegate { _tb.Text = _tb.Value.ToString(); };
             _ctrl.LostFocus += new EventHandler(ctrl_LostFocus);
-            _ctrl.PreviewKeyDown += new PreviewKeyDownEventHandler(ctrl_LostFocus);
+            _ctrl.PreviewKeyDown += new PreviewKeyDownEventHandler(ctrl_PreviewKeyDown);
         }
 
         /// <summary>
@@ -56,6 +58,7 @@ namespace Velrazo.TreeListView.Editors
             {
                 _tb.Value = 0;
             }
+            _tb.Text = _tb.Value.ToString();
         }
         /// <summary>
         /// Override to gets the control text
