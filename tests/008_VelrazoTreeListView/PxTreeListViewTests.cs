@@ -209,6 +209,17 @@ namespace VTB2.Tests.VelrazoTreeListView
         }
 
         [Fact]
+        public void HeaderClickTogglesSortOrderOfSortableColumns()
+        {
+            _v.Columns[0].AllowItemsSort = true;
+            _v.ColumnClicked += (s, e) => _log.Add("sort " + e.IdColumn + " " + _v.Columns[e.IdColumn].SortOrder);
+            _v.ClickAt(new Point(30, 5));
+            _v.ClickAt(new Point(30, 5));
+            _v.ClickAt(new Point(90, 5));
+            Assert.Equal(new[] { "sort 0 Ascending", "sort 0 Descending" }, _log.Where(l => l.StartsWith("sort")));
+        }
+
+        [Fact]
         public void ItemEventsReportTheIndexOfTheItem()
         {
             _v.ItemAdded += (s, e) => _log.Add("add " + e.IdItem);
