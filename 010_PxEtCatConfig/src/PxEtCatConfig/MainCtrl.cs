@@ -605,9 +605,8 @@ namespace PxEtCatConfig
             }
 
             // Parsing the PDO section
-            Int32 StartOffset = 0;
-            // StartOffset counts only slaves that have ProcessData, so it is a running index among
-            // those slaves, not the slave position.
+            // Each section goes under the tree node of its slave, found by the slave position, so a
+            // slave without ProcessData, Mailbox or InitCmds leaves the others in place.
             for (int Cont = 0; Cont < _slaveNodes.Count; Cont++)
             {
                 XmlNodeList _slaveChild = _slaveNodes[Cont].ChildNodes;
@@ -636,12 +635,11 @@ namespace PxEtCatConfig
                         Send MySend = new Send(BitStart, BitLenght);
                         ProcessData.AddReceive(MySend);
                     }
-                    MySlaves[Cont].AddProcessData(ProcessData, StartOffset++);
+                    MySlaves[Cont].AddProcessData(ProcessData, Cont);
                 }
             }
 
             // Loading the MailBox secions
-            StartOffset = 0;
             for (int Cont = 0; Cont < _slaveNodes.Count; Cont++)
             {
                 XmlNodeList _slaveChild = _slaveNodes[Cont].ChildNodes;
@@ -720,13 +718,12 @@ namespace PxEtCatConfig
                             }
                         }
                     }
-                    MySlaves[Cont].AddMailBox(NewMail, StartOffset++);
+                    MySlaves[Cont].AddMailBox(NewMail, Cont);
                 }
             }
 
 
             // Loading InitCmds section
-            StartOffset = 0;
             for (int Cont = 0; Cont < _slaveNodes.Count; Cont++)
             {
                 XmlNodeList _slaveChild = _slaveNodes[Cont].ChildNodes;
@@ -734,7 +731,7 @@ namespace PxEtCatConfig
                 int Nr_Nodo1 = GetNameNode(_slaveChild, "InitCmds");
                 if (Nr_Nodo1 != -1)
                 {
-                    MySlaves[MySlaves.Count - 1].AddSectionInitCmds(StartOffset);
+                    MySlaves[MySlaves.Count - 1].AddSectionInitCmds(Cont);
 
                     XmlNodeList ListNode1 = _slaveChild[Nr_Nodo1].ChildNodes;
                     InitCmdT InitSlave = new InitCmdT();
@@ -769,11 +766,9 @@ namespace PxEtCatConfig
                             InitCmd.ValidateTimeOut = GetKeyName(ListNodeVal, "Timeout");
                         }
                         InitSlave.InitCmdSlave.Add(InitCmd);
-                        MySlaves[(MySlaves.Count - 1)].AddInitCmd(InitCmd, StartOffset, Cont1);
+                        MySlaves[(MySlaves.Count - 1)].AddInitCmd(InitCmd, Cont, Cont1);
                     }
                     MySlaves[Cont].AddStruInitCmd(InitSlave);
-                    // It advances only for slaves that have an InitCmds section.
-                    StartOffset++;
                 }
             }
 
@@ -1058,7 +1053,9 @@ namespace PxEtCatConfig
                 Ic.GeneraCmd(MyMaster.GetInitCmd);
                 for (int Cont = 0; Cont < MySlaves.Count; Cont++)
                 {
-                    Ic.GeneraCmdMailBox(MySlaves[Cont].MailBox.InitCmd, Cont);
+                    // A plain I/O slave has no mailbox and so no mailbox commands.
+                    if (MySlaves[Cont].MailBox != null)
+                        Ic.GeneraCmdMailBox(MySlaves[Cont].MailBox.InitCmd, Cont);
                 }
                 for (int Cont = 0; Cont < MySlaves.Count; Cont++)
                     for (int Cont1 = 0; Cont1 < MySlaves[Cont].InitCmd.Count; Cont1++)
@@ -1355,7 +1352,7 @@ namespace PxEtCatConfig
                 return;
             }
 
-            if (tag is InitCmd)
+            if (tag is InitCmd || tag is InitCmdS)
             {
                 _initCmdPage.Data = tag;
                 pxPager.CurrentPage = _initCmdPage;

@@ -57,9 +57,10 @@ namespace PxEtCatConfig
             // Title setting
             UpdateTitle(null);
 						
+            // TAU is set before the load, which copies it into the master configuration.
+            _settings.VTBTau = tau;
             mainCtrl.LoadXml(file);
             UpdateTitle(file);
-            _settings.VTBTau = tau;
 
         }
 		
@@ -93,6 +94,30 @@ namespace PxEtCatConfig
             // Title setting
             UpdateTitle(null);
 			
+			// TAU is read before the XML is loaded, since the load copies it into the master
+			// configuration that Save writes.
+			// A missing value gives the int -1, so the string cast throws and VTBTau ends up -1. A
+			// missing key gives null, and Trim throws into the same catch.
+			object tau = Registry.GetValue(KeyName, "TAU", -1);
+			
+			try {
+			tau = ((string)tau).Trim();
+			// A value starting with a comma has its first two characters replaced by "0.".
+			if (((string)tau).IndexOf(",") == 0) {
+				tau = ((string)tau).Remove(0, 2);
+				tau = "0." + (string)tau;
+				
+			}
+            _settings.VTBTau = Convert.ToDouble(tau, _ni);
+			}
+			catch {
+				MessageBox.Show("Uanble to convert TAU value", 
+                            "PxEtCatConfig",
+                            MessageBoxButtons.OK,
+                            MessageBoxIcon.Error);
+				_settings.VTBTau = -1;
+			}
+
             // A missing value gives "Not Install", and a missing key gives null, which becomes "".
             _settings.PathPxp = (string)Registry.GetValue(KeyName, "VTB", "Not Install");
 			if (_settings.PathPxp == null) {
@@ -118,28 +143,6 @@ namespace PxEtCatConfig
                     UpdateTitle (_file);
                 }
             }
-
-			// A missing value gives the int -1, so the string cast throws and VTBTau ends up -1. A
-			// missing key gives null, and Trim throws into the same catch.
-			object tau = Registry.GetValue(KeyName, "TAU", -1);
-			
-			try {
-			tau = ((string)tau).Trim();
-			// A value starting with a comma has its first two characters replaced by "0.".
-			if (((string)tau).IndexOf(",") == 0) {
-				tau = ((string)tau).Remove(0, 2);
-				tau = "0." + (string)tau;
-				
-			}
-            _settings.VTBTau = Convert.ToDouble(tau, _ni);
-			}
-			catch {
-				MessageBox.Show("Uanble to convert TAU value", 
-                            "PxEtCatConfig",
-                            MessageBoxButtons.OK,
-                            MessageBoxIcon.Error);
-				_settings.VTBTau = -1;
-			}
         }
 
 		/* the event handler method */        

@@ -182,8 +182,8 @@ namespace PxEtCatConfig
 
         #region Temporaire
         /// <summary>
-        /// AddInitCmd expects this section at child 3 of the slave, so exactly three nodes must
-        /// precede it.
+        /// AddInitCmd finds this section by its name, since a slave without a mailbox has it at
+        /// child 2 instead of 3.
         /// </summary>
         internal void AddSectionInitCmds(int IndexSlave)
         {
@@ -207,26 +207,26 @@ namespace PxEtCatConfig
         /// </summary>
         internal void AddInitCmd(InitCmd Init, int IndexSlave, int Count)
         {
-            this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes.Add("InitCmd", "InitCmd(" + Init.IndexInit.ToString() + ")", 5, 5);           
+            this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes.Add("InitCmd", "InitCmd(" + Init.IndexInit.ToString() + ")", 5, 5);           
             for (int j = 0; j < Init.Transition.Length; j++)
                 {
-                    this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Transition", "Transition = " + Init.Transition[j], 4, 4); 
+                    this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Transition", "Transition = " + Init.Transition[j], 4, 4); 
                 }
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Comment", "Comment = " + Init.Comment, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("BeforeSlave", "BeforeSlave = " + Init.BeforeSlave, 4, 4);
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Requires", "Requires = " + Init.Requires, 4, 4); 
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Cmd", "Cmd = " + Init.Cmd, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Cnt", "Cnt = " + Init.Cnt, 4, 4); 
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Ccs", "Ccs = " + Init.Ccs, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Adp", "Adp = " + Init.Adp, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Ado", "Ado = " + Init.Ado, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Addr", "Addr = " + Init.Addr, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Data", "Data = " + Init.Data, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("DataLength", "DataLength = " + Init.DataLength, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("Retries", "Retries = " + Init.Retries, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("ValidateData", "Validate Data = " + Init.ValidateData, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("ValidateDataMask", "Validate DataMask = " + Init.ValidateDataMask, 4, 4);  
-                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes[3].Nodes[Count].Nodes.Add("ValidateTimeOut", "Validate TimeOut = " + Init.ValidateTimeOut, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Comment", "Comment = " + Init.Comment, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("BeforeSlave", "BeforeSlave = " + Init.BeforeSlave, 4, 4);
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Requires", "Requires = " + Init.Requires, 4, 4); 
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Cmd", "Cmd = " + Init.Cmd, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Cnt", "Cnt = " + Init.Cnt, 4, 4); 
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Ccs", "Ccs = " + Init.Ccs, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Adp", "Adp = " + Init.Adp, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Ado", "Ado = " + Init.Ado, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Addr", "Addr = " + Init.Addr, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Data", "Data = " + Init.Data, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("DataLength", "DataLength = " + Init.DataLength, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("Retries", "Retries = " + Init.Retries, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("ValidateData", "Validate Data = " + Init.ValidateData, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("ValidateDataMask", "Validate DataMask = " + Init.ValidateDataMask, 4, 4);  
+                this.MyForm.ActualConfig.Nodes[IndexSlave + 1].Nodes["InitCmds"].Nodes[Count].Nodes.Add("ValidateTimeOut", "Validate TimeOut = " + Init.ValidateTimeOut, 4, 4);  
 
         } 
               

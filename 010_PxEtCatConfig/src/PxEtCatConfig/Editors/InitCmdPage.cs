@@ -71,10 +71,12 @@ namespace PxEtCatConfig.Editors
                 return;
             }
 
-            if (this.Data is InitCmdS)
+            // Mailbox commands (InitCmdS) carry an SDO index; master and slave commands (InitCmd)
+            // carry none, so their index fields stay empty.
+            InitCmdS initCmd = this.Data as InitCmdS;
+            InitCmd cmd = this.Data as InitCmd;
+            if (initCmd != null || cmd != null)
             {
-                InitCmdS initCmd = this.Data as InitCmdS;
-
                 // Clears every box first so transitions from a previously shown command do not
                 // stay checked.
                 foreach (System.Windows.Forms.CheckBox chk in _transitionChecks.Values)
@@ -82,7 +84,7 @@ namespace PxEtCatConfig.Editors
                     chk.Checked = false;
                 }
 
-                foreach (String transition in initCmd.Transition)
+                foreach (String transition in (initCmd != null ? initCmd.Transition : cmd.Transition))
                 {
                     // Transition names with no matching checkbox are ignored.
                     if (_transitionChecks.ContainsKey(transition))
@@ -91,10 +93,10 @@ namespace PxEtCatConfig.Editors
                     }
                 }
 
-                hexIndex.Text = initCmd.Index;
-                hexSubIndex.Text = initCmd.SubIndex;
-                hexData.Text = initCmd.Data;
-                tbComment.Text = initCmd.Comment;
+                hexIndex.Text = initCmd != null ? initCmd.Index : "";
+                hexSubIndex.Text = initCmd != null ? initCmd.SubIndex : "";
+                hexData.Text = initCmd != null ? initCmd.Data : cmd.Data;
+                tbComment.Text = initCmd != null ? initCmd.Comment : cmd.Comment;
             }
 
         }
