@@ -7,7 +7,7 @@ using Velrazo.Core.Networking.Mail;
 using System.IO;
 using Velrazo.Core.Services.Log;
 
-namespace Velrazo.Exception
+namespace Velrazo.Exceptions
 {
     /// <summary>
     /// Chiudi and Invia close the modal dialog with Cancel, Continua with OK; the caller decides

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Threading;
 using Velrazo.Core.Services.Log;
 
-namespace Velrazo.Exception
+namespace Velrazo.Exceptions
 {
     /// <summary>
     /// Static, so mail settings and the report file name are shared by every exception dialog in

@@ -1,4 +1,4 @@
-namespace Velrazo.Exception
+namespace Velrazo.Exceptions
 {
     #region  Using statements.
 

@@ -29,7 +29,7 @@ namespace Velrazo.Forms
         protected Color _transparentColor = Color.Black;
         public PxControl()
         {
-            _onCE = PxCheckOsVersion.IsSystemOk(OSPlatformId.VER_PLATFORM_WIN32_CE);
+            _onCE = PxCheckOsVersion.IsSystemOk(OSPlatformId.WinCE);
         }
         public void EnableHooks(Boolean s)
         {

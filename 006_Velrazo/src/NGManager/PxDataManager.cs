@@ -7,7 +7,6 @@ using System.Threading;
 using System.IO.Ports;
 using System.ComponentModel;
 using System.Drawing.Design;
-using PxAmplifiers.Services;
 
 namespace Velrazo.NGManager
 {

@@ -1,7 +1,5 @@
 using System.Windows.Forms;
-using Velrazo.Core.Services.Localize;
 using System.Drawing.Design;
-using Velrazo.Localization;
 using System;
 
 namespace Velrazo.Forms.PropertyGrid

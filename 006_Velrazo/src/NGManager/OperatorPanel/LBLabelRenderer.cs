@@ -3,9 +3,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using Velrazo.Drawing;
-using Velrazo.Localization;
-using Velrazo.Forms.Data;
-using Velrazo.NGManager.OperatorPanel.Data;
 
 namespace Velrazo.NGManager.OperatorPanel
 {
