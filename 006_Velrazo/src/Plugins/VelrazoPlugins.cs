@@ -444,13 +444,13 @@ namespace Velrazo.Plugins
 
 					foreach (ToolStripMenuItem mi in menu.Items)
 					{
-						if (String.Compare(mi.Name, pd.ParentMenuItem) != 0)
+						if (String.Compare(mi.Name, pd.ParentMenuItem) == 0)
 						{
 							ToolStripMenuItem newItem =
 								new ToolStripMenuItem(pd.MenuItem);
 							newItem.Name = pd.MenuId;
 							newItem.Tag = pd;
-							menu.Items.Add(newItem);
+							mi.DropDownItems.Add(newItem);
 
 							tsmi = newItem;
 							break;

@@ -307,6 +307,7 @@ namespace Velrazo.NGManager.Parameters
 			this.pxScrollListDown.TabIndex = 2;
 			this.pxScrollListDown.WaitRepeatTime = 200;
 			this.pxScrollListDown.RepeatData += new Velrazo.Forms.RepeatData(this.pxScrollListDown_RepeatData);
+			this.pxScrollListDown.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pxScrollListDown_PxMouseDown);
 			// 
 			// pxScrollListUp
 			// 
@@ -322,6 +323,7 @@ namespace Velrazo.NGManager.Parameters
 			this.pxScrollListUp.TabIndex = 1;
 			this.pxScrollListUp.WaitRepeatTime = 200;
 			this.pxScrollListUp.RepeatData += new Velrazo.Forms.RepeatData(this.pxScrollListUp_RepeatData);
+			this.pxScrollListUp.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pxScrollListUp_PxMouseDown);
 			// 
 			// poParList
 			// 

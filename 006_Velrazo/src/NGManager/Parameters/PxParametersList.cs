@@ -573,6 +573,10 @@ namespace Velrazo.NGManager.Parameters
                 // On cancel, DisplayText is the unchanged cell text, so the old value is parsed
                 // back.
                 par.Value = Convert.ToDouble(e.DisplayText, NumberFormatInfo);
+                if (!e.Cancel)
+                {
+                    ParManager.WriteParValue(par, par.Value);
+                }
                 this.Invalidate();
             }
         }
