@@ -368,8 +368,9 @@ namespace Velrazo.Forms
 
         protected virtual void DrawBackgroung(Graphics gr)
         {
-            // Uses the parent's colour, so the control must have a Parent when painted.
-            SolidBrush br = new SolidBrush(Parent.BackColor);
+            // Uses the parent's colour; without a Parent (Mono paints on Refresh even before the
+            // control is parented) the control's own colour.
+            SolidBrush br = new SolidBrush(Parent != null ? Parent.BackColor : BackColor);
             Rectangle rc = this.ClientRectangle;
             gr.FillRectangle(br, rc);
             br.Dispose();
