@@ -102,8 +102,8 @@ namespace Velrazo.Exceptions
             try
             {
                 // RaiseSendData is true whenever a handler is attached, even if nothing is sent;
-                // PxExceptionManager always attaches one, so the MAPI popup only runs for forms
-                // shown without it.
+                // PxExceptionManager attaches one only when UseDefaultMailProgram is false, so
+                // otherwise the MAPI popup runs.
                 if (!RaiseSendData(PxExceptionManager.MailTo,
                     PxExceptionManager.MailSubject,
                     PxExceptionManager.MailBody,

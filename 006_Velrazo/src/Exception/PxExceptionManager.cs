@@ -174,7 +174,10 @@ namespace Velrazo.Exceptions
             PxLogService.Error(e.Exception.Message,e.Exception);
             PxExceptionForm _dlg = new PxExceptionForm();
             _dlg.Exception = e.Exception;
-            _dlg.SendData += new SendData(Dlg_SendData);
+            // With the default mail program the dialog hands the report to it; otherwise to the
+            // host through SendData.
+            if (!UseDefaultMailProgram)
+                _dlg.SendData += new SendData(Dlg_SendData);
             // Only Continua (OK) resumes; Chiudi, Invia or closing the window give Cancel and end
             // the application.
             if (_dlg.ShowDialog() == DialogResult.OK)
@@ -194,7 +197,10 @@ namespace Velrazo.Exceptions
             PxLogService.Error(ex.Message,ex);
             PxExceptionForm _dlg = new PxExceptionForm();
             _dlg.Exception = ex;
-            _dlg.SendData += new SendData(Dlg_SendData);
+            // With the default mail program the dialog hands the report to it; otherwise to the
+            // host through SendData.
+            if (!UseDefaultMailProgram)
+                _dlg.SendData += new SendData(Dlg_SendData);
             if (_dlg.ShowDialog() == DialogResult.OK)
             {
                 return;
