@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Velrazo.Core.NGManagers;
+using Velrazo.NGManager.OperatorPanel;
+using Velrazo.NGManager.Parameters;
+using Xunit;
+
+namespace VTB2.Tests.Velrazo
+{
+    public class ParameterWriteTests
+    {
+        class Board : IPxParProvider
+        {
+            public List<string> Writes = new List<string>();
+            private NumberFormatInfo _ni = new NumberFormatInfo { NumberDecimalSeparator = "." };
+            public void WriteParameter(PxParameterData pd, double val) { Writes.Add(pd.Id + "=" + val.ToString(_ni)); }
+            public double ReadParameter(PxParameterData pd) { return pd.Value * pd.Resolution; }
+            public NumberFormatInfo NumberFormatInfo { get { return _ni; } }
+        }
+
+        class ClickableList : PxParametersList
+        {
+            public void ClickValue(int row) { OnSubItemClicked(new SubItemEventArgs(Items[row], 1)); }
+        }
+
+        private Board board = new Board();
+        private PxParametersManager manager = new PxParametersManager();
+
+        public ParameterWriteTests()
+        {
+            manager.Provider = board;
+            manager.Parameters.Add(new PxParameterData { Id = 1, Name = "Rampa", DisplayName = "Rampa", ParType = typeof(double), Resolution = 1000, MinValue = 0, MaxValue = 10, Value = 0.5, DecimalDigits = 2 });
+            manager.Parameters.Add(new PxParameterData { Id = 2, Name = "VelMax", DisplayName = "VelMax", ParType = typeof(int), Value = 1500 });
+        }
+
+        private ClickableList ShowList(Form form)
+        {
+            ClickableList list = new ClickableList();
+            form.Controls.Add(list);
+            list.NumberFormatInfo = board.NumberFormatInfo;
+            list.ParManager = manager;
+            list.ReadOnly = false;
+            form.Show();
+            return list;
+        }
+
+        [Fact]
+        public void SpinnerWritesScaledValueAndReadsItBack()
+        {
+            PxParDoubleUpDown spinner = new PxParDoubleUpDown { ParManager = manager, ParIndex = 1, SendEvent = true };
+            spinner.Value = 12;
+            Assert.Equal(new[] { "1=10000" }, board.Writes);
+            Assert.Equal(10, manager.Parameters[1].Value);
+        }
+
+        [Fact]
+        public void ListInlineEditWritesThroughManagerAndCancelDoesNot()
+        {
+            using (Form form = new Form())
+            {
+                ClickableList list = ShowList(form);
+                list.ClickValue(0);
+                list.Controls.OfType<TextBox>().Last().Text = "0.8";
+                list.EndEditing(true);
+                Assert.Equal(new[] { "1=800" }, board.Writes);
+
+                list.ClickValue(0);
+                list.Controls.OfType<TextBox>().Last().Text = "5";
+                list.EndEditing(false);
+                Assert.Single(board.Writes);
+                Assert.Equal(0.8, manager.Parameters[1].Value);
+            }
+        }
+
+        [Fact]
+        public void ListKeypadWritesThroughManager()
+        {
+            using (Form form = new Form())
+            {
+                ClickableList list = ShowList(form);
+                Timer t = new Timer { Interval = 50 };
+                t.Tick += delegate
+                {
+                    PxNumericPadForm pad = Application.OpenForms.OfType<PxNumericPadForm>().FirstOrDefault();
+                    if (pad == null) return;
+                    t.Stop();
+                    pad.Value = "2000";
+                    pad.DialogResult = DialogResult.OK;
+                };
+                t.Start();
+                list.ClickValue(1);
+                Assert.Equal(new[] { "2=2000" }, board.Writes);
+                Assert.Equal("2000", list.Items[1].SubItems[1].Text);
+            }
+        }
+
+        [Fact]
+        public void GridScrollButtonsStepTheSelectionOnPress()
+        {
+            using (Form form = new Form())
+            {
+                PxParametersGrid grid = new PxParametersGrid();
+                form.Controls.Add(grid);
+                grid.ParManager = manager;
+                form.Show();
+                Button down = (Button)typeof(PxParametersGrid).GetField("pxScrollListDown", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(grid);
+                MethodInfo press = typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0);
+                press.Invoke(down, new object[] { e });
+                Assert.Equal(0, grid.SelectedItem);
+                press.Invoke(down, new object[] { e });
+                Assert.Equal(1, grid.SelectedItem);
+            }
+        }
+    }
+}
