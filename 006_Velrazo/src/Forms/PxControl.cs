@@ -29,7 +29,7 @@ namespace Velrazo.Forms
         protected Color _transparentColor = Color.Black;
         public PxControl()
         {
-            _onCE = PxCheckOsVersion.IsSystemOk(OSPlatformId.VER_PLATFORM_WIN32_CE);
+            _onCE = PxCheckOsVersion.IsSystemOk(OSPlatformId.WinCE);
         }
         public void EnableHooks(Boolean s)
         {
@@ -368,8 +368,9 @@ namespace Velrazo.Forms
 
         protected virtual void DrawBackgroung(Graphics gr)
         {
-            // Uses the parent's colour, so the control must have a Parent when painted.
-            SolidBrush br = new SolidBrush(Parent.BackColor);
+            // Uses the parent's colour; without a Parent (Mono paints on Refresh even before the
+            // control is parented) the control's own colour.
+            SolidBrush br = new SolidBrush(Parent != null ? Parent.BackColor : BackColor);
             Rectangle rc = this.ClientRectangle;
             gr.FillRectangle(br, rc);
             br.Dispose();
