@@ -147,7 +147,7 @@ namespace FastColoredTextBoxNS
 			int i = caret.iChar;
 			while (i > 0 && (char.IsLetterOrDigit(line[i - 1]) || line[i - 1] == '_'))
 				i--;
-			return new Range(tb, caret, new Place(i, caret.iLine));
+			return new Range(tb, new Place(i, caret.iLine), caret);
 		}
 
 		public void Dispose()

@@ -69,6 +69,7 @@ namespace FastColoredTextBoxNS
 		readonly Range selection;
 		readonly Timer delayedTimer = new Timer();
 		readonly TextStyle defaultStyle = new TextStyle(null, null, FontStyle.Regular);
+		static readonly Brush selectionBrush = new SolidBrush(Color.FromArgb(180, 210, 255));
 		Range delayedRange;
 		Brush foreBrush;
 		SyntaxHighlighter syntaxHighlighter;
@@ -656,6 +657,7 @@ namespace FastColoredTextBoxNS
 			Range sel = selection.Clone();
 			sel.Normalize();
 			int textStyle = -1;
+			List<Place> brackets = GetBracketPair();
 			g.SetClip(new Rectangle(TextLeft, 0, ClientSize.Width, ClientSize.Height));
 			for (int row = firstRow; row <= lastRow; row++)
 			{
@@ -665,8 +667,11 @@ namespace FastColoredTextBoxNS
 				{
 					int from = iLine == sel.Start.iLine ? GetCellColumn(iLine, sel.Start.iChar) : 0;
 					int to = iLine == sel.End.iLine ? GetCellColumn(iLine, sel.End.iChar) : GetCellColumn(iLine, line.Text.Length) + 1;
-					g.FillRectangle(SystemBrushes.Highlight, left + from * CharWidth, y, (to - from) * CharWidth, CharHeight);
+					g.FillRectangle(selectionBrush, left + from * CharWidth, y, (to - from) * CharWidth, CharHeight);
 				}
+				foreach (Place b in brackets)
+					if (b.iLine == iLine)
+						g.FillRectangle(Brushes.Gainsboro, left + GetCellColumn(iLine, b.iChar) * CharWidth, y, CharWidth, CharHeight);
 				for (int i = 0, j; i < line.Text.Length; i = j)
 				{
 					int mask = line.Masks[i];
@@ -713,6 +718,44 @@ namespace FastColoredTextBoxNS
 						g.DrawLine(Pens.Black, box.Left + 4, box.Top + 2, box.Left + 4, box.Bottom - 2);
 				}
 			}
+		}
+
+		/// <summary>The bracket beside the caret and its partner (of LeftBracket/RightBracket or the second pair), or none.</summary>
+		List<Place> GetBracketPair()
+		{
+			Place c = selection.Start;
+			string t = GetLineText(c.iLine);
+			foreach (char[] pair in new[] { new[] { LeftBracket, RightBracket }, new[] { LeftBracket2, RightBracket2 } })
+			{
+				if (pair[0] == '\0')
+					continue;
+				bool opens = c.iChar < t.Length && t[c.iChar] == pair[0];
+				Place at = opens ? c : new Place(c.iChar - 1, c.iLine);
+				Place? other = opens ? FindBracket(at, pair[0], pair[1], 1) : c.iChar > 0 && t[c.iChar - 1] == pair[1] ? FindBracket(at, pair[0], pair[1], -1) : null;
+				if (other != null)
+					return new List<Place> { at, other.Value };
+			}
+			return new List<Place>();
+		}
+
+		/// <summary>The partner of the bracket at from, searching forward (dir 1) or backward (dir -1).</summary>
+		Place? FindBracket(Place from, char open, char close, int dir)
+		{
+			int depth = 0;
+			for (int l = from.iLine; l >= 0 && l < lines.Count; l += dir)
+			{
+				string t = GetLineText(l);
+				for (int i = l == from.iLine ? from.iChar : dir > 0 ? 0 : t.Length - 1; i >= 0 && i < t.Length; i += dir)
+				{
+					if (t[i] == open)
+						depth += dir;
+					else if (t[i] == close)
+						depth -= dir;
+					if (depth == 0)
+						return new Place(i, l);
+				}
+			}
+			return null;
 		}
 
 		protected override void OnScroll(ScrollEventArgs se)
