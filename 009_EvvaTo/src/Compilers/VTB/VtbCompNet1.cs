@@ -97,7 +97,7 @@ namespace EvvaTo.Compilers.VTB
                 "Wrong array declaration",
                 "Variable already declared",
                 "Wrong declaration or unknown type",
-                "Variable not declared ",
+                "Variable not declared: ",
                 "Define already declared",
                 "Wrong define declaration (NAME AS VALUE)",
                 "Wrong bit number or bit of a variable that has no bits",

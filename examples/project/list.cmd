@@ -1,0 +1,3 @@
+LIST v.4
+pagina1 ABS
+taskplc ABS
