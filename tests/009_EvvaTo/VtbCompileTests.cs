@@ -82,7 +82,7 @@ namespace VTB2.Tests.Builder
         public void IfWhileForSelectAndGosubCompileIntoJumpsAndLabels(string cpu)
         {
             string[] obj = Compiled(cpu, "IF A > B\nA = A - 1\nELSE\nA = A + 1\nENDIF\nWHILE N < 10\nINC N\nLOOP\n" +
-                "FOR N = 1 TO N <= B\nD = D + N\nNEXT\nSELECT A\nCASE 1\nB = 1\nCASE 2,3\nB = 2\nCASE ELSE\nB = 0\nENDSELECT\n" +
+                "FOR N = 1 TO N <= B\nD = D + N\nNEXT\nSELECT A\nCASE 1\nB = 1\nCASE 2,3\nB = 2\nCASE 4 TO 6\nB = 3\nCASE ELSE\nB = 0\nENDSELECT\n" +
                 "GOSUB SUB1\nRETURN\nLABEL SUB1\nDEC D\nRETURN");
             foreach (string line in new[] { "JMLE $_ELSE0", "JMP $END_IF0", "LABEL $_ELSE0", "LABEL $END_IF0", "LABEL $INIT_WHILE0",
                 "JMP $INIT_WHILE0", "LABEL $END_WHILE0", "LABEL $INIT_FOR0", "JMP $INIT_FOR0", "LABEL $END_FOR0",

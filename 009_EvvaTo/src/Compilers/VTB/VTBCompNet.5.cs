@@ -530,7 +530,7 @@ public partial class VtbCompNet
 							BuilderUtils.strncpy(ref rangeFrom, argument, toPos - 1);
 							rangeFrom = rangeFrom.Trim();
 							rangeTo = argument.Substring(toPos + 2).Trim();
-							BuilderUtils.sprintf(ref condition, "IF ({0}>={1}) && ({2}<={3}", this.EsprSelect[selectDepth - 1], rangeFrom, this.EsprSelect[selectDepth - 1], rangeTo);
+							BuilderUtils.sprintf(ref condition, "IF ({0}>={1}) && ({2}<={3})", this.EsprSelect[selectDepth - 1], rangeFrom, this.EsprSelect[selectDepth - 1], rangeTo);
 						}
 						if (commaPos != -1)
 						{
