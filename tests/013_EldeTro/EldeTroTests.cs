@@ -1,11 +1,14 @@
 using System.IO;
+using System;
 using System.Linq;
+using EvvaTo;
 using EldeTro.CANOpen;
 using EldeTro.CANOpen.COP;
 using EldeTro.CANOpen.DeviceInfo;
 using EldeTro.CANOpen.DeviceInfo.EDS;
 using EldeTro.CANOpen.Lib;
 using EldeTro.Ethercat;
+using VTB2.Tests.Builder;
 using Xunit;
 using ProtocollsCANOpen = Velrazo.Protocolls.HW.CANOpen.CANOpenManager;
 
@@ -224,6 +227,57 @@ namespace VTB2.Tests.EldeTroTests
             byte[] block = ms.ToArray();
             Assert.Equal(new byte[] { 0x0E, 0, 0xE9, 3 }, block.Take(4));
             Assert.Equal(new byte[] { 0xFF, 0xFF, 2, 0, 0x80, 0x0A, 0xFF, 0xFF }, block.Skip(16));
+        }
+
+        /// <summary>
+        /// A .cop written by the manager (read by 009's own reader) and a .PxE as 010 writes it,
+        /// named in the build configuration, sit in the image right after the header, CAN first;
+        /// the code start written to mem.cfg is where pagina1 sits, past both blocks.
+        /// </summary>
+        [Fact]
+        public void CopAndPxeReachTheImageAfterTheHeader()
+        {
+            string cfgFile = PxBuildLinkTests.MakeProject("ARM", 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nRETURN\r\n");
+            string dir = Path.GetDirectoryName(cfgFile);
+            VTBObjectCANOpenNodeData n = new VTBObjectCANOpenNodeData { Node = 4 };
+            AddPdo(n, PDOType.TX, 1, PDOModality.Slow, 0x6000, 1, 8);
+            AddPdo(n, PDOType.RX, 1, PDOModality.Fast, 0x6200, 1, 8);
+            n.PDOs.UpdateCobIds(4);
+            VTBObjectCANOpenManager mng = new VTBObjectCANOpenManager();
+            mng.AddObject(new Device { IsCANOpenCfgEnabled = true, CANOpenData = n });
+            int a = 0;
+            mng.CalculateCANOpenAddr(ref a);
+            string cop = Path.Combine(dir, "net.cop");
+            mng.CreateCopFile(cop);
+            string pxe = Write(dir, "net.PxE", "#SLAVES#\r\n0x5,0x0,0xE9,0x3,0x80,\n0xFF,0xFF\r\n#ENDSLAVES#\r\n"
+                + "#INIT_CMD#\r\n0xFF,0xFF\r\n#ENDINIT_CMD#\r\n");
+            PxBuildFileManager cfg = PxBuildFileManager.Load(cfgFile);
+            cfg.CANOpenProtocollName = "CANOPEN";
+            cfg.CanopenFile = cop;
+            cfg.nNodi = 1;
+            cfg.EthercatProtocollName = "ETHERCAT";
+            cfg.EthercatFile = pxe;
+            cfg.Save(cfgFile);
+            Assert.True(new PxBuild().Generate(cfgFile));
+
+            CANOpenDataGenerator gen = new CANOpenDataGenerator();
+            Assert.True(gen.LoadCOPFile(cop));
+            MemoryStream blocks = new MemoryStream();
+            gen.RiempiDatiCan(new BinaryWriter(blocks), gen.NNodi, ref a);
+            VTBPxeFileParser parser = new VTBPxeFileParser();
+            Assert.True(parser.Load(pxe));
+            parser.RiempiDatiEthercat(new BinaryWriter(blocks), ref a);
+            byte[] expected = blocks.ToArray();
+            Assert.Equal(22 + 9, expected.Length);
+
+            // Header: three 21-byte table records, then 23 bytes of memory and timing records.
+            byte[] bin = File.ReadAllBytes(Path.Combine(dir, "prj.bin"));
+            Assert.Equal(expected, bin.Skip(86).Take(expected.Length));
+            // 86 + 31 is odd: one pad byte keeps pagina1 (table slot 1) even.
+            int code = BitConverter.ToInt32(bin, 22);
+            Assert.Equal(86 + 31 + 1, code);
+            Assert.StartsWith("CODE    0x" + (0x10000 + code).ToString("X8") + " ", File.ReadAllText(Path.Combine(dir, "mem.cfg")));
+            Directory.Delete(dir, true);
         }
     }
 }

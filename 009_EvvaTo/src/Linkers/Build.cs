@@ -429,7 +429,7 @@ namespace EvvaTo.Linkers
         {
             /*
             *  Variante del file .cfg del compilatore in modo da far partire le pagine di codice dopo l'header 
-            *  Il codice è caricato ax addr = header + CAN +dispari
+            *  Il codice è caricato ax addr = header + CAN + EtherCAT + dispari
             * */
             string memfilename;
             string var;
@@ -471,9 +471,9 @@ namespace EvvaTo.Linkers
             memfilename = spaceSep[0];
             //Converte la stringa di bytes in bytes 
             la = Convert.ToInt32(spaceSep[0], 16);
-            // Moves the code start past the header and the CAN data so the pages don't overlap
-            // them.
-            la = la + lheader + addrcan;
+            // Moves the code start past the header, the CAN data and the EtherCAT data (addr -
+            // AddEthercat after the sizing pass) so the pages don't overlap them.
+            la = la + lheader + addrcan + addr - AddEthercat;
             // An odd start is bumped to even, and addr and dispari follow so that CreaBin writes a
             // pad byte.
             if (la / 2 * 2 != la)
@@ -583,6 +583,8 @@ namespace EvvaTo.Linkers
             
             System.Collections.Generic.List<string> lines = new System.Collections.Generic.List<string>();
 
+            // Start of the EtherCAT block; addr - AddEthercat is its size, 0 when nothing is counted.
+            AddEthercat = addr;
             try
             {
                 // "NESSUNO" means no EtherCAT, and no bytes are counted.
@@ -591,7 +593,6 @@ namespace EvvaTo.Linkers
 
                 // Apre il file di configurazione eSO !!!
                 streamReader = new StreamReader(Param.EthercatFile);
-                AddEthercat = addr;
 
                 do
                 {
