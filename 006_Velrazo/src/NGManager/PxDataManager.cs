@@ -1311,7 +1311,7 @@ namespace Velrazo.NGManager
                     {
                         elapsed = DateTime.Now - start;
                         ms = elapsed.TotalMilliseconds;
-                        RaiseEventTxBlock(Data.Length, offsetMemo, ms);
+                        RaiseEventTxBlock(Data.Length * 4, offsetMemo, ms);
                         c_block = 0;
                     }
                 } while (!isEnd);
@@ -1321,8 +1321,8 @@ namespace Velrazo.NGManager
                 ReadByte(AddrBase);
                 elapsed = DateTime.Now - start;
                 ms = elapsed.TotalMilliseconds;
-                RaiseEventTxBlock(Data.Length, offsetMemo, ms);
-                RaiseEventEndBlock(Data.Length, offsetMemo, ms);
+                RaiseEventTxBlock(Data.Length * 4, offsetMemo, ms);
+                RaiseEventEndBlock(Data.Length * 4, offsetMemo, ms);
             }
             catch (Exception err)
             {
@@ -1376,7 +1376,7 @@ namespace Velrazo.NGManager
                     {
                         elapsed = DateTime.Now - start;
                         ms = elapsed.TotalMilliseconds;
-                        RaiseEventTxBlock(Data.Length, offsetMemo, ms);
+                        RaiseEventTxBlock(Data.Length * 2, offsetMemo, ms);
                         c_block = 0;
                     }
                 } while (!isEnd);
@@ -1384,9 +1384,9 @@ namespace Velrazo.NGManager
                 ReadByte(AddrBase);
                 elapsed = DateTime.Now - start;
                 ms = elapsed.TotalMilliseconds;
-                RaiseEventTxBlock(Data.Length, offsetMemo, ms);
+                RaiseEventTxBlock(Data.Length * 2, offsetMemo, ms);
                      
-                RaiseEventEndBlock(Data.Length, offsetMemo, ms);
+                RaiseEventEndBlock(Data.Length * 2, offsetMemo, ms);
             }
             catch (Exception err)
             {
@@ -1792,7 +1792,7 @@ namespace Velrazo.NGManager
             {
                 BuffOut[0] = IDWRITEFLASH;
                 BuffOut[1] = 0;
-                BuffOut[2] = (byte)(LenData * 4);
+                BuffOut[2] = (byte)(LenData);
                 BuffOut[3] = (byte)(LenData >> 8);
                 BuffOut[4] = 0;
                 BuffOut[5] = 0;
