@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using System.Drawing.Design;
 
-using Velrazo.Core.Streams;
 using Velrazo.Core.Xml;
 
 namespace ValmeTix
