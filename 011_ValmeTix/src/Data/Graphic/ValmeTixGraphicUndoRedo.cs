@@ -36,11 +36,21 @@ namespace ValmeTix.Data.Graphic
             _data.Clear();
         }
 
-        public ValmeTixNetworksCollection Undo()
+        /// <summary>
+        /// current is the state being left: the first undo after a change stores it at the end of
+        /// the history, so that redo can bring it back.
+        /// </summary>
+        public ValmeTixNetworksCollection Undo(ValmeTixNetworksCollection current)
         {
             // -1 means there is nothing left to undo.
             if (CurrentPos < 0)
                 return null;
+
+            if (current != null && CurrentPos == _data.Count - 1)
+            {
+                Store(current);
+                CurrentPos--;
+            }
 
             // Returns the snapshot at the current position, then steps back.
             ValmeTixNetworksCollection coll = GetFromCurrentPos();
@@ -52,12 +62,15 @@ namespace ValmeTix.Data.Graphic
 
         public ValmeTixNetworksCollection Redo()
         {
-            // Redo moves only forward through snapshots that were already stored.
-            if (CurrentPos >= _data.Count - 1)
+            // Redo moves only forward through snapshots that were already stored. The state to
+            // bring back is the one after the snapshot that the last undo applied.
+            if (CurrentPos >= _data.Count - 2)
                 return null;
 
-            CurrentPos++;
-            return GetFromCurrentPos();
+            CurrentPos += 2;
+            ValmeTixNetworksCollection coll = GetFromCurrentPos();
+            CurrentPos--;
+            return coll;
         }
 
         public void Initialize()

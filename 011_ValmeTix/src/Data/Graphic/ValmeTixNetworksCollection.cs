@@ -64,7 +64,9 @@ namespace ValmeTix.Data.Graphic
 			if (idx == (Count - 1)) return false;
 			RemoveAt(idx);
 			idx++;
-			Insert(idx, net);
+			// Moving the second-to-last network lands past the end, where only Add appends.
+			if (idx == Count) Add(net);
+			else Insert(idx, net);
 			return true;
 		}
 		public bool MoveNetworkToTop(ValmeTixNetwork net)

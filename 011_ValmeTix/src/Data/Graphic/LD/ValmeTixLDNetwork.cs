@@ -87,7 +87,7 @@ namespace ValmeTix.Data.Graphic.LD
 			foreach(ValmeTixLDObject obj in Objects)
 			{
 				string t = text;
-				string n = obj.Name;
+				string n = obj.Name ?? string.Empty;
 				if (!CaseSensitive)
 				{
 					t = t.ToUpper(CultureInfo.InvariantCulture);
@@ -113,7 +113,7 @@ namespace ValmeTix.Data.Graphic.LD
 			foreach(ValmeTixLDObject obj in OutputsObjects)
 			{
 				string t = text;
-				string n = obj.Name;
+				string n = obj.Name ?? string.Empty;
 				if (!CaseSensitive)
 				{
 					t = t.ToUpper(CultureInfo.InvariantCulture);
@@ -264,8 +264,8 @@ namespace ValmeTix.Data.Graphic.LD
 				ValmeTixPoint loc;
 				
 				loc = pbj.Location;
-				if (_height < (loc.Row + 1)) _height = loc.Row + 1;
-				if (_width < (loc.Column + 1)) _width = loc.Column + 1;
+				if (_height < (loc.Row + pbj.Size.Row)) _height = loc.Row + pbj.Size.Row;
+				if (_width < (loc.Column + pbj.Size.Column)) _width = loc.Column + pbj.Size.Column;
 			}
 			
 			// One empty column is left as a gap: with tree objects in columns 0 to 3, Width is 4

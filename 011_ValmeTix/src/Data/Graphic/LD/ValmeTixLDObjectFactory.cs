@@ -3,8 +3,7 @@ namespace ValmeTix.Data.Graphic.LD
 	public static class ValmeTixLDObjectFactory
 	{
 		/// <summary>
-		/// Maps an XML element name to a fresh object; unknown names, function blocks and Return
-		/// give null.
+		/// Maps an XML element name to a fresh object; unknown names give null.
 		/// </summary>
 		public static ValmeTixLDObject CreateObject(string typ)
 		{
@@ -22,6 +21,10 @@ namespace ValmeTix.Data.Graphic.LD
 					return new ValmeTixLDCoil();
 				case "Label":
 					return new ValmeTixLDLabel();
+				case "Return":
+					return new ValmeTixLDReturn();
+				case "FunctionBlock":
+					return new ValmeTixLDFbBlock();
 			}
 			return null;
 		}

@@ -23,11 +23,13 @@ namespace ValmeTix.Data.Graphic.LD
 			return false;
 		}
 		/// <summary>
-		/// Always fails, and the factory cannot create Return nodes.
+		/// A missing Id or Name attribute throws, like the other outputs.
 		/// </summary>
 		public override bool Deserialize(XmlNode node)
 		{
-			return false;
+			Id = Convert.ToInt32(node.Attributes["Id"].Value);
+			Name = node.Attributes["Name"].Value;
+			return true;
 		}
 		#endregion
 	}
