@@ -116,6 +116,22 @@ namespace ValmeTix.Forms.Editors
         public Brush ObjectSelectedBrush { get { return _objectSelectedBrush; } }
         protected Brush _objectSelectedBrush;
 
+        /// <summary>
+        /// Пэндзаль для ўключанага кантакту ў рэжыме адладкі
+        /// </summary>
+        [Browsable(false)]
+        [XmlIgnore]
+        public Brush ObjectDebugOnBrush { get { return _objectDebugOnBrush; } }
+        protected Brush _objectDebugOnBrush;
+
+        /// <summary>
+        /// Пэндзаль для ўключанай шпулькi ў рэжыме адладкі
+        /// </summary>
+        [Browsable(false)]
+        [XmlIgnore]
+        public Brush ObjectDebugOutputOnBrush { get { return _objectDebugOutputOnBrush; } }
+        protected Brush _objectDebugOutputOnBrush;
+
 
         /// <summary>
         /// Шрыфт рэдактара
@@ -335,6 +351,10 @@ namespace ValmeTix.Forms.Editors
                 _objectBrush.Dispose();
             if (_objectSelectedBrush != null)
                 _objectSelectedBrush.Dispose();
+            if (_objectDebugOnBrush != null)
+                _objectDebugOnBrush.Dispose();
+            if (_objectDebugOutputOnBrush != null)
+                _objectDebugOutputOnBrush.Dispose();
         }
 
         /// <summary>
@@ -355,6 +375,9 @@ namespace ValmeTix.Forms.Editors
             _objectBrush = new SolidBrush(BorderObjectColor);
             _objectPen = new Pen(BorderObjectColor);
             _objectSelectedBrush = new SolidBrush(SelectedObjectColor);
+            // True contacts and coils are filled in debug mode.
+            _objectDebugOnBrush = new SolidBrush(Color.LimeGreen);
+            _objectDebugOutputOnBrush = new SolidBrush(Color.LimeGreen);
         }
     }
 }

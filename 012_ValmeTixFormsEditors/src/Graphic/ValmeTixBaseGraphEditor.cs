@@ -62,7 +62,25 @@ namespace ValmeTix.Forms.Editors.Graphic
 
         public bool ReadOnly { get; set; }
 
-        public bool DebugMode { get; set; }
+        [Browsable(false)]
+        public VTB2.Debugger.IVTBDebugger Debugger { get; set; }
+
+        protected bool _debugMode;
+        protected bool _stopDebug;
+        private BackgroundWorker _debugWorker;
+
+        /// <summary>
+        /// Entering debug mode starts the worker that polls the debugger, leaving it stops it.
+        /// </summary>
+        public bool DebugMode
+        {
+            get { return _debugMode; }
+            set
+            {
+                _debugMode = value;
+                MenageChangeDebugState();
+            }
+        }
 
         //===================================== Metodi =============================================
         public virtual bool SetPOU(ValmeTixPOU p)
@@ -112,6 +130,97 @@ namespace ValmeTix.Forms.Editors.Graphic
 
         public virtual void GotoLine(int pos)
         {
+        }
+
+        //===================================== Debug =============================================
+
+        /// <summary>
+        /// Entering debug mode makes the editor read-only and starts the polling worker. Leaving
+        /// it only asks the worker to stop.
+        /// </summary>
+        protected virtual void MenageChangeDebugState()
+        {
+            this.ReadOnly = DebugMode;
+            if (!DebugMode)
+            {
+                StopDebugMode();
+                return;
+            }
+            StartDebugMode();
+        }
+
+        /// <summary>
+        /// Only one worker runs at a time, so a start while one exists is ignored.
+        /// </summary>
+        protected virtual void StartDebugMode()
+        {
+            if (_debugWorker != null)
+                return;
+            _debugWorker = new BackgroundWorker();
+            _debugWorker.WorkerReportsProgress = true;
+            _debugWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(DebugWorker_RunWorkerCompleted);
+            _debugWorker.ProgressChanged += new ProgressChangedEventHandler(DebugWorker_ProgressChanged);
+            _debugWorker.DoWork += new DoWorkEventHandler(DebugWorker_DoWork);
+            _debugWorker.RunWorkerAsync();
+        }
+
+        protected virtual void StopDebugMode()
+        {
+            if (_debugWorker == null)
+                return;
+            _stopDebug = true;
+        }
+
+        /// <summary>
+        /// Runs on the worker thread every DebugInterval ms; editors read their values here and
+        /// then call UpdateDebugState.
+        /// </summary>
+        protected virtual void MenageDebugLoop()
+        {
+        }
+
+        /// <summary>
+        /// Asks the UI thread to repaint with the values just read.
+        /// </summary>
+        protected virtual void UpdateDebugState()
+        {
+            BackgroundWorker worker = _debugWorker;
+            if (worker != null)
+                worker.ReportProgress(0);
+        }
+
+        /// <summary>
+        /// True when some row of the network lies inside the client area.
+        /// </summary>
+        protected virtual bool IsNetworkVisible(ValmeTixNetwork net)
+        {
+            int top = GetStartRowNetwork(net) * GridCellSize.Height - VerticalScrollPosition;
+            int bottom = top + net.GetHeight() * GridCellSize.Height;
+            return bottom > 0 && top < this.Height;
+        }
+
+        private void DebugWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            // The interval is read once per start, so a changed setting applies from the next
+            // debug session.
+            int delay = ValmeTixEditorSettings.Instance.IECSettings.General.DebugInterval;
+            while (!_stopDebug)
+            {
+                MenageDebugLoop();
+                System.Threading.Thread.Sleep(delay);
+            }
+        }
+
+        private void DebugWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            this.Invalidate();
+        }
+
+        private void DebugWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+        {
+            this.Invalidate();
+            _debugWorker = null;
+            _stopDebug = false;
         }
 
         //=============  Gestione grafica ======================

@@ -31,6 +31,7 @@ namespace ValmeTix.Data.Graphic.LD
 		public string Comment { get; set; }
 		public int Width { get { return _width; } }
 		public int Height { get { return _height; } }
+		public override int GetHeight() { return _height; }
 		public ValmeTixLDObject Root { get { return _root; } }
 		
 		public ValmeTixLDSelectedObjectsList SelectedObjects { get { return _selectedObjects; } }

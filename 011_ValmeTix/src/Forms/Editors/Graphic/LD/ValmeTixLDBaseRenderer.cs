@@ -12,13 +12,16 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
     /// </summary>
     public class ValmeTixLDBaseRenderer
     {
-        private ValmeTixLDSettings _ldSettings;
+        /// <summary>
+        /// Read on every use, so the renderer follows the settings page when it replaces them.
+        /// </summary>
+        private ValmeTixLDSettings _ldSettings
+        {
+            get { return ValmeTixEditorSettings.Instance.IECSettings.Ladder; }
+        }
 
         public ValmeTixLDBaseRenderer()
         {
-            // The Ladder settings object is read once, so this renderer keeps the instance it was
-            // built with.
-            _ldSettings = ValmeTixEditorSettings.Instance.IECSettings.Ladder;
             DebugMode = false;
         }
 
@@ -83,6 +86,8 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
                 DrawCoil(gr, obj as ValmeTixLDCoil, rc, first);
             else if (obj is ValmeTixLDLabel)
                 DrawLabel(gr, obj as ValmeTixLDLabel, rc, first);
+            else if (obj is ValmeTixLDReturn)
+                DrawReturn(gr, obj as ValmeTixLDReturn, rc, first);
             else if (obj is ValmeTixLDFbBlock)
                 DrawFunctionBlock(gr, obj as ValmeTixLDFbBlock, rc, first);
 
@@ -357,8 +362,29 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
 
         #region Draw return
 
-        protected virtual void DrawReturn(Graphics gr, ValmeTixLDLabel obj, Rectangle rc, bool first)
+        /// <summary>
+        /// Drawn like a label without a network, with RETURN in the arrow.
+        /// </summary>
+        protected virtual void DrawReturn(Graphics gr, ValmeTixLDReturn obj, Rectangle rc, bool first)
         {
+            int dy = (int)(rc.Height / 4);
+            int yPos = rc.Bottom - dy;
+            int dxDy = (int)(rc.Width / 5);
+
+            if (!first)
+                gr.DrawLine(_ldSettings.ObjectPen, rc.Left, yPos, rc.Left, yPos - rc.Height);
+            gr.DrawLine(_ldSettings.ObjectPen, rc.Left, yPos, rc.Left + dxDy, yPos);
+
+            SizeF sz = gr.MeasureString("RETURN", _ldSettings.Font);
+            PointF[] pts = new PointF[6];
+            pts[0] = new PointF(rc.Left + dxDy, yPos - dy);
+            pts[1] = new PointF(pts[0].X + sz.Width, pts[0].Y);
+            pts[2] = new PointF(pts[1].X + dxDy, yPos);
+            pts[3] = new PointF(pts[1].X, yPos + dy);
+            pts[4] = new PointF(pts[0].X, pts[3].Y);
+            pts[5] = pts[0];
+            gr.DrawString("RETURN", _ldSettings.Font, _ldSettings.ObjectBrush, pts[0].X + 2, yPos - sz.Height / 2);
+            gr.DrawLines(_ldSettings.ObjectPen, pts);
         }
 
         #endregion
@@ -366,10 +392,36 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
         #region DRaw function block
 
         /// <summary>
-        /// The base draws nothing, so function blocks appear only if a subclass overrides this.
+        /// rc is the block's first cell; the box covers Size cells, with the type inside, the
+        /// instance above and the pin names along the sides. The first input and output sit on
+        /// the wire.
         /// </summary>
         protected virtual void DrawFunctionBlock(Graphics gr, ValmeTixLDFbBlock obj, Rectangle rc, bool first)
         {
+            int dy = (int)(rc.Height / 4);
+            int yPos = rc.Bottom - dy;
+            int dx = (int)(rc.Width / 5);
+            Rectangle box = new Rectangle(rc.Left + dx, rc.Top + dy, rc.Width * obj.Size.Column - dx * 2, rc.Height * obj.Size.Row - dy);
+
+            if (!DebugMode && obj.Selected)
+                gr.FillRectangle(_ldSettings.ObjectSelectedBrush, box);
+            else if (DebugMode && obj.DebugValue != null && (bool)obj.DebugValue)
+                gr.FillRectangle(_ldSettings.ObjectDebugOnBrush, box);
+            gr.DrawRectangle(_ldSettings.ObjectPen, box);
+            gr.DrawLine(_ldSettings.ObjectPen, rc.Left, yPos, box.Left, yPos);
+            gr.DrawLine(_ldSettings.ObjectPen, box.Right, yPos, rc.Left + rc.Width * obj.Size.Column, yPos);
+
+            SizeF sz = gr.MeasureString(obj.TypeName ?? "", _ldSettings.Font);
+            gr.DrawString(obj.TypeName, _ldSettings.Font, _ldSettings.ObjectBrush, box.Left + box.Width / 2f - sz.Width / 2, box.Top);
+            sz = gr.MeasureString(obj.InstanceName ?? "", _ldSettings.Font);
+            gr.DrawString(obj.InstanceName, _ldSettings.Font, _ldSettings.ObjectBrush, box.Left + box.Width / 2f - sz.Width / 2, box.Top - sz.Height);
+            for (int i = 0; i < obj.Inputs.Count; i++)
+                gr.DrawString(obj.Inputs[i].Name, _ldSettings.Font, _ldSettings.ObjectBrush, box.Left + 2, yPos - sz.Height / 2 + i * rc.Height);
+            for (int i = 0; i < obj.Outputs.Count; i++)
+            {
+                SizeF szPin = gr.MeasureString(obj.Outputs[i].Name ?? "", _ldSettings.Font);
+                gr.DrawString(obj.Outputs[i].Name, _ldSettings.Font, _ldSettings.ObjectBrush, box.Right - szPin.Width - 2, yPos - szPin.Height / 2 + i * rc.Height);
+            }
         }
 
         #endregion

@@ -202,13 +202,9 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
                         this.Invalidate();
                         return;
                     }
-                    // A click in the header strip that hits no object still selects the network
-                    // and only repaints.
-                    if (range.Start.Column < 0)
-                    {
-                        this.Invalidate();
-                        return;
-                    }
+                    // A click that hits no object still selects the network and only repaints.
+                    this.Invalidate();
+                    return;
                 }
                 startRow += net.Height;
             }
@@ -635,7 +631,7 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
             }
 
             // A null result means there is nothing to undo, and the program is left untouched.
-            ValmeTixNetworksCollection c = UndoRedoManager.Undo();
+            ValmeTixNetworksCollection c = UndoRedoManager.Undo(S.Networks);
 
             if (c == null)
             {
@@ -657,6 +653,8 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
             foreach (ValmeTixNetwork net in c)
             {
                 S.Networks.Add(net);
+                // The restored networks mark the POU modified like the ones they replace.
+                net.NetworkModified += new NetworkModified(Network_NetworkModified);
             }
 
             UpdateScrollMinSize();
@@ -693,6 +691,8 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
             foreach (ValmeTixNetwork net in c)
             {
                 S.Networks.Add(net);
+                // The restored networks mark the POU modified like the ones they replace.
+                net.NetworkModified += new NetworkModified(Network_NetworkModified);
             }
 
             S.Networks.Clear();
