@@ -80,7 +80,7 @@ namespace ValmeTix.Data.Graphic.LD
 		}
 		#region Métodos ValmeTixNetwork
 		/// <summary>
-		/// Tree matches carry no NetworkId while output matches do.
+		/// Every match carries the network's Id, so the editor can select it.
 		/// </summary>
 		public override ValmeTixReferencesCollection Find(string text, bool WholeWord, bool CaseSensitive)
 		{
@@ -99,6 +99,7 @@ namespace ValmeTix.Data.Graphic.LD
 					if (n.Contains(t))
 					{
 						ValmeTixReference cRef = new ValmeTixReference();
+						cRef.NetworkId = Id;
 						cRef.Location = new ValmeTixPoint(obj.Location.Row, obj.Location.Column);
 						list.Add(cRef);
 					}
@@ -108,6 +109,7 @@ namespace ValmeTix.Data.Graphic.LD
 				// above.
 				if (string.Compare(t, n) != 0) continue;
 				ValmeTixReference fRef = new ValmeTixReference();
+				fRef.NetworkId = Id;
 				fRef.Location = new ValmeTixPoint(obj.Location.Row, obj.Location.Column);
 				list.Add(fRef);
 			}

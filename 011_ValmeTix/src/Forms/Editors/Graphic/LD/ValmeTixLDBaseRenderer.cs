@@ -392,8 +392,8 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
         #region DRaw function block
 
         /// <summary>
-        /// rc is the block's first cell; the box covers Size cells, with the type inside, the
-        /// instance above and the pin names along the sides. The first input and output sit on
+        /// rc is the block's first cell; the box covers Size cells, with the type and the instance
+        /// inside and the pin names along the sides. The first input and output sit on
         /// the wire.
         /// </summary>
         protected virtual void DrawFunctionBlock(Graphics gr, ValmeTixLDFbBlock obj, Rectangle rc, bool first)
@@ -413,8 +413,9 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
 
             SizeF sz = gr.MeasureString(obj.TypeName ?? "", _ldSettings.Font);
             gr.DrawString(obj.TypeName, _ldSettings.Font, _ldSettings.ObjectBrush, box.Left + box.Width / 2f - sz.Width / 2, box.Top);
+            float top = box.Top + sz.Height;
             sz = gr.MeasureString(obj.InstanceName ?? "", _ldSettings.Font);
-            gr.DrawString(obj.InstanceName, _ldSettings.Font, _ldSettings.ObjectBrush, box.Left + box.Width / 2f - sz.Width / 2, box.Top - sz.Height);
+            gr.DrawString(obj.InstanceName, _ldSettings.Font, _ldSettings.ObjectBrush, box.Left + box.Width / 2f - sz.Width / 2, top);
             for (int i = 0; i < obj.Inputs.Count; i++)
                 gr.DrawString(obj.Inputs[i].Name, _ldSettings.Font, _ldSettings.ObjectBrush, box.Left + 2, yPos - sz.Height / 2 + i * rc.Height);
             for (int i = 0; i < obj.Outputs.Count; i++)

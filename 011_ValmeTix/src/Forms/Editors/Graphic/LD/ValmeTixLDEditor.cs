@@ -567,7 +567,9 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
                     SelectedNetwork = net;
                     ValmeTixLDObject obj = net.FindObjectAtPosition(row, col);
                     net.SelectedObjects.Add(obj, true);
-                    _selectedRange = new ValmeTixCellRange(net.Id, row, col, row, col);
+                    // The range holds grid rows, counted from the first network.
+                    int r = GetStartRowNetwork(net) + row;
+                    _selectedRange = new ValmeTixCellRange(net.Id, r, col, r, col);
                     EnsureNetworkVisible(net.Id);
                     return;
                 }
@@ -939,6 +941,10 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
             }
 
             net.OutputsObjects.Add(new ValmeTixLDReturn());
+            // Laid out like the other outputs, so the return takes its own row.
+            net.CalculateObjectsPositions();
+            UpdateScrollMinSize();
+            UpdateScrollbars();
 
             this.Invalidate();
         }
