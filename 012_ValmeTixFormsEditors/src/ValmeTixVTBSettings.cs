@@ -21,6 +21,9 @@ namespace ValmeTix.Forms.Editors
             ShowIntellisense = true;
             UseAutoindentation = true;
             ShowLinesNumbers = true;
+            // The list opens 500 ms after a fragment of 2 characters is typed.
+            TimeForIntellisense = 500;
+            CharNumForIntellisense = 2;
             Font = new Font("Courier new",10);
         }
 
@@ -33,6 +36,8 @@ namespace ValmeTix.Forms.Editors
             ShowIntellisense = sett.ShowIntellisense;
             UseAutoindentation = sett.UseAutoindentation;
             ShowLinesNumbers = sett.ShowLinesNumbers;
+            TimeForIntellisense = sett.TimeForIntellisense;
+            CharNumForIntellisense = sett.CharNumForIntellisense;
             // Only family and size carry over. Style falls back to regular, and the unit falls
             // back to points.
             Font = new Font(sett.Font.FontFamily, sett.Font.Size);
@@ -59,6 +64,14 @@ namespace ValmeTix.Forms.Editors
         /// Раскрываючыя спiсы
         /// </summary>
         public bool ShowIntellisense { get; set; }
+        /// <summary>
+        /// Затрымка раскрываючага спiсу, мс
+        /// </summary>
+        public int TimeForIntellisense { get; set; }
+        /// <summary>
+        /// Колькасць сiмвалаў для раскрываючага спiсу
+        /// </summary>
+        public int CharNumForIntellisense { get; set; }
         /// <summary>
         /// Шрыфт рэдактара
         /// </summary>

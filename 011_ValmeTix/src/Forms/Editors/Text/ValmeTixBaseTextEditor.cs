@@ -8,7 +8,6 @@ using VTB2.Debugger;
 using System.ComponentModel;
 using ValmeTix.Forms.Editors.Text.VTB;
 using System.Windows.Forms;
-using Velrazo.Core.XmlData;
 using System.Resources;
 
 namespace ValmeTix.Forms.Editors.Text

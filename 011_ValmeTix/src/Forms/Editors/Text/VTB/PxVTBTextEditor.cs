@@ -2,9 +2,6 @@ using System;
 using FastColoredTextBoxNS;
 using System.Drawing;
 using ValmeTix.Editors;
-using ValmeTix.Astd;
-using Velrazo.Core.XmlData;
-using ValmeTix.Forms.Wizards;
 
 namespace ValmeTix.Forms.Editors.Text.VTB
 {
