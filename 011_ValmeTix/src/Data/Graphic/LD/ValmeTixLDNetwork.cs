@@ -31,6 +31,7 @@ namespace ValmeTix.Data.Graphic.LD
 		public string Comment { get; set; }
 		public int Width { get { return _width; } }
 		public int Height { get { return _height; } }
+		public override int GetHeight() { return _height; }
 		public ValmeTixLDObject Root { get { return _root; } }
 		
 		public ValmeTixLDSelectedObjectsList SelectedObjects { get { return _selectedObjects; } }
@@ -79,7 +80,7 @@ namespace ValmeTix.Data.Graphic.LD
 		}
 		#region Métodos ValmeTixNetwork
 		/// <summary>
-		/// Tree matches carry no NetworkId while output matches do.
+		/// Every match carries the network's Id, so the editor can select it.
 		/// </summary>
 		public override ValmeTixReferencesCollection Find(string text, bool WholeWord, bool CaseSensitive)
 		{
@@ -87,7 +88,7 @@ namespace ValmeTix.Data.Graphic.LD
 			foreach(ValmeTixLDObject obj in Objects)
 			{
 				string t = text;
-				string n = obj.Name;
+				string n = obj.Name ?? string.Empty;
 				if (!CaseSensitive)
 				{
 					t = t.ToUpper(CultureInfo.InvariantCulture);
@@ -98,6 +99,7 @@ namespace ValmeTix.Data.Graphic.LD
 					if (n.Contains(t))
 					{
 						ValmeTixReference cRef = new ValmeTixReference();
+						cRef.NetworkId = Id;
 						cRef.Location = new ValmeTixPoint(obj.Location.Row, obj.Location.Column);
 						list.Add(cRef);
 					}
@@ -107,13 +109,14 @@ namespace ValmeTix.Data.Graphic.LD
 				// above.
 				if (string.Compare(t, n) != 0) continue;
 				ValmeTixReference fRef = new ValmeTixReference();
+				fRef.NetworkId = Id;
 				fRef.Location = new ValmeTixPoint(obj.Location.Row, obj.Location.Column);
 				list.Add(fRef);
 			}
 			foreach(ValmeTixLDObject obj in OutputsObjects)
 			{
 				string t = text;
-				string n = obj.Name;
+				string n = obj.Name ?? string.Empty;
 				if (!CaseSensitive)
 				{
 					t = t.ToUpper(CultureInfo.InvariantCulture);
@@ -264,8 +267,8 @@ namespace ValmeTix.Data.Graphic.LD
 				ValmeTixPoint loc;
 				
 				loc = pbj.Location;
-				if (_height < (loc.Row + 1)) _height = loc.Row + 1;
-				if (_width < (loc.Column + 1)) _width = loc.Column + 1;
+				if (_height < (loc.Row + pbj.Size.Row)) _height = loc.Row + pbj.Size.Row;
+				if (_width < (loc.Column + pbj.Size.Column)) _width = loc.Column + pbj.Size.Column;
 			}
 			
 			// One empty column is left as a gap: with tree objects in columns 0 to 3, Width is 4

@@ -202,13 +202,9 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
                         this.Invalidate();
                         return;
                     }
-                    // A click in the header strip that hits no object still selects the network
-                    // and only repaints.
-                    if (range.Start.Column < 0)
-                    {
-                        this.Invalidate();
-                        return;
-                    }
+                    // A click that hits no object still selects the network and only repaints.
+                    this.Invalidate();
+                    return;
                 }
                 startRow += net.Height;
             }
@@ -571,7 +567,9 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
                     SelectedNetwork = net;
                     ValmeTixLDObject obj = net.FindObjectAtPosition(row, col);
                     net.SelectedObjects.Add(obj, true);
-                    _selectedRange = new ValmeTixCellRange(net.Id, row, col, row, col);
+                    // The range holds grid rows, counted from the first network.
+                    int r = GetStartRowNetwork(net) + row;
+                    _selectedRange = new ValmeTixCellRange(net.Id, r, col, r, col);
                     EnsureNetworkVisible(net.Id);
                     return;
                 }
@@ -635,7 +633,7 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
             }
 
             // A null result means there is nothing to undo, and the program is left untouched.
-            ValmeTixNetworksCollection c = UndoRedoManager.Undo();
+            ValmeTixNetworksCollection c = UndoRedoManager.Undo(S.Networks);
 
             if (c == null)
             {
@@ -657,6 +655,8 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
             foreach (ValmeTixNetwork net in c)
             {
                 S.Networks.Add(net);
+                // The restored networks mark the POU modified like the ones they replace.
+                net.NetworkModified += new NetworkModified(Network_NetworkModified);
             }
 
             UpdateScrollMinSize();
@@ -693,6 +693,8 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
             foreach (ValmeTixNetwork net in c)
             {
                 S.Networks.Add(net);
+                // The restored networks mark the POU modified like the ones they replace.
+                net.NetworkModified += new NetworkModified(Network_NetworkModified);
             }
 
             S.Networks.Clear();
@@ -939,6 +941,10 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
             }
 
             net.OutputsObjects.Add(new ValmeTixLDReturn());
+            // Laid out like the other outputs, so the return takes its own row.
+            net.CalculateObjectsPositions();
+            UpdateScrollMinSize();
+            UpdateScrollbars();
 
             this.Invalidate();
         }
