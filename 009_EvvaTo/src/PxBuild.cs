@@ -152,14 +152,12 @@ namespace EvvaTo
 				IPxExporter exp = PxBuildExporterFactory.CreateExporter(PBConf.FrameworkData.FrameworkType, PBConf.FrameworkData.FrameworkVersion);
 				if (exp == null) return false;
 
-				// Init runs before the handlers are attached, so events raised during Init are not
-				// forwarded.
-				if (!exp.Init(PBConf, this)) return false;
-				
+				// Handlers are attached before Init, so Init's failure messages are forwarded.
 				exp.BuildExporting += new BuildExporting(Exp_BuildExporting);
 				exp.BuildExported += new BuildExported(Exp_BuildExported);
 				exp.BuildExportFailed += new BuildExportFailed(Exp_BuildExportFailed);
-				
+
+				if (!exp.Init(PBConf, this)) return false;
 				
 				bool rcode = exp.Build(this);
 				if (!rcode) return false;

@@ -255,7 +255,9 @@ namespace EvvaTo.Exporters.DotNET
 
             PathBuild = _cfg.FrameworkData.CompileDir;
             string PathCfg = PathBuild + System.IO.Path.DirectorySeparatorChar + "frmw.cfg";
-            string PathCs = PathBuild + System.IO.Path.DirectorySeparatorChar + TemplateFile;
+            // The template shipped in the program's folder beside EvvaTo.dll, used when the
+            // configuration names none.
+            string PathCs = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, TemplateFile);
 
             bool retCode = false;
 
@@ -299,7 +301,7 @@ namespace EvvaTo.Exporters.DotNET
         /// <summary>
         /// frmw.cfg holds the output project directory, the solution name, the debug directory and
         /// the target string, one per line. The solution name also becomes the generated class
-        /// name.
+        /// name. PathCs becomes the template when the configuration names none.
         /// </summary>
         protected void LoadCfgFile(string Path, string PathCs)
         {
@@ -322,44 +324,30 @@ namespace EvvaTo.Exporters.DotNET
 
             _cfg.FrameworkData.SolutionName = Str1 + System.IO.Path.DirectorySeparatorChar + Str2 + ".cs";
             _nomeClasse = Str2;
+            if (string.IsNullOrEmpty(_cfg.FrameworkData.TemplateFile))
+                _cfg.FrameworkData.TemplateFile = PathCs;
         }
 
         protected void LoadMemCfg()
         {
             string Path = DirVtb + System.IO.Path.DirectorySeparatorChar + "mem.cfg";
-            string temp;
             if (File.Exists(Path) == false)
             {
                 RaiseBuildExportFailed(new BuildEventArgs("File Mem.cfg non trovato... Impossibile continuare."));
                 return;
             }
             //apri il file
-            StreamReader Cfg = File.OpenText(Path);
+            string[] Cfg = File.ReadAllLines(Path);
 
-            // The seven lines are read in a fixed order: CODE, DATA, VCB, SYSTEM, STATIC, LOG and
-            // FARDATA. Reordering the file misparses the values or throws.
-            temp = Cfg.ReadLine();
-            MemCfg.Code = Discr(temp, "CODE");
-
-            temp = Cfg.ReadLine();
-            MemCfg.Data = Discr(temp, "DATA");
-
-            temp = Cfg.ReadLine();
-            MemCfg.Vcb = Discr(temp, "VCB");
-
-            temp = Cfg.ReadLine();
-            MemCfg.System = Discr(temp, "SYSTEM");
-
-            temp = Cfg.ReadLine();
-            MemCfg.Static = Discr(temp, "STATIC");
-
-            temp = Cfg.ReadLine();
-            MemCfg.Log = Discr(temp, "LOG");
-
-            temp = Cfg.ReadLine();
-            MemCfg.Fardata = Discr(temp, "FARDATA");
-
-            Cfg.Close();
+            // Each area is found by its keyword, as the linkers find it. The link step leaves the
+            // target memory file's areas in its order, and LOG or FARDATA may be missing (0).
+            MemCfg.Code = Discr(Cfg, "CODE");
+            MemCfg.Data = Discr(Cfg, "DATA");
+            MemCfg.Vcb = Discr(Cfg, "VCB");
+            MemCfg.System = Discr(Cfg, "SYSTEM");
+            MemCfg.Static = Discr(Cfg, "STATIC");
+            MemCfg.Log = Discr(Cfg, "LOG");
+            MemCfg.Fardata = Discr(Cfg, "FARDATA");
         }
 
         protected void LoadExpVar()
@@ -395,9 +383,9 @@ namespace EvvaTo.Exporters.DotNET
         }
 
         /// <summary>
-        /// Fills in ExpF.Addr from pagina1.brk lines shaped like "x x BRK-4 &amp;name #addr". It
-        /// must run after LoadExpFunction. Any parse error silently stops the scan, leaving the
-        /// remaining addresses at 0.
+        /// Fills in ExpF.Addr from pagina1.BRK (named as the linkers write it) lines shaped like
+        /// "x x BRK-4 &amp;name #addr". It must run after LoadExpFunction. Any parse error silently
+        /// stops the scan, leaving the remaining addresses at 0.
         /// </summary>
         protected void LoadAddrFunction()
         {
@@ -410,7 +398,7 @@ namespace EvvaTo.Exporters.DotNET
                 return;
             }
 
-            Path = DirVtb + System.IO.Path.DirectorySeparatorChar + "pagina1.brk";
+            Path = DirVtb + System.IO.Path.DirectorySeparatorChar + "pagina1.BRK";
             if (File.Exists(Path) == false)
             {
                 RaiseBuildExportFailed(new BuildEventArgs("File pagina1.brk non trovato... (compilare in modalita' full debug) Impossibile continuare."));
@@ -845,14 +833,18 @@ namespace EvvaTo.Exporters.DotNET
         }
 
         /// <summary>
-        /// Removes the keyword and parses the first remaining token as hexadecimal. Example: "CODE
-        /// 1A00 ..." gives 0x1A00 = 6656. A null line throws.
+        /// Finds the line whose first field is the keyword and parses the next token as
+        /// hexadecimal. Example: "CODE 1A00 ..." gives 0x1A00 = 6656. No such line gives 0.
         /// </summary>
-        protected int Discr(string Temp, string Code)
+        protected int Discr(string[] Cfg, string Code)
         {
-            Temp = Temp.Replace(Code, " ").Trim();
-            Temp = Temp.Split(' ')[0];
-            return (Convert.ToInt32(Temp, 16));
+            foreach (string Temp in Cfg)
+            {
+                string[] Campi = Temp.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (Campi.Length > 1 && Campi[0] == Code)
+                    return (Convert.ToInt32(Campi[1], 16));
+            }
+            return 0;
         }
 
         protected void LoadFunzFile()
