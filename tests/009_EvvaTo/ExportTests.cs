@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using EvvaTo;
 using Microsoft.Win32;
@@ -67,7 +68,7 @@ namespace VTB2.Tests.Builder
             Assert.Equal(typeof(int), demo.GetField("Calc").FieldType.GetMethod("SUM", new[] { typeof(int), typeof(double) }).ReturnType);
             Assert.NotNull(demo.GetField("Ifs").FieldType.GetMethod("BEEP"));
             // SUM is called at the address of its breakpoint record in the linker's pagina1.BRK.
-            string addr = File.ReadAllText(Path.Combine(dir, "pagina1.BRK")).Split('#')[1].Trim();
+            string addr = File.ReadAllLines(Path.Combine(dir, "pagina1.BRK")).Single(l => l.Contains("&SUM")).Split('#')[1].Trim();
             Assert.Contains("MainCsNg.CallIfs(" + addr + ",4,2,Param,TypeParam)", File.ReadAllText(Path.Combine(dir, "Demo.cs")));
         }
 
