@@ -301,6 +301,16 @@ namespace FastColoredTextBoxNS
 		{
 		}
 
+		/// <summary>The styles set on the character at place.</summary>
+		public List<Style> GetStylesOfChar(Place place)
+		{
+			List<Style> result = new List<Style>();
+			for (int k = 0; k < styles.Length; k++)
+				if (styles[k] != null && (lines[place.iLine].Masks[place.iChar] & (1 << k)) != 0)
+					result.Add(styles[k]);
+			return result;
+		}
+
 		/// <summary>True when CommentPrefix stands on the place's line before it.</summary>
 		public virtual bool IsInComment(Place place)
 		{

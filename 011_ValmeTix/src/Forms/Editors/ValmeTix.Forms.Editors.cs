@@ -106,14 +106,15 @@ namespace ValmeTix.Forms.Editors
                 return null;
             }
 
-            // Every source type other than ladder gets the text editor.
+            // Every source type other than ladder gets the text editor, in the wrapper whose save
+            // command writes the text back to the POU.
             ValmeTixPOUSourceType type = pou.SourceType;
             if (type == ValmeTixPOUSourceType.iecLD)
             {
                 return new ValmeTixLDEditor();
             }
 
-            return new PxVTBTextEditor();
+            return new PxVTBTextCodeEditor();
         }
     }
 

@@ -25,19 +25,12 @@ namespace ValmeTix.Forms.Editors.Text
 		}
 
 		/// <summary>
-		/// Looks for the next hit; false when there is none.
+		/// Looks for the next hit; the document selects it, or says that there is none.
 		/// </summary>
-		public bool FindNext()
-		{
-			if (string.IsNullOrEmpty(tbFind.Text))
-				return false;
-			return _document.FindNext(tbFind.Text, cbMatchCase.Checked, cbRegex.Checked, cbWholeWord.Checked);
-		}
-
 		private void btFindNext_Click(object sender, EventArgs e)
 		{
-			if (!FindNext())
-				MessageBox.Show(this, "@_Testo non trovato", Text);
+			if (!string.IsNullOrEmpty(tbFind.Text))
+				_document.FindNext(tbFind.Text, cbMatchCase.Checked, cbRegex.Checked, cbWholeWord.Checked);
 		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e)

@@ -248,7 +248,8 @@ namespace ValmeTix.Forms.Editors.Text
 
 		/// <summary>
 		/// The find form is created once and reused. Its text comes from the argument, or else from
-		/// a selection on a single line. A multi-line selection keeps the previous text.
+		/// a selection on a single line. A multi-line selection keeps the previous text. The host
+		/// hears of the request, with that text, through RequestFind.
 		/// </summary>
 		public override void ShowFindDialog(string findText)
 		{
@@ -262,6 +263,7 @@ namespace ValmeTix.Forms.Editors.Text
 
 			findForm.tbFind.SelectAll();
 			findForm.Show();
+			RaiseRequestFind(new ValmeTixEditorEventArgs(findForm.tbFind.Text));
 		}
 
 		/// <summary>

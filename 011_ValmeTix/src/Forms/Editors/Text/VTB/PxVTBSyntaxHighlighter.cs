@@ -87,7 +87,7 @@ namespace ValmeTix.Forms.Editors.Text.VTB
 			range.tb.LeftBracket2 = '\x0';
 			range.tb.RightBracket2 = '\x0';
 			range.ClearStyle(
-				BrownStyle, GreenStyle, MagentaStyle, BoldStyle, BlueStyle);
+				BrownStyle, GrayStyle, GreenStyle, MagentaStyle, BoldStyle, BlueStyle);
 
 			//string highlighting
 			range.SetStyle(BrownStyle, _reBrownStyle);
