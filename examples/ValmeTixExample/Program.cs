@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
+using FastColoredTextBoxNS;
 using ValmeTix;
 using ValmeTix.Data;
 using ValmeTix.Data.Graphic;
@@ -11,15 +12,18 @@ using ValmeTix.Editors;
 using ValmeTix.Forms.Editors;
 using ValmeTix.Forms.Editors.Graphic;
 using ValmeTix.Forms.Editors.Graphic.LD;
+using ValmeTix.Forms.Editors.Text;
+using ValmeTix.Forms.Editors.Text.VTB;
 using Velrazo.Core.Xml;
 using VTB2.Debugger;
 
 namespace ValmeTixExample
 {
     /// <summary>
-    /// Does the host's part for the ValmeTix editors: a form with the LD editor of a POU, the
-    /// three toolbars wired to MenageCommand, save/load of the POUs as XML, find, debug mode and
-    /// the settings page.
+    /// Does the host's part for the ValmeTix editors: a form with the editor of a POU (an LD one
+    /// and a VTB text one, picked in the list), the three toolbars wired to MenageCommand,
+    /// save/load of the POUs as XML, find, debug mode, the settings page and, for the text editor,
+    /// autocomplete, go to line, comment selection and error marks.
     /// </summary>
     public class MainForm : Form, IValmeTixToolbarProvider
     {
@@ -28,6 +32,7 @@ namespace ValmeTixExample
         private IValmeTixEditor _editor;
         private Panel _editorPanel = new Panel();
         private TextBox _findText = new TextBox();
+        private ToolStripComboBox _pouList = new ToolStripComboBox();
         private ExampleDebugger _debugger = new ExampleDebugger();
         private bool _debug;
 
@@ -52,6 +57,14 @@ namespace ValmeTixExample
             AddButton(host, "Find", delegate { Find(_findText.Text); });
             AddButton(host, "Debug", delegate { ToggleDebug(); });
             AddButton(host, "Settings", delegate { ShowSettings(); });
+            // The text editor's own commands; the line number is the one in the bottom box
+            AddButton(host, "Go to line", delegate { TextEditor.GotoLine(int.Parse(_findText.Text)); TextEditor.Focus(); });
+            AddButton(host, "Comment", delegate { TextEditor.CommentSelection(true); });
+            AddButton(host, "Error mark", delegate { TextEditor.SetErrorStyle(TextEditor.Selection); });
+            AddButton(host, "Clear errors", delegate { TextEditor.ClearErrors(); });
+            _pouList.DropDownStyle = ComboBoxStyle.DropDownList;
+            _pouList.SelectedIndexChanged += delegate { ShowPOU(_pous.Find(_pouList.Text)); };
+            host.Items.Add(_pouList);
 
             // Docked top in reverse order: the last one added is the topmost.
             foreach (ValmeTixBaseToolbar tb in new ValmeTixBaseToolbar[] { new ValmeTixGraphToolbar(), new ValmeTixNetworksToolbar(), new ValmeTixLDToolbar() })
@@ -65,7 +78,20 @@ namespace ValmeTixExample
             ValmeTixPOU pou = ValmeTixPOUFactory.CreatePOU(ValmeTixPOUType.pouProgram, ValmeTixPOUSourceType.iecLD);
             pou.Name = "Main";
             _pous.Add(pou);
-            ShowPOU(pou);
+            ValmeTixPOU text = ValmeTixPOUFactory.CreatePOU(ValmeTixPOUType.pouProgram, ValmeTixPOUSourceType.iecCustom);
+            text.Name = "Text";
+            text.SourceCode = "' Motor control\r\n'/// Starts the motor while Start is on\r\nFUNCTION RUN(T AS LONG) AS VOID\r\n    IF Start = 1 THEN\r\n        Motor = 1\r\n        PRINT \"motor on\"\r\n    ENDIF\r\nENDFUNCTION\r\n#Region Helpers\r\nFUNCTION CLR() AS VOID\r\n    Motor = 0\r\nENDFUNCTION\r\n#End Region\r\n";
+            _pous.Add(text);
+            _pouList.Items.AddRange(new object[] { "Main", "Text" });
+            _pouList.SelectedIndex = 0;
+        }
+
+        /// <summary>
+        /// The VTB text editor shown, or null while the LD editor is.
+        /// </summary>
+        private PxVTBTextEditor TextEditor
+        {
+            get { return _editor.EditorControl as PxVTBTextEditor; }
         }
 
         /// <summary>
@@ -93,13 +119,23 @@ namespace ValmeTixExample
         }
 
         /// <summary>
-        /// Puts the editor that the factory gives for the POU in the panel and tells the toolbars.
+        /// Saves the edits of the editor shown into its POU, then puts the editor that the factory
+        /// gives for the POU in the panel and tells the toolbars. The text editor gets the
+        /// autocomplete provider, and its find dialog puts its text in the bottom box.
         /// </summary>
         private void ShowPOU(ValmeTixPOU pou)
         {
+            if (_editor != null)
+                _editor.MenageCommand((int)ValmeTixEditorCommands.cmdSave, null);
             _editorPanel.Controls.Clear();
             _editor = ValmeTixEditorFactory.CreateEditor(pou);
             _editor.Provider = new ExampleDataProvider();
+            ValmeTixBaseTextCodeEditor code = _editor as ValmeTixBaseTextCodeEditor;
+            if (code != null)
+            {
+                code.AutocompleteProvider = new ExampleAutocompleteProvider();
+                code.RequestFind += delegate(object sender, ValmeTixEditorEventArgs e) { _findText.Text = e.Text; };
+            }
             _editor.SetPOU(pou);
             Control ctrl = (Control)_editor.EditorControl;
             ctrl.Dock = DockStyle.Fill;
@@ -122,14 +158,21 @@ namespace ValmeTixExample
             XmlDocument doc = new XmlDocument();
             doc.Load(FileName);
             _pous.Deserialize(doc.DocumentElement);
-            ShowPOU(_pous.Find("Main"));
+            _editor = null;
+            ShowPOU(_pous.Find(_pouList.Text));
         }
 
         /// <summary>
-        /// Selects the first object whose name contains the text.
+        /// Selects the first object whose name contains the text; the text editor opens its find
+        /// dialog for it instead.
         /// </summary>
         private void Find(string text)
         {
+            if (TextEditor != null)
+            {
+                TextEditor.ShowFindDialog(text);
+                return;
+            }
             ValmeTixReferencesCollection refs = _editor.Pou.Find(text, false, false);
             ValmeTixBaseGraphEditor graph = _editor.EditorControl as ValmeTixBaseGraphEditor;
             if (refs.Count > 0 && graph != null)
@@ -207,6 +250,42 @@ namespace ValmeTixExample
         public object GetVariableValue(object obj)
         {
             return null;
+        }
+    }
+
+    /// <summary>
+    /// The text editor's autocomplete list: the host's variables and the VTB keywords that start
+    /// with the typed fragment.
+    /// </summary>
+    public class ExampleAutocompleteProvider : IAutocompleteProvider
+    {
+        private static readonly string[] Words = { "Start", "Stop", "Motor", "Lamp", "FUNCTION", "ENDFUNCTION", "IF", "ENDIF", "PRINT", "SELECT", "ENDSELECT" };
+        private ImageList _images = new ImageList();
+
+        public ExampleAutocompleteProvider()
+        {
+            MenuEnabled = true;
+        }
+
+        public bool MenuEnabled { get; set; }
+
+        public string GetAutocompleteFunction(string text)
+        {
+            return text;
+        }
+
+        public AutocompleteItemsCollection GetAutocompleteItems(string text)
+        {
+            AutocompleteItemsCollection items = new AutocompleteItemsCollection();
+            foreach (string w in Words)
+                if (w.StartsWith(text, StringComparison.OrdinalIgnoreCase))
+                    items.Add(new AutocompleteItem(w));
+            return items;
+        }
+
+        public ImageList CodeCompletionImageList
+        {
+            get { return _images; }
         }
     }
 

@@ -70,17 +70,21 @@ namespace VTB2.Tests.ValmeTix
             code.RequestFind += delegate(object sender, ValmeTixEditorEventArgs e) { asked = e.Text; };
             ValmeTixBaseTextEditor ed = (ValmeTixBaseTextEditor)code.EditorControl;
             ed.Text = "Motor = 1\r\nmotorOn = 0\r\nmotor = 2\r\nX = 42";
+            ed.GotoLine(2);
 
-            // Match case and whole word pass over "Motor" and "motorOn"
+            // Match case and whole word pass over "motorOn"
             Assert.True(ed.FindNext("motor", true, false, true));
             Assert.Equal(new Place(0, 2), ed.Selection.Start);
             Assert.Equal("motor", ed.Selection.Text);
             Assert.True(ed.FindNext(@"\d\d", false, true, false));
             Assert.Equal(new Place(4, 3), ed.Selection.Start);
+            // Nothing after the hit: the search goes on from the top
+            Assert.True(ed.FindNext("Motor", true, false, true));
+            Assert.Equal(new Place(0, 0), ed.Selection.Start);
 
             ed.ShowFindDialog(null);
-            Assert.Equal("42", ed.findForm.tbFind.Text);
-            Assert.Equal("42", asked);
+            Assert.Equal("Motor", ed.findForm.tbFind.Text);
+            Assert.Equal("Motor", asked);
             ed.findForm.Dispose();
         }
 

@@ -262,13 +262,14 @@ namespace ValmeTix.Forms.Editors.Text
 				findForm.tbFind.Text = this.Selection.Text;
 
 			findForm.tbFind.SelectAll();
+			firstSearch = true;
 			findForm.Show();
 			RaiseRequestFind(new ValmeTixEditorEventArgs(findForm.tbFind.Text));
 		}
 
 		/// <summary>
 		/// startPlace is where the first search began, and later searches wrap around to stop
-		/// there.
+		/// there. Opening the find dialog, or a search that found nothing, starts over.
 		/// </summary>
 		private bool firstSearch = true;
 		Place startPlace;
@@ -327,6 +328,7 @@ namespace ValmeTix.Forms.Editors.Text
 					FindNext(pattern, matchCase, true, false);
 					return true;
 				}
+				firstSearch = true;
 				MessageBox.Show(Velrazo.Core.Globalization.Locale.Instance["@_Non trovato"]);
 			}
 			catch (Exception ex)
