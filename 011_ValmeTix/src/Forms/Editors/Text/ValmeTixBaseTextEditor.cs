@@ -248,7 +248,8 @@ namespace ValmeTix.Forms.Editors.Text
 
 		/// <summary>
 		/// The find form is created once and reused. Its text comes from the argument, or else from
-		/// a selection on a single line. A multi-line selection keeps the previous text.
+		/// a selection on a single line. A multi-line selection keeps the previous text. The host
+		/// hears of the request, with that text, through RequestFind.
 		/// </summary>
 		public override void ShowFindDialog(string findText)
 		{
@@ -261,12 +262,14 @@ namespace ValmeTix.Forms.Editors.Text
 				findForm.tbFind.Text = this.Selection.Text;
 
 			findForm.tbFind.SelectAll();
+			firstSearch = true;
 			findForm.Show();
+			RaiseRequestFind(new ValmeTixEditorEventArgs(findForm.tbFind.Text));
 		}
 
 		/// <summary>
 		/// startPlace is where the first search began, and later searches wrap around to stop
-		/// there.
+		/// there. Opening the find dialog, or a search that found nothing, starts over.
 		/// </summary>
 		private bool firstSearch = true;
 		Place startPlace;
@@ -325,6 +328,7 @@ namespace ValmeTix.Forms.Editors.Text
 					FindNext(pattern, matchCase, true, false);
 					return true;
 				}
+				firstSearch = true;
 				MessageBox.Show(Velrazo.Core.Globalization.Locale.Instance["@_Non trovato"]);
 			}
 			catch (Exception ex)
