@@ -60,10 +60,19 @@ namespace VTB2.Tests.VTB2Cl
         [Fact]
         public void FailingBuildPrintsItsErrorsAndExits2()
         {
-            string cfg = PxBuildLinkTests.MakeProject("COLDFIRE", 1, "LABEL $INIT\r\nRETURN\r\n");
+            string cfg = PxBuildLinkTests.MakeProject("ARM", 1, "LABEL $INIT\r\nRETURN\r\n");
             string output;
             Assert.Equal(2, Run(out output, "\"" + cfg + "\"", "-c"));
-            Assert.Contains("EL0009", output);
+            Assert.Contains("EL0009 : Entry-point not found", output);
+        }
+
+        [Fact]
+        public void FailedExportExits2()
+        {
+            ExportTests.SetCompactFrameworkFolder(false);
+            string output;
+            Assert.Equal(2, Run(out output, "\"" + ExportTests.MakeProject("CSHARPCE", "WCE:v35") + "\"", "-c"));
+            Assert.Contains("System.dll", output);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace VTB2.Tests.Builder
         /// pagina1.dbg with a variable, an array and a structure), cfgdbg.ini, the function file and,
         /// with a target, frmw.cfg naming the class Demo.
         /// </summary>
-        private static string MakeProject(string type, string target)
+        internal static string MakeProject(string type, string target)
         {
             string file = PxBuildLinkTests.MakeProject("COLDFIRE", 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nRETURN\r\n_$STB N5 BRK-4 &SUM\r\nLABEL SUM\r\nRETURN\r\n");
             string dir = Path.GetDirectoryName(file);
@@ -36,20 +36,27 @@ namespace VTB2.Tests.Builder
             return file;
         }
 
+        /// <summary>
+        /// Points the registry at a new folder as the Compact Framework's install folder: here a
+        /// folder holding Mono's own System.dll, or an empty one.
+        /// </summary>
+        internal static void SetCompactFrameworkFolder(bool withSystemDll)
+        {
+            string cf = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(cf);
+            if (withSystemDll)
+                File.Copy(typeof(Uri).Assembly.Location, cf + "System.dll");
+            foreach (string key in new[] { @"SOFTWARE\Microsoft\", @"SOFTWARE\Wow6432Node\Microsoft\" })
+                using (RegistryKey root = Registry.LocalMachine.CreateSubKey(key + @".NETCompactFramework\v3.5.0.0\InstallRoot"))
+                    root.SetValue("", cf);
+        }
+
         [Theory]
         [InlineData("CSHARPPC", "PC:v35")]
         [InlineData("CSHARPCE", "WCE:v35")]
         public void ExportCompilesTheProjectClassWithItsVariablesAndFunctions(string type, string target)
         {
-            // The Compact Framework's install folder, where the registry names it: here a folder
-            // holding Mono's own System.dll.
-            string cf = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()) + Path.DirectorySeparatorChar;
-            Directory.CreateDirectory(cf);
-            File.Copy(typeof(Uri).Assembly.Location, cf + "System.dll");
-            foreach (string key in new[] { @"SOFTWARE\Microsoft\", @"SOFTWARE\Wow6432Node\Microsoft\" })
-                using (RegistryKey root = Registry.LocalMachine.CreateSubKey(key + @".NETCompactFramework\v3.5.0.0\InstallRoot"))
-                    root.SetValue("", cf);
-
+            SetCompactFrameworkFolder(true);
             string file = MakeProject(type, target);
             PxBuild build = new PxBuild();
             string failed = "";

@@ -16,7 +16,7 @@ namespace VTB2.Tests.Builder
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
-            string mem = "DATA 0x20000\nVCB 0x30000\nSYSTEM 0x40000\nSTATIC 0x50000\n";
+            string mem = "DATA 0x20000 0x30000\nVCB 0x30000\nSYSTEM 0x40000\nSTATIC 0x50000\n";
             File.WriteAllText(Path.Combine(dir, "mem.cfg"), "CODE 0x10000\n" + mem);
             File.WriteAllText(Path.Combine(dir, "target.mem"), "MEMORY\nCODE\t0x00010000 0x00100000\n" + mem);
             string list = "LIST v.4\n";
@@ -65,6 +65,17 @@ namespace VTB2.Tests.Builder
             PxBuild build = new PxBuild();
             Assert.False(build.Generate(MakeProject("COLDFIRE", 1, "LABEL $INIT\r\nRETURN\r\n")));
             Assert.Contains(build.LinkerErrors, e => e.Error.StartsWith("EL0009"));
+        }
+
+        [Fact]
+        public void ColdFirePlcContactsReadTheBitsByteAtItsFullAddress()
+        {
+            // Bit 0 of the LONG at DATA 0x20000 + 96 is in its last byte, 0x20063.
+            string cfg = MakeProject("COLDFIRE", 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nPLC_LD @ 96,0,1,LONG\r\nPLC_AND @ 96,0,1,LONG\r\nRETURN\r\n");
+            Assert.True(new PxBuild().Generate(cfg));
+            string listing = File.ReadAllText(Path.Combine(Path.GetDirectoryName(cfg), "pagina1.$$$"));
+            Assert.Contains("MOVE.B (20063H),D7", listing);
+            Assert.Contains("MOVE.B (20063H),D0", listing);
         }
     }
 }

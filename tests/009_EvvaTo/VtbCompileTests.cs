@@ -121,6 +121,21 @@ namespace VTB2.Tests.Builder
             }
         }
 
+        [Fact]
+        public void CodePastTheCodeAreaFailsTheMemoryCheck()
+        {
+            Build("COLDFIRE", "RETURN", out bool ok, out string dir);
+            Assert.True(ok);
+            string mem = Path.Combine(dir, "target.mem");
+            File.WriteAllText(mem, File.ReadAllText(mem).Replace("0x00100000", "0x00010010"));
+            PxBuild build = new PxBuild();
+            string report = "";
+            build.BuildStarting += (s, e) => report += e.Message;
+            Assert.False(build.Generate(Path.Combine(dir, "build.xml")));
+            Assert.Contains("(Exceeded)", report);
+            Assert.Equal("CODE MEMORY ERROR", Assert.Single(build.MemoryErrors).Error);
+        }
+
         [Theory]
         [InlineData("A = B\nA B", 25, "Missing assignment operator: A", "")]
         [InlineData("A = B\nA = ZZ + 1", 4, "Variable not declared: ", "ZZ")]

@@ -63,7 +63,7 @@ namespace EvvaTo.Utility
                 System.IO.Path.GetFileName(baseFilename));
 
             //leggo il codice
-            string fn = baseFilename + ".cod";
+            string fn = baseFilename + ".COD";
             // A missing file returns false and leaves the Exceed flags at their previous values.
             if (!System.IO.File.Exists(fn))
                 return false;

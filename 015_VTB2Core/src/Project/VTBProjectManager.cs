@@ -111,8 +111,9 @@ namespace VTB2.Core.Project
 					Print(e.Message, OutputType.Normal);
 					PrintList(e.CompilerWarnings, OutputType.Warning);
 				};
-				build.BuildFailed += (s, e) => Print(e.Message, OutputType.Error);
-				ok = build.Generate(_file);
+				bool failed = false;
+				build.BuildFailed += (s, e) => { Print(e.Message, OutputType.Error); failed = true; };
+				ok = build.Generate(_file) && !failed;
 				PrintList(build.CompilerErrors, OutputType.Error);
 				PrintList(build.CompilerWarnings, OutputType.Warning);
 				PrintList(build.LinkerErrors, OutputType.Error);

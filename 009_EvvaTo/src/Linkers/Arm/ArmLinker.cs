@@ -62,9 +62,9 @@ namespace EvvaTo.Linkers.Arm
 				e.Message = "Start linking...";
 				this.RaiseLinkMessage(e);
                 // The linker passes itself as verbose sink so scanner errors land in Errors and
-                // Warnings, which are cleared just before.
+                // Warnings, which are cleared just before; any error counted fails the link.
                 path1.Verbose = this;
-				if (path1.Scanner(cfg) < 0)
+				if (path1.Scanner(cfg) != 0)
 				{
 					e.Message = "Failed\n";
 					this.RaiseLinkFailed(e);

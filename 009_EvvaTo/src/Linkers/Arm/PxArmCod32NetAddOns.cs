@@ -632,6 +632,7 @@ namespace EvvaTo.Linkers.Arm
                                     BuilderUtils.fprintf(ferr, "\r\n**** ERRORE: ??? ****\t\t");
                                     break;
                             }
+                            SetVerboseError(errore + 1, string.Format(PxLinkerMessages.GetErrorMessage(errore + 1), dati));
                         }
                         if (errore == 4)
                             break;
@@ -646,6 +647,7 @@ namespace EvvaTo.Linkers.Arm
                 cerr++;
                 BuilderUtils.fprintf(t, "\r\n**** ERRORE: Entry-point non trovati ****\t\t;");
                 BuilderUtils.fprintf(ferr, "\r\n**** ERRORE: Entry-point non trovati ****\t\t");
+                SetVerboseError(9, PxLinkerMessages.GetErrorMessage(9));
             }
 
             BuilderUtils.fprintf(t, "\r\n");

@@ -28,17 +28,17 @@ namespace EvvaTo.Linkers.ColdFire
                         // already been taken, so bit becomes the offset within the chosen byte.
                         if (@var.bit > 15)
                         {
-                            ColdFire.ldbv_plc((ushort) (@var.ad + 1));
+                            ColdFire.ldbv_plc(@var.ad + 1);
                             bit = (sbyte) (bit - 0x10);
                         }
                         else if (@var.bit > 7)
                         {
-                            ColdFire.ldbv_plc((ushort) (@var.ad + 2));
+                            ColdFire.ldbv_plc(@var.ad + 2);
                             bit = (sbyte) (bit - 8);
                         }
                         else
                         {
-                            ColdFire.ldbv_plc((ushort) (@var.ad + 3));
+                            ColdFire.ldbv_plc(@var.ad + 3);
                         }
                     }
                     else
@@ -65,7 +65,7 @@ namespace EvvaTo.Linkers.ColdFire
                     }
                     else
                     {
-                        ColdFire.ldbv_plc((ushort) (@var.ad + 1));
+                        ColdFire.ldbv_plc(@var.ad + 1);
                     }
                     break;
 
@@ -120,17 +120,17 @@ namespace EvvaTo.Linkers.ColdFire
                     {
                         if (@var.bit > 15)
                         {
-                            ColdFire.ldb_d0_mem((short) (@var.ad + 1), 0);
+                            ColdFire.ldb_d0_mem(@var.ad + 1, 0);
                             bit = (sbyte) (bit - 0x10);
                         }
                         else if (@var.bit > 7)
                         {
-                            ColdFire.ldb_d0_mem((short) (@var.ad + 2), 0);
+                            ColdFire.ldb_d0_mem(@var.ad + 2, 0);
                             bit = (sbyte) (bit - 8);
                         }
                         else
                         {
-                            ColdFire.ldb_d0_mem((short) (@var.ad + 3), 0);
+                            ColdFire.ldb_d0_mem(@var.ad + 3, 0);
                         }
                     }
                     else
@@ -155,7 +155,7 @@ namespace EvvaTo.Linkers.ColdFire
                     }
                     else
                     {
-                        ColdFire.ldb_d0_mem((short) (@var.ad + 1), 0);
+                        ColdFire.ldb_d0_mem(@var.ad + 1, 0);
                     }
                     break;
 
