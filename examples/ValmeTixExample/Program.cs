@@ -96,7 +96,8 @@ namespace ValmeTixExample
 
         /// <summary>
         /// The toolbar images are blank placeholders, so the buttons show their command as text;
-        /// the graphic toolbar's hidden buttons (block, return, label) are shown.
+        /// the graphic toolbar's hidden buttons (block, return, label) are shown, not the comment
+        /// button, which no editor handles.
         /// </summary>
         protected override void OnShown(EventArgs e)
         {
@@ -107,7 +108,7 @@ namespace ValmeTixExample
                         if (item is ToolStripButton)
                         {
                             item.Text = item.Tag.ToString().Replace("cmd", "").Replace("ld", "");
-                            item.Visible = true;
+                            item.Visible = !GraphicEditorCommands.cmdAddComment.Equals(item.Tag);
                         }
         }
 

@@ -195,7 +195,7 @@ namespace FastColoredTextBoxNS
 			if (Items.Count > 0)
 				SelectedIndex = 0;
 			EndUpdate();
-			Height = Math.Min(Items.Count, 10) * ItemHeight + 4;
+			Height = Math.Max(1, Math.Min(Items.Count, 10)) * ItemHeight + 4;
 			return Items.Count;
 		}
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Velrazo.Core.NGManagers;
 using Xunit;
 
@@ -20,7 +21,7 @@ namespace VTB2.Tests.VelrazoCore
         readonly Device _device = new Device();
 
         public NGManagersTests() { File.WriteAllText(_file, Definitions); }
-        public void Dispose() { File.Delete(_file); }
+        public void Dispose() { File.Delete(_file); File.Delete(_file + ".alarms"); File.Delete(_file + ".io"); }
 
         [Fact]
         public void ParametersAreDefinedWrittenScaledAndReadBack()
@@ -81,6 +82,27 @@ namespace VTB2.Tests.VelrazoCore
             Assert.True(inputs.ReadStates());
             Assert.True(inputs.States[2].On);
             Assert.False(inputs.ReadStates());
+        }
+
+        [Fact]
+        public void DefinitionsAreSavedOnlyUnderTheirOneNodeOrInANewFile()
+        {
+            PxAlarmsManager alarms = new PxAlarmsManager();
+            alarms.LoadDefinitions(_file);
+            PxIOStatusManager io = new PxIOStatusManager();
+            io.LoadDefinitions(_file);
+            // The file has no AlarmsData node: nothing is written.
+            Assert.False(alarms.SaveDefinitions(_file));
+            Assert.Equal(Definitions, File.ReadAllText(_file));
+
+            Assert.True(alarms.SaveDefinitions(_file + ".alarms"));
+            Assert.True(io.SaveDefinitions(_file + ".io"));
+            alarms = new PxAlarmsManager();
+            alarms.LoadDefinitions(_file + ".alarms");
+            io = new PxIOStatusManager();
+            io.LoadDefinitions(_file + ".io");
+            Assert.Equal(new[] { "Stop", "Hot", "Cold" }, alarms.AlarmsDefinitions["alarms"].Values.Select(a => a.Text));
+            Assert.Equal(new[] { "Start", "Door" }, io.IoData.Single().States.Values.Select(b => b.Text));
         }
 
         [Fact]

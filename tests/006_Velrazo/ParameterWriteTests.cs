@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Velrazo.Core.NGManagers;
+using Velrazo.NGManager;
 using Velrazo.NGManager.OperatorPanel;
 using Velrazo.NGManager.Parameters;
 using Xunit;
@@ -114,6 +116,27 @@ namespace VTB2.Tests.Velrazo
                 press.Invoke(down, new object[] { e });
                 Assert.Equal(1, grid.SelectedItem);
             }
+        }
+
+        [Fact]
+        public void TargetEditorSavesTheEditedAlarmAndIOTexts()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<Target><Settings><Parameters /><IODatas><IOData><VarName>Ingressi</VarName><Bits><Bit Id=\"0\" Text=\"Start\" /></Bits></IOData></IODatas>" +
+                "<AlarmsData><AlarmData><VarName>Allarmi</VarName><Alarms><Alarm Id=\"10\" Bit=\"0\" Text=\"Caldo\" /></Alarms></AlarmData></AlarmsData></Settings></Target>");
+            PxTargetEditor target = new PxTargetEditor();
+            target.ParManager.Provider = board;
+            target.DefinitionsFileName = file;
+            target.AlarmsManager.AlarmsDefinitions["Allarmi"][0].Text = "Sovratemperatura";
+            target.IOManager.IoData[0].States[0].Text = "Marcia";
+            target.Save();
+
+            PxAlarmsManager alarms = new PxAlarmsManager();
+            alarms.LoadDefinitions(file);
+            PxIOStatusManager io = new PxIOStatusManager();
+            io.LoadDefinitions(file);
+            Assert.Equal("Sovratemperatura", Assert.Single(Assert.Single(alarms.AlarmsDefinitions).Value).Value.Text);
+            Assert.Equal("Marcia", Assert.Single(Assert.Single(io.IoData).States).Value.Text);
         }
     }
 }

@@ -188,6 +188,22 @@ namespace VTB2.Tests.VelrazoTreeListView
             Assert.Equal(new[] { "sel 0" }, _log);
         }
 
+        [Fact]
+        public void EscapeAfterAReturnEditAndStopEditFalseLeaveTheText()
+        {
+            Control ed = BeginEdit(0);
+            ed.Text = "Axis";
+            Raise(ed, "OnPreviewKeyDown", new PreviewKeyDownEventArgs(Keys.Return));
+            ed = BeginEdit(0);
+            ed.Text = "xyz";
+            Raise(ed, "OnPreviewKeyDown", new PreviewKeyDownEventArgs(Keys.Escape));
+            Assert.Null(_v.CurrEditor);
+            BeginEdit(0).Text = "xyz";
+            _v.CurrEditor.StopEdit(false);
+            Assert.Equal("Axis", _a.SubItems[0].Text);
+            Assert.Equal(new[] { "end 0.0 A>Axis" }, _log.Where(l => l.StartsWith("end")));
+        }
+
         [Theory]
         [InlineData(1, "1.", "x.")]
         [InlineData(2, "aF9$", ".g")]

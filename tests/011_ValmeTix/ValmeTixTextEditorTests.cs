@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml;
 using FastColoredTextBoxNS;
 using ValmeTix;
@@ -86,6 +89,55 @@ namespace VTB2.Tests.ValmeTix
             Assert.Equal("Motor", ed.findForm.tbFind.Text);
             Assert.Equal("Motor", asked);
             ed.findForm.Dispose();
+        }
+
+        private class Words : IAutocompleteProvider
+        {
+            public bool MenuEnabled { get; set; } = true;
+            public string GetAutocompleteFunction(string text) { return text; }
+            public ImageList CodeCompletionImageList { get { return null; } }
+            public AutocompleteItemsCollection GetAutocompleteItems(string text)
+            {
+                AutocompleteItemsCollection items = new AutocompleteItemsCollection();
+                foreach (string w in new[] { "ENDFUNCTION", "ENDIF", "ENDSELECT" })
+                    if (w.StartsWith(text))
+                        items.Add(new AutocompleteItem(w));
+                return items;
+            }
+        }
+
+        [Fact]
+        public void AutocompleteListShowsTheMatchesAgainAfterAFragmentWithNone()
+        {
+            PxVTBTextCodeEditor code = new PxVTBTextCodeEditor();
+            code.AutocompleteProvider = new Words();
+            FastColoredTextBox ed = (FastColoredTextBox)code.EditorControl;
+            AutocompleteMenu menu = (AutocompleteMenu)typeof(FastColoredTextBox).GetField("autocompleteMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ed);
+            Action<string, EventArgs> raise = (handler, e) => typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ed, new object[] { e });
+            // Each fragment is typed and the list's timer runs out.
+            Action<string> type = text =>
+            {
+                foreach (char c in text)
+                    raise("OnKeyPress", new KeyPressEventArgs(c));
+                menu.Show(false);
+                Application.DoEvents();
+            };
+            using (Form form = new Form())
+            {
+                form.Controls.Add(ed);
+                form.Show();
+                type("EN");
+                raise("OnKeyDown", new KeyEventArgs(Keys.Down));
+                raise("OnKeyDown", new KeyEventArgs(Keys.Enter));
+                Assert.Equal("ENDIF", ed.Text);
+                raise("OnKeyDown", new KeyEventArgs(Keys.Enter));
+                type("XQ");
+                Assert.False(menu.Visible);
+                raise("OnKeyDown", new KeyEventArgs(Keys.Enter));
+                type("ENDF");
+                Assert.True(menu.Visible);
+                Assert.Single(menu.Items.Items);
+            }
         }
 
         [Fact]

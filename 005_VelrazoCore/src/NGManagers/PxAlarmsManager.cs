@@ -5,6 +5,7 @@ using System.Text;
 using System.Xml;
 using Velrazo.Core.Globalization;
 using Velrazo.Core.Services.Log;
+using Velrazo.Core.Xml;
 
 namespace Velrazo.Core.NGManagers
 {
@@ -260,8 +261,59 @@ namespace Velrazo.Core.NGManagers
             }
         }
 
+        /// <summary>
+        /// Rewrites every AlarmData element under the single AlarmsData node, creating the file
+        /// first when it is missing. It returns false when the node is missing or repeated.
+        /// </summary>
         public virtual bool SaveDefinitions(string filename)
         {
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+
+            try
+            {
+                if (!File.Exists(filename))
+                {
+                    PxXmlOutput output = new PxXmlOutput();
+                    output.XmlDeclaration().Node("AlarmsData");
+                    output.GetXmlDocument().Save(filename);
+                }
+
+                doc.Load(filename);
+
+                XmlNodeList nodeList = doc.GetElementsByTagName("AlarmsData");
+                if (nodeList.Count != 1)
+                {
+                    return false;
+                }
+                XmlNode alarmsNode = nodeList[0];
+
+                alarmsNode.RemoveAll();
+                foreach (PxAlarmsDataCollection data in AlarmsDefinitions.Values)
+                {
+                    XmlNode node = doc.CreateElement("AlarmData");
+                    node.AppendChild(doc.CreateElement("VarName")).InnerText = data.VarName;
+                    node.AppendChild(doc.CreateElement("VarAddr")).InnerText = data.VarAddr.ToString();
+                    XmlNode alarms = node.AppendChild(doc.CreateElement("Alarms"));
+                    foreach (PxAlarmData alarm in data.Values)
+                    {
+                        XmlElement a = doc.CreateElement("Alarm");
+                        a.SetAttribute("Id", alarm.Id.ToString());
+                        a.SetAttribute("Bit", alarm.Bit.ToString());
+                        a.SetAttribute("Text", alarm.Text);
+                        a.SetAttribute("Description", alarm.Description);
+                        alarms.AppendChild(a);
+                    }
+                    alarmsNode.AppendChild(node);
+                }
+                doc.Save(filename);
+            }
+            catch (Exception e)
+            {
+                PxLogService.Error(e.Message, e);
+                return false;
+            }
+
             return true;
         }
 

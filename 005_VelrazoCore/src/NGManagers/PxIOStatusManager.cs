@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 using Velrazo.Core.Services.Log;
+using Velrazo.Core.Xml;
 
 namespace Velrazo.Core.NGManagers
 {
@@ -443,9 +445,59 @@ namespace Velrazo.Core.NGManagers
             }
         }
 
+        /// <summary>
+        /// Rewrites every IOData element under the single IODatas node, creating the file first
+        /// when it is missing. It returns false when the node is missing or repeated.
+        /// </summary>
         public virtual bool SaveDefinitions(string filename)
         {
-            return false;
+            XmlDocument doc = new XmlDocument();
+            doc.XmlResolver = null;
+
+            try
+            {
+                if (!File.Exists(filename))
+                {
+                    PxXmlOutput output = new PxXmlOutput();
+                    output.XmlDeclaration().Node("IODatas");
+                    output.GetXmlDocument().Save(filename);
+                }
+
+                doc.Load(filename);
+
+                XmlNodeList nodeList = doc.GetElementsByTagName("IODatas");
+                if (nodeList.Count != 1)
+                {
+                    return false;
+                }
+                XmlNode ioNode = nodeList[0];
+
+                ioNode.RemoveAll();
+                foreach (PxIOData iodata in _ioData)
+                {
+                    XmlNode node = doc.CreateElement("IOData");
+                    node.AppendChild(doc.CreateElement("VarName")).InnerText = iodata.VarName;
+                    node.AppendChild(doc.CreateElement("VarAddr")).InnerText = iodata.VarAddr.ToString();
+                    node.AppendChild(doc.CreateElement("VarType")).InnerText = iodata.VarType.ToString();
+                    XmlNode bits = node.AppendChild(doc.CreateElement("Bits"));
+                    foreach (PxIOState state in iodata.States.Values)
+                    {
+                        XmlElement b = doc.CreateElement("Bit");
+                        b.SetAttribute("Id", state.Index.ToString());
+                        b.SetAttribute("Text", state.Text);
+                        bits.AppendChild(b);
+                    }
+                    ioNode.AppendChild(node);
+                }
+                doc.Save(filename);
+            }
+            catch (Exception e)
+            {
+                PxLogService.Error(e.Message, e);
+                return false;
+            }
+
+            return true;
         }
 		#endregion
 

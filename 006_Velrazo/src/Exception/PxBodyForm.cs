@@ -12,6 +12,8 @@ namespace Velrazo.Exceptions
 
         public PxBodyForm()
         {
+            // Set before the anchored controls are added, so the change does not move them.
+            ClientSize = new Size(424, 237);
             Label lb = new Label();
             lb.Text = "Descrivere cosa si stava facendo quando si è verificato l'errore :";
             lb.SetBounds(12, 9, 400, 20);
@@ -32,7 +34,6 @@ namespace Velrazo.Exceptions
             btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             Controls.AddRange(new Control[] { lb, tbMessage, btnOk, btnCancel });
             CancelButton = btnCancel;
-            ClientSize = new Size(424, 237);
             MaximizeBox = false;
             MinimizeBox = false;
             ShowIcon = false;

@@ -81,8 +81,10 @@ namespace Velrazo.TreeListView.Editors
         /// <param name="e">The event argument</param>
         protected virtual void ctrl_LostFocus(object sender, EventArgs e)
         {
-            // Leaving the control keeps the edit.
-            StopEdit(true);
+            // Leaving the control keeps the edit; once StopEdit has begun (hiding the control moves
+            // the focus) the edit is already ending.
+            if (_isEditing)
+                StopEdit(true);
         }
         /// <summary>
         /// True if the control is on editing state
@@ -170,7 +172,9 @@ namespace Velrazo.TreeListView.Editors
         public virtual void StopEdit(Boolean update)
         {
             // The control is hidden first, even with no current sub item, so a repeated call only
-            // hides it.
+            // hides it. The edit ends before, so the LostFocus that hiding raises does not end it
+            // again and keep the text.
+            _isEditing = false;
             _ctrl.Hide();
 
             // Everything after this reaches the view through _currSubitem.
@@ -199,13 +203,7 @@ namespace Velrazo.TreeListView.Editors
                     // the sub item and the previous one in OldText.
                     GetControlValue(_currSubitem);
 
-                    // A handler may move focus. LostFocus is removed meanwhile so the edit is not
-                    // ended a second time.
-                    _ctrl.LostFocus -= new EventHandler(ctrl_LostFocus);
-
                     _currSubitem.Item.View.RaiseSubItemEndEdit(e);
-
-                    _ctrl.LostFocus += new EventHandler(ctrl_LostFocus);
                 }
             }
             // The view is cleaned up before _currSubitem is cleared, because these lines reach the
@@ -214,7 +212,6 @@ namespace Velrazo.TreeListView.Editors
             _currSubitem.Item.View.CurrEditor = null;
             _currSubitem.Item.View.Focus();
             _currSubitem = null;
-            _isEditing = false;
         }
         /// <summary>
         /// Updates the editor data based on subitem properties like combo box items lists and others
