@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml;
 using Velrazo.Core.Globalization;
 using Velrazo.Core.Services.Log;
-using Velrazo.Core.Xml;
 
 namespace Velrazo.Core.NGManagers
 {
@@ -267,28 +266,14 @@ namespace Velrazo.Core.NGManagers
         /// </summary>
         public virtual bool SaveDefinitions(string filename)
         {
-            XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
-
             try
             {
-                if (!File.Exists(filename))
-                {
-                    PxXmlOutput output = new PxXmlOutput();
-                    output.XmlDeclaration().Node("AlarmsData");
-                    output.GetXmlDocument().Save(filename);
-                }
-
-                doc.Load(filename);
-
-                XmlNodeList nodeList = doc.GetElementsByTagName("AlarmsData");
-                if (nodeList.Count != 1)
+                XmlNode alarmsNode = PxParametersManager.LoadDefinitionsNode(filename, "AlarmsData");
+                if (alarmsNode == null)
                 {
                     return false;
                 }
-                XmlNode alarmsNode = nodeList[0];
-
-                alarmsNode.RemoveAll();
+                XmlDocument doc = alarmsNode.OwnerDocument;
                 foreach (PxAlarmsDataCollection data in AlarmsDefinitions.Values)
                 {
                     XmlNode node = doc.CreateElement("AlarmData");

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Xml;
 using Velrazo.Core.Services.Log;
-using Velrazo.Core.Xml;
 
 namespace Velrazo.Core.NGManagers
 {
@@ -451,28 +449,14 @@ namespace Velrazo.Core.NGManagers
         /// </summary>
         public virtual bool SaveDefinitions(string filename)
         {
-            XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
-
             try
             {
-                if (!File.Exists(filename))
-                {
-                    PxXmlOutput output = new PxXmlOutput();
-                    output.XmlDeclaration().Node("IODatas");
-                    output.GetXmlDocument().Save(filename);
-                }
-
-                doc.Load(filename);
-
-                XmlNodeList nodeList = doc.GetElementsByTagName("IODatas");
-                if (nodeList.Count != 1)
+                XmlNode ioNode = PxParametersManager.LoadDefinitionsNode(filename, "IODatas");
+                if (ioNode == null)
                 {
                     return false;
                 }
-                XmlNode ioNode = nodeList[0];
-
-                ioNode.RemoveAll();
+                XmlDocument doc = ioNode.OwnerDocument;
                 foreach (PxIOData iodata in _ioData)
                 {
                     XmlNode node = doc.CreateElement("IOData");

@@ -327,34 +327,47 @@ namespace Velrazo.Core.NGManagers
 		}
 		
 		/// <summary>
+		/// Loads a definitions file, first creating it with an empty nodeName root when it is
+		/// missing, and returns its single nodeName element emptied, or null when that element is
+		/// missing or repeated. The parameters, alarms and IO managers save through it.
+		/// </summary>
+		internal static XmlNode LoadDefinitionsNode(string filename, string nodeName)
+		{
+			if (!File.Exists(filename))
+			{
+				PxXmlOutput output = new PxXmlOutput();
+				output.XmlDeclaration().Node(nodeName);
+				output.GetXmlDocument().Save(filename);
+			}
+
+			XmlDocument doc = new XmlDocument();
+			doc.XmlResolver = null;
+			doc.Load(filename);
+
+			XmlNodeList nodeList = doc.GetElementsByTagName(nodeName);
+			if (nodeList.Count != 1)
+			{
+				return null;
+			}
+			// RemoveAll also strips the element's own attributes, not just its children.
+			nodeList[0].RemoveAll();
+			return nodeList[0];
+		}
+
+		/// <summary>
 		/// Rewrites every Parameter element under the single Parameters root, creating the file
 		/// first when it is missing. It returns false when the root is missing or repeated.
 		/// </summary>
 		public virtual bool SaveDefinitions(string filename)
 		{
-			XmlDocument doc = new XmlDocument();
-			doc.XmlResolver = null;
-			
 			try
 			{
-                if (!File.Exists(filename))
-                {
-                    PxXmlOutput output = new PxXmlOutput();
-                    output.XmlDeclaration().Node("Parameters");
-                    output.GetXmlDocument().Save(filename);
-                }
-
-                doc.Load(filename);
-
-                XmlNodeList nodeList = doc.GetElementsByTagName("Parameters");
-                if (nodeList.Count != 1)
+                XmlNode parNode = LoadDefinitionsNode(filename, "Parameters");
+                if (parNode == null)
                 {
                     return false;
                 }
-                XmlNode parNode = nodeList[0];
-
-                // RemoveAll also strips the root's own attributes, not just its children.
-                parNode.RemoveAll();
+                XmlDocument doc = parNode.OwnerDocument;
 				foreach(PxParameterData par in Parameters)
 				{
                     XmlNode node = doc.CreateNode(XmlNodeType.Element, "Parameter", null);
