@@ -90,11 +90,7 @@ namespace Velrazo.TreeListView.Editors
         /// <param name="e">The event argument</param>
         private void cb_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // need to remove listener to avoid unwanted recursive calls
-            _ctrl.LostFocus -= new EventHandler(ctrl_LostFocus);
             StopEdit(true);
-            // Attached again so the next edit still ends when focus is lost.
-            _ctrl.LostFocus += new EventHandler(ctrl_LostFocus);
         }
     }
 }

@@ -56,21 +56,14 @@ namespace Velrazo.TreeListView.Editors
         {
             if (e.KeyCode == Keys.Return)
             {
-                // StopEdit hides the control and moves focus to the view, which raises LostFocus
-                // and would call StopEdit again. The handler is removed around the call and added
-                // back for the next edit.
-                _ctrl.LostFocus -= new EventHandler(ctrl_LostFocus);
                 StopEdit(true);
-                _ctrl.LostFocus += new EventHandler(ctrl_LostFocus);
                 return;
             }
 
             // Escape ends the edit without writing the text back.
             if (e.KeyCode == Keys.Escape)
             {
-                _ctrl.LostFocus -= new EventHandler(ctrl_LostFocus);
                 StopEdit(false);
-                _ctrl.LostFocus += new EventHandler(ctrl_LostFocus);
                 return;
             }
         }
