@@ -67,6 +67,17 @@ namespace VTB2.Tests.Builder
             Assert.Contains(build.LinkerErrors, e => e.Error.StartsWith("EL0009"));
         }
 
+        [Theory]
+        [InlineData("CALL NOWHERE\r\n")]
+        [InlineData("PROPL\r\nPUSH #1,1,LONG\r\nPUSH #2,1,LONG\r\nJMLT NOWHERE\r\n")]
+        public void ArmUnknownLabelFailsWithTheLabelError(string task)
+        {
+            // A CALL is resolved in the patch pass across modules, a branch inside its module.
+            PxBuild build = new PxBuild();
+            Assert.False(build.Generate(MakeProject("ARM", 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\n" + task + "RETURN\r\n")));
+            Assert.Contains(build.LinkerErrors, e => e.Error == "EL0001 : Label <NOWHERE> not found");
+        }
+
         [Fact]
         public void ColdFirePlcContactsReadTheBitsByteAtItsFullAddress()
         {

@@ -300,6 +300,8 @@ namespace EvvaTo.Linkers.Arm
                                         str_.Remove(j - 3, 3) + "err", true);
                                     BuilderUtils.fprintf(ferr,
                                         "\r\n**** ERRORE: Label <{0}> non trovata ****\t\t", label);
+                                    SetVerboseError(1, string.Format(PxLinkerMessages.GetErrorMessage(1), label));
+                                    b++;
                                     ferr.Flush();
                                     ferr.Close();
                                     File.Flush();
@@ -703,6 +705,7 @@ namespace EvvaTo.Linkers.Arm
                     if (e == -1)
                     {
                         cerr++;
+                        SetVerboseError(1, string.Format(PxLinkerMessages.GetErrorMessage(1), label));
                         BuilderUtils.fprintf(t, "\r\n**** ERRORE: Label <{0}> non trovata ****\t\t;", label);
                         BuilderUtils.fprintf(ferr, "\r\n**** ERRORE: Label <{0}> non trovata ****\t\t", label);
                     }
@@ -724,6 +727,7 @@ namespace EvvaTo.Linkers.Arm
                     if (e == -1)
                     {
                         cerr++;
+                        SetVerboseError(1, string.Format(PxLinkerMessages.GetErrorMessage(1), label));
                         BuilderUtils.fprintf(t, "\r\n**** ERRORE: Label <{0}> non trovata ****\t\t;", label);
                         BuilderUtils.fprintf(ferr, "\r\n**** ERRORE: Label <{0}> non trovata ****\t\t", label);
                     }
@@ -742,6 +746,7 @@ namespace EvvaTo.Linkers.Arm
                     if (e == -1)
                     {
                         cerr++;
+                        SetVerboseError(1, string.Format(PxLinkerMessages.GetErrorMessage(1), label));
                         BuilderUtils.fprintf(t, "\r\n**** ERRORE: Label <{0}> non trovata ****\t\t;", label);
                         BuilderUtils.fprintf(ferr, "\r\n**** ERRORE: Label <{0}> non trovata ****\t\t", label);
                     }
