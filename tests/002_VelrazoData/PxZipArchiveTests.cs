@@ -27,6 +27,14 @@ namespace VTB2.Tests.VelrazoData
             Directory.Delete(dir, true);
         }
 
+        [Fact]
+        public void MissingFileFailsTheArchive()
+        {
+            string zip = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Assert.Throws<FileNotFoundException>(() => PxZipArchive.CreateArchive(zip, new[] { zip + ".txt" }));
+            File.Delete(zip);
+        }
+
         static List<string> Entries(string zip)
         {
             List<string> list = new List<string>();

@@ -71,9 +71,10 @@ namespace Velrazo.Data.Compression
             }
             catch (Exception ex)
             {
-                // Any failure, including a missing file, is only written to the console and never
-                // reaches the caller. A partly written archive may be left at destFile.
+                // Any failure, including a missing file, is written to the console and then passed
+                // on to the caller. A partly written archive may be left at destFile.
                 Console.WriteLine("Exception during processing {0}", ex);
+                throw;
             }
         }
     }
