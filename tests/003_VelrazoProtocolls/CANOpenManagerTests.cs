@@ -3,6 +3,7 @@ using System.IO;
 using Velrazo.Protocolls;
 using Velrazo.Protocolls.HW.CANOpen;
 using Xunit;
+using EvvaToCANOpen = EvvaTo.Protocols.CANOpen.CANOpenManager;
 
 namespace VTB2.Tests.VelrazoProtocolls
 {
@@ -45,6 +46,33 @@ namespace VTB2.Tests.VelrazoProtocolls
             Assert.False(new CANOpenManager().LoadCOPFile(file));
             File.Delete(file);
             Assert.False(new CANOpenManager().LoadCOPFile(file));
+        }
+
+        /// <summary>
+        /// 003's and 009's readers: a second file loaded into the same manager gives the block of
+        /// that file alone, with a mapped index and a 4-byte value above 0x7FFF (009 reads a VAL
+        /// without 'h' as decimal).
+        /// </summary>
+        [Theory]
+        [InlineData(false, "VAL,12345678")]
+        [InlineData(true, "VAL,h12345678")]
+        public void SecondCopFileWithWideIndexAndValueGivesItsOwnBlock(bool evvaTo, string val)
+        {
+            string file = Path.GetTempFileName();
+            CANOpenManager manager = new CANOpenManager();
+            EvvaToCANOpen builder = new EvvaToCANOpen();
+            Func<bool> load = () => evvaTo ? builder.LoadCOPFile(file) : manager.LoadCOPFile(file);
+            File.WriteAllText(file, Cop);
+            Assert.True(load());
+            File.WriteAllText(file, "NODO,3\nPDO,TX,1\nCOB-ID,183h\nMODO,SLOW\nPCFG,0h\nNMAP,1\nVCB,in\nOBJECT,A000h,1\nLEN,8\nNPAR,1\nOBJ,2000h,0\nNBYTE,4\n" + val + "\n");
+            Assert.True(load());
+            File.Delete(file);
+
+            MemoryStream block = new MemoryStream();
+            int addr = 0;
+            if (evvaTo) builder.RiempiDatiCan(new BinaryWriter(block), builder.NNodi, ref addr);
+            else manager.RiempiDatiCan(new BinaryWriter(block), manager.NNodi, ref addr);
+            Assert.Equal("01-83-01-10-00-01-00-A0-01-08-00-01-00-20-00-04-78-56-34-12", BitConverter.ToString(block.ToArray()));
         }
 
         [Fact]

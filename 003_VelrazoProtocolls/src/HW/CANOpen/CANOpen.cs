@@ -164,6 +164,9 @@ namespace Velrazo.Protocolls.HW.CANOpen
                             // each node.
                             kk = -1; k = -1; j = -1;
                             Nodi[i].IDNODO = Int16.Parse(substrings[1].Trim());
+                            Nodi[i].Pdo.Clear();
+                            Nodi[i].Para.Clear();
+                            Nodi[i].NPAR = 0;
 
                             Nodi[i].NPDO = 0;
                             Nodi[i].TOCFG = 0;
@@ -235,9 +238,9 @@ namespace Velrazo.Protocolls.HW.CANOpen
                             // Rimuovo la H finale dal valore 
                             substrings[1] = substrings[1].Replace("h", "");
                             int ii = ValueConverter.Val("0x" + substrings[1]);
-                            // A hex index above 0x7FFF does not fit Int16, so Convert throws and
-                            // the whole load fails.
-                            Nodi[i].Pdo[j].Mappa[k].IDX = Convert.ToInt16(ii);                            
+                            // A hex index above 0x7FFF is kept as its low 16 bits, the two bytes
+                            // written for it.
+                            Nodi[i].Pdo[j].Mappa[k].IDX = unchecked((short)ii);                            
                             Nodi[i].Pdo[j].Mappa[k].SUB_IDX = Int16.Parse(substrings[2]);
                             break;
                         case "LEN":
@@ -287,9 +290,9 @@ namespace Velrazo.Protocolls.HW.CANOpen
                             Nodi[i].Para[kk].nb = Int16.Parse(substrings[1]);
                             break;
                         case "VAL":
-                            // VAL is cut down to Int16, so values above 0x7FFF throw even though
-                            // VALO is int and up to four bytes may be written from it.
-                            Nodi[i].Para[kk].VALO = Convert.ToInt16(ValueConverter.Val("0x" + substrings[1]));
+                            // VAL is kept as int, since VALO is int and up to four bytes may be
+                            // written from it.
+                            Nodi[i].Para[kk].VALO = ValueConverter.Val("0x" + substrings[1]);
                             break;
                         default:
                             break;
