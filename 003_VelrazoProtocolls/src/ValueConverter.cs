@@ -25,9 +25,9 @@ namespace Velrazo.Protocolls
         {
             int iRet;
             string s = Str.Trim();
-            // Text shorter than two characters skips the regex checks. An empty or blank string
-            // therefore reaches Convert.ToInt32 and throws instead of returning 0.
-            if (s.Length < 2) { return Convert.ToInt32(s); }
+            // Text shorter than two characters skips the regex checks. An empty or blank string,
+            // or a single non-digit character, gives 0.
+            if (s.Length < 2) { return (s.Length == 1 && s[0] >= '0' && s[0] <= '9') ? s[0] - '0' : 0; }
             CreateExRegex();
             CreateNumericInfo();
             CreateNumRegex();
@@ -35,7 +35,7 @@ namespace Velrazo.Protocolls
             // Hex beyond int range makes Convert throw, and the catch turns that into 0. "0x" text
             // that isn't hex matches no pattern and also ends as 0.
             if (_exRegex.IsMatch(s)) { try { iRet = Convert.ToInt32(s, 16); } catch { iRet = 0; } }
-            else if (_doubleRegex.IsMatch(s)) { if (s.IndexOf(".") < 0) { iRet = Convert.ToInt32(s); } else { string[] o = s.Split(new char[] { '.' }); if (o.Length != 2) iRet = 0; else iRet = Convert.ToInt32(o[0]); } }
+            else if (_doubleRegex.IsMatch(s)) { if (s.IndexOf(".") < 0) { iRet = Convert.ToInt32(s); } else { string[] o = s.Split(new char[] { '.' }); if (o.Length != 2 || o[0].Length == 0 || o[0] == "-") iRet = 0; else iRet = Convert.ToInt32(o[0]); } }
             else if (_numRegex.IsMatch(s)) iRet = Convert.ToInt32(s); else iRet = 0;
 
             return iRet;

@@ -83,5 +83,19 @@ namespace VTB2.Tests.VelrazoProtocolls
             Assert.Equal(12, ValueConverter.Val("12.7"));
             Assert.Equal(0, ValueConverter.Val("abc"));
         }
+
+        /// <summary>
+        /// The ValueConverter copies of 003, 009 and 013 give 0 for text without an integer part.
+        /// </summary>
+        [Theory]
+        [InlineData("")]
+        [InlineData(".5")]
+        [InlineData("-.5")]
+        public void ValGivesZeroWithoutAnIntegerPart(string text)
+        {
+            Assert.Equal(0, ValueConverter.Val(text));
+            Assert.Equal(0, EvvaTo.Utility.ValueConverter.Val(text));
+            Assert.Equal(0, EldeTro.Utils.ValueConverter.Val(text));
+        }
     }
 }
