@@ -516,8 +516,8 @@ namespace VTBBuilder.BinBuilding
 
         /// <summary>
         /// Sizes the header only. Each entry takes 21 bytes: a 1-byte ID plus five 4-byte fields.
-        /// The CAN entry and pages 1 and 2 always get an entry. With ContaPag = 3, this gives 21*4
-        /// + 9 + 5 + 5 + 3 + 1 = 107 bytes, plus 512 on boards other than 0 and 1.
+        /// The CAN entry and pages 1 and 2 always get an entry. With ContaPag = 3, this gives 21*5
+        /// + 9 + 5 + 5 + 3 + 1 = 128 bytes, plus 512 on boards other than 0 and 1.
         /// </summary>
         private void TabellaFlash()
         {
@@ -550,7 +550,7 @@ namespace VTBBuilder.BinBuilding
             pspag[2].Task = 0;
             addr += 21;
 
-            for (z = 3; z < Param.ContaPag + 1; z++)
+            for (z = 3; z <= Param.ContaPag + 1; z++)
             {
                 pspag[z].ID = 20;
                 pspag[z].Punta = 0;
@@ -576,7 +576,7 @@ namespace VTBBuilder.BinBuilding
         /// <summary>
         /// With se false, only counts the EtherCAT bytes to advance addr. With se true, it also
         /// writes them. It reads lines up to #ENDINIT_CMD#, skipping the section markers. Each
-        /// comma-separated hex value is one byte. Any exception stops it quietly.
+        /// comma-separated hex value is one byte. Any exception closes the file and is passed on.
         /// </summary>
         private void RiempiEthercat(bool se)
         {
@@ -585,7 +585,7 @@ namespace VTBBuilder.BinBuilding
             StreamReader f = null;
             try
             {
-                if (Param.NomeProtEth.ToUpper() == "NESSUNO")
+                if (string.IsNullOrEmpty(Param.NomeProtEth) || Param.NomeProtEth.ToUpper() == "NESSUNO")
                 {
                     return;
                 }
@@ -634,6 +634,7 @@ namespace VTBBuilder.BinBuilding
                 {
                     f.Close();
                 }
+                throw;
             }
         }
 
@@ -644,7 +645,7 @@ namespace VTBBuilder.BinBuilding
         private void RiempiCan(BinaryWriter bw)
         {
             addrcan = 0;
-            if (Param.NomeProtCan.ToUpper() == "NESSUNO")
+            if (string.IsNullOrEmpty(Param.NomeProtCan) || Param.NomeProtCan.ToUpper() == "NESSUNO")
             {
                 return;
             }
