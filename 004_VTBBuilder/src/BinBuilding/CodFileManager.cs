@@ -73,7 +73,7 @@ namespace VTBBuilder.BinBuilding
         }
 
         /// <summary>
-        /// OpenWrite does not shorten an existing file, so a longer old file keeps its trailing
+        /// Create shortens an existing file, so a longer old file keeps none of its trailing
         /// bytes.
         /// </summary>
         public bool SaveToBin(string filename)
@@ -83,7 +83,7 @@ namespace VTBBuilder.BinBuilding
             bool res = true;
             try
             {
-                Fst = File.OpenWrite(filename);
+                Fst = File.Create(filename);
                 File1 = new BinaryWriter(Fst);
 
                 File1.Write(Data);
