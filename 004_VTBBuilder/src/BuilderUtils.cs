@@ -69,9 +69,9 @@ namespace VTBBuilder
 
             if (str[0] == '0' && str[1] == 'X')
             {
-                // Convert.ToInt32 with base 16 accepts the "0X" prefix. Values beyond the Int32
+                // Convert.ToUInt32 with base 16 accepts the "0X" prefix. Values beyond the UInt32
                 // range throw OverflowException, for example "0XFFFFFFFFF".
-                Int64 Numero = Convert.ToInt32(str, 16);
+                Int64 Numero = Convert.ToUInt32(str, 16);
                 ret = Numero.ToString();
 
                 return true;
