@@ -2002,6 +2002,10 @@ namespace VTBBuilder.PxCode32Net
                 NorvaVan32Net.cerr++;
                 return;
             }
+            if (b == 0)
+            {
+                return;
+            }
             BuilderUtils.BuilderUtils.fprintf(NorvaVan32Net.t, "\r\n   LSR.L #{0},D7\t\t;", b);
             NorvaVan32Net.asm_code(C_LSRI_D7 + b * 512);
         	
@@ -2440,6 +2444,7 @@ namespace VTBBuilder.PxCode32Net
             }
             BuilderUtils.BuilderUtils.fprintf(NorvaVan32Net.t, "\r\n   ADD.L #0{0:X},D1\t\t;", ad);
             NorvaVan32Net.asm_code(C_ADDI_D1);
+            NorvaVan32Net.asm_32(ad);
             NorvaVan32Net.flag_push = 13;
             return;
         }
