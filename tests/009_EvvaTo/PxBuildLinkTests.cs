@@ -78,6 +78,16 @@ namespace VTB2.Tests.Builder
             Assert.Contains(build.LinkerErrors, e => e.Error == "EL0001 : Label <NOWHERE> not found");
         }
 
+        [Theory]
+        [InlineData("COLDFIRE", "PROPL\r\nPUSH #5,1,LONG\r\nCALL G,LONG,ULONG,\r\nASSIGN @ 96,1,LONG\r\n", @"JSR.L G[^\n]*\n\s*LEA A7@\(4\),A7")]
+        public void TaskInstructionsAreListedAsEmitted(string cpu, string task, string code)
+        {
+            // Each task's instructions, as the listing shows them with the bytes emitted.
+            string cfg = MakeProject(cpu, 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\n" + task + "RETURN\r\nLABEL G\r\nRETURN\r\n");
+            Assert.True(new PxBuild().Generate(cfg));
+            Assert.Matches(code, File.ReadAllText(Path.Combine(Path.GetDirectoryName(cfg), "pagina1.$$$")));
+        }
+
         [Fact]
         public void ColdFirePlcContactsReadTheBitsByteAtItsFullAddress()
         {

@@ -623,6 +623,8 @@ namespace EvvaTo.Linkers.ColdFire
             if (NorvaVan32Net.dati == null)
             {
                 NorvaVan32Net.errore = 6;
+                reader.Close();
+                return 0;
             }
 
             int value = int.Parse(NorvaVan32Net.dati);
@@ -1409,7 +1411,7 @@ namespace EvvaTo.Linkers.ColdFire
                         {
                             num2 += 8;
                         }
-                        if (NorvaVan32Net.label == "LONG")
+                        if (NorvaVan32Net.label == "LONG" || NorvaVan32Net.label == "ULONG")
                         {
                             num2 += 4;
                         }
@@ -1446,16 +1448,11 @@ namespace EvvaTo.Linkers.ColdFire
                     ColdFire.add_sp((short)num2);
                 }
 
-                // A FLOAT result with an integer expression is converted in place and no pending
-                // push is recorded. All other return types record a register push before any
-                // conversion.
+                // Every return type records a register push before any conversion.
                 if (str == "FLOAT")
                 {
-                    if (NorvaVan32Net.expr_float != 0)
-                    {
-                        set_push_regf();
-                    }
-                    else
+                    set_push_regf();
+                    if (NorvaVan32Net.expr_float == 0)
                     {
                         ColdFire.cv_ftol();
                     }
@@ -2217,8 +2214,7 @@ namespace EvvaTo.Linkers.ColdFire
 
         /// <summary>
         /// PUSX pushes an element addressed by pointer plus scaled index (offset mode 1). The word
-        /// signed case scales by 2, while the unsigned-word and byte cases here load the index with
-        /// scale 4. FLOAT is rejected with errore 2.
+        /// cases scale the index by 2 and the byte cases by 1. FLOAT is rejected with errore 2.
         /// </summary>
         public static void compila_PUSHX()
         {
@@ -2270,7 +2266,7 @@ namespace EvvaTo.Linkers.ColdFire
                         {
                             ColdFire.cv_ftol();
                         }
-                        ColdFire.ld_punt(4);
+                        ColdFire.ld_punt(2);
                         ColdFire.pushw_punt(var.ad, 1);
                         if (NorvaVan32Net.expr_float != 0)
                         {
@@ -2287,7 +2283,7 @@ namespace EvvaTo.Linkers.ColdFire
                         {
                             ColdFire.cv_ftol();
                         }
-                        ColdFire.ld_punt(4);
+                        ColdFire.ld_punt(1);
                         ColdFire.pushbe_punt(var.ad, 1);
                         if (NorvaVan32Net.expr_float != 0)
                         {
@@ -2304,7 +2300,7 @@ namespace EvvaTo.Linkers.ColdFire
                         {
                             ColdFire.cv_ftol();
                         }
-                        ColdFire.ld_punt(4);
+                        ColdFire.ld_punt(1);
                         ColdFire.pushb_punt(var.ad, 1);
                         if (NorvaVan32Net.expr_float != 0)
                         {
@@ -2397,7 +2393,7 @@ namespace EvvaTo.Linkers.ColdFire
                 if (var.form == 0x43)
                 {
                     ColdFire.scrivi_push();
-                    ColdFire.ldb_mem_k(var.ad + 10, 1);
+                    ColdFire.ldb_mem_k(var.ad + 7, 1);
                 }
             }
         }
@@ -2531,7 +2527,7 @@ namespace EvvaTo.Linkers.ColdFire
                 if (var.form == 0x43)
                 {
                     ColdFire.scrivi_push();
-                    ColdFire.ldb_mem_k(var.ad + 10, 1);
+                    ColdFire.ldb_mem_k(var.ad + 7, 1);
                 }
             }
         }
