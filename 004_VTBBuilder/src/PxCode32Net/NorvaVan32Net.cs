@@ -242,6 +242,7 @@ namespace VTBBuilder.PxCode32Net
                             START_CODE = START_DLF;
                             compila_modulo(nome);
                             tot += cerr;
+                            start += pc;
                         }
                         //Ristart_DLFcon tutti i .COD di ogni file
                         {
@@ -252,23 +253,22 @@ namespace VTBBuilder.PxCode32Net
                                 {
                                     if ((dati = f.ReadLine()) == null) break;
                                     string[] tokensCod = dati.Split(new char[] { ' ' });
-                                    // This reads tokens from the list.cmd line, not tokensCod, so
-                                    // cmd stays "COD" and the Dati and VSD branches below never
-                                    // match.
-                                    cmd = tokens[0];
+                                    // The keyword of each .COD line selects the Dati and VSD
+                                    // branches below.
+                                    cmd = tokensCod[0];
                                     n = Val(tokensCod[1]);
-                                    p = Val(tokensCod[2]);
-                                    m = Val(tokensCod[3]);
+                                    p = tokensCod.Length > 2 ? Val(tokensCod[2]) : 0;
+                                    m = tokensCod.Length > 3 ? Val(tokensCod[3]) : 0;
 
                                     //Start dati e il start di ogni file 3 istruzioni
                                     if (cmd == "Dati")
                                     {
-                                        ad_var = p + 1;
+                                        ad_var = Convert.ToInt32(tokensCod[2], 16) + 1;
                                         while ((ad_var & 3) != 0) ad_var++;
                                     }
                                     if (cmd == "VSD")
                                     {
-                                        ad_vsd = n;
+                                        ad_vsd = Convert.ToInt32(tokensCod[1], 16);
                                     }
                                 }
                                 f.Close();
@@ -334,7 +334,7 @@ namespace VTBBuilder.PxCode32Net
                                             p = Val(tokens[2]);
                                             m = Val(tokens[3]);
 
-                                            if (nomefile_con_path == "Codice") start = n;
+                                            if (nomefile_con_path == "Codice") start = Convert.ToInt32(tokens[1], 16);
                                             if (nomefile_con_path == "Task") break;
                                         }
                                     }
@@ -418,7 +418,7 @@ namespace VTBBuilder.PxCode32Net
                                     }
                                     if (si == 15)
                                     {
-                                        BuilderUtils.fsprintf(dat, "{0:X02} \r\n{1:X02} \r\n{2:X02} {3:X02}",
+                                        BuilderUtils.fsprintf(dat, "{0:X02} \r\n{1:X02} {2:X02} {3:X02}",
                                             (a >> 24) & 0xff,
                                             (a >> 16) & 0xff,
                                             (a >> 8) & 0xff,
@@ -472,6 +472,7 @@ namespace VTBBuilder.PxCode32Net
             catch (Exception x)
             {
                 this.MyParam.Provider.WriteOutput(x.StackTrace);
+                tot = -1;
             }
             return tot;
         }
@@ -621,7 +622,7 @@ namespace VTBBuilder.PxCode32Net
                             {
                             }
                             BuilderUtils.fprintf(t, "\r\n    dcb {0}\t\t;", label);
-                            BuilderUtils.fprintf(fstr, "{0}\r\n", cstr);
+                            if (stringhe != 0) BuilderUtils.fprintf(fstr, "{0}\r\n", cstr);
                             for (k = 0; k < label.Length; k++)
                             {
                                 asm_8(label[k]); cstr++;
