@@ -33,6 +33,7 @@ namespace VTBBuilder.VtbCompNet {
 				Found = BuilderUtils.InStr(t2 + 1, Line, "PUSH #");
 				// A second "PUSH #" means the index is a computed expression, so the line is left
 				// as it is.
+				Rets = Line;
 				if (t2 != -1 && Found == -1) { /* Se c'e' piu' di un "PUSH #" va a vuoto */
 					t1 = BuilderUtils.InStr(BPunt, Line, ",");
 					Found = BuilderUtils.InStr(t1 + 1, Line, ",");
