@@ -280,6 +280,7 @@ namespace VTBBuilder.VtbCompNet
 					return;
 				else
 				{
+					key = string.Empty;
 					i = 0;
 					for (s = p2 + 6; s < p1 - 1; s++)
 					{
@@ -298,6 +299,7 @@ namespace VTBBuilder.VtbCompNet
 							StrSpo = Lint.Substring(p1);
 							retstr = retstr + StrSpo;
 							Lint = retstr;
+							Rets = Lint;
 							break;
 						}
 		
@@ -395,13 +397,14 @@ namespace VTBBuilder.VtbCompNet
 				}
 				i++;
 				// Stops before i + 2 could go past the filled part of AreaSt.
-				if (i >= PuntAreaSt - 1)
+				if (i >= PuntAreaSt - 2)
 					break;
 			}
 			// StrBox is rebuilt from the optimised AreaSt. InsertBox also appends to AreaSt, so
-			// the output depends on Epunt and on PuntAreaSt at this point.
+			// PuntAreaSt is reset first; the output still depends on Epunt.
 			StrBox = string.Empty;
 			len = PuntAreaSt;
+			PuntAreaSt = 0;
 			for (i = 0; i < len; i++)
 				InsertBox(AreaSt[i]);
 		}
@@ -428,7 +431,7 @@ namespace VTBBuilder.VtbCompNet
 				else
 				{
 					BuilderUtils.strncpy(ref SStr, Fstr.Substring(p2), p1 - p2 - 1);
-					SStr = SStr.Substring(p1 - p2 - 1).Trim();
+					SStr = SStr.Trim();
 		
 					StruVirg[PuntStruVirg].Param = SStr;
 					PuntStruVirg++;
