@@ -159,12 +159,12 @@ namespace VTBBuilder.VtbCompNet
                             if (n >= -32768 & n <= 32767)
                             {
                                 j = BuilderUtils.InStr(d, t, "LONG");
-                                // SetChar writes at fixed character offsets. Offset 4 assumes the
-                                // text begins with a four-letter push word followed by a space.
-                                BuilderUtils.SetChar(ref t, 4, 'N');
+                                // InStr counts from 1, so the 'L' of LONG is at j - 1 and the
+                                // four letters are rewritten as "INT ".
+                                BuilderUtils.SetChar(ref t, j, 'N');
                                 BuilderUtils.SetChar(ref t, j - 1, 'I');
                                 BuilderUtils.SetChar(ref t, j + 1, 'T');
-                                BuilderUtils.SetChar(ref t, j + 1, ' ');
+                                BuilderUtils.SetChar(ref t, j + 2, ' ');
                             }
 
                             // With NEG present, only the digits up to the NEG marker are copied
@@ -253,8 +253,7 @@ namespace VTBBuilder.VtbCompNet
                         }
 
                         // Espr holds "name type". Everything from the first space onward is kept
-                        // as the return type. The name keeps the characters before k-1, so its
-                        // last character before the space is also dropped.
+                        // as the return type. The name keeps the characters before the space.
                         k = BuilderUtils.InStr(0, Espr, " ");
                         RetFunzTipo = Espr.Substring(k);
                         Espr = Espr.Substring(0, k - 1);
@@ -595,9 +594,10 @@ namespace VTBBuilder.VtbCompNet
                         }
                         else
                         {
-                            // Unlike the increment path, only PUSH is searched here. A PUSP-only
-                            // operand gives f equal to -1, and the text is then cut from offset 3.
+                            // As in the increment path, PUSH is searched first and then PUSP.
                             f = BuilderUtils.InStr(0, t, "PUSH");
+                            if (f == -1)
+                                f = BuilderUtils.InStr(0, t, "PUSP");
                             ai = string.Format("DEC {0}", t.Substring(f + 4));
                             Scrivi101(ai);
                         }
@@ -767,8 +767,8 @@ namespace VTBBuilder.VtbCompNet
                             ai = Istruzioni[Istr];
                             ai = ai + " ";
                             b = BuilderUtils.InStr(f + 1, Espr, "BRK");
-                            // The loop index is read from two characters after the second "BRK",
-                            // so the text there must parse as a number.
+                            // The loop index is read right after the second "BRK" (InStr counts
+                            // from 1), so the text there must parse as a number.
                             geString = Espr.Substring(b + 2);
                             am = ValueConverter.Val(geString);
 
