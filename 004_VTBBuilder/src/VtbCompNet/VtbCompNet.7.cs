@@ -42,6 +42,7 @@ namespace VTBBuilder.VtbCompNet
             int ParPos;
             int PointSelect;
             int SelectFlagElse;
+            int[] SelectFlagElseLevel = new int[6];
             string Line = string.Empty;
             string Word = string.Empty;
             string CaseExpr = string.Empty;
@@ -387,6 +388,7 @@ namespace VTBBuilder.VtbCompNet
                         // at least 1 and unique within the file. StackSelet counts the CASE lines
                         // emitted at this nesting level.
                         VeryStackSelect[PointSelect] = PuntSelet + 1;
+                        SelectFlagElseLevel[PointSelect] = 0;
                         StackSelet[PointSelect++] = 0;
                         PuntStCase[(VeryStackSelect[PointSelect - 1]) - 1] = 0;
                         PuntSelet++;
@@ -553,10 +555,12 @@ namespace VTBBuilder.VtbCompNet
                     if (CaseExpr == "ELSE")
                     {
                         SelectFlagElse = 1;
+                        SelectFlagElseLevel[PointSelect - 1] = 1;
                         continue;
                     }
 
                     SelectFlagElse = 0;
+                    SelectFlagElseLevel[PointSelect - 1] = 0;
                     ToPos = BuilderUtils.InStr(0, CaseExpr, " TO ");
                     CommaPos = BuilderUtils.InStr(0, CaseExpr, ",");
                     // A plain value becomes "IF sel=(value)".
@@ -573,7 +577,7 @@ namespace VTBBuilder.VtbCompNet
                         RangeHigh = CaseExpr.Substring(ToPos + 2).Trim();
 
 
-                        BuilderUtils.sprintf(ref OutLine, "IF ({0}>={1}) && ({2}<={3}", EsprSelect[PointSelect - 1], RangeLow,
+                        BuilderUtils.sprintf(ref OutLine, "IF ({0}>={1}) && ({2}<={3})", EsprSelect[PointSelect - 1], RangeLow,
                                     EsprSelect[PointSelect - 1], RangeHigh);
                     }
 
@@ -618,7 +622,7 @@ namespace VTBBuilder.VtbCompNet
 
                     // The ENDIF closes the last non-ELSE CASE. "LABEL $END_SELETn" then gives
                     // every earlier CASE a target to jump to.
-                    if (SelectFlagElse == 0)
+                    if (SelectFlagElseLevel[PointSelect - 1] == 0)
                         Nlinea = InsertFile(NlineaReal, Nlinea, "ENDIF");
 
                     BuilderUtils.sprintf(ref LabelLine, "LABEL $END_SELET{0}", VeryStackSelect[PointSelect - 1]);
@@ -1254,7 +1258,7 @@ namespace VTBBuilder.VtbCompNet
                 }
                 else
                 {
-                    st = Stream1.ReadLine();
+                    st = StreamTemp1.ReadLine();
 
                     if (st == null)
                     {
