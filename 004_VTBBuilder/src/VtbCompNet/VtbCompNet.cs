@@ -813,6 +813,7 @@ namespace VTBBuilder.VtbCompNet
                     // Each replacement takes a new temporary number, so two accesses on one line
                     // never share a variable.
                     SpSt += 1;
+                    ContrSeStru = true;
                     // With an insert position, only one access is handled per call. Handling a
                     // second one would need a second shifted slot.
                     if (Sposta != -1)
@@ -899,7 +900,7 @@ namespace VTBBuilder.VtbCompNet
                 else
                 {
                     RPar = RListStru.Substring(i - 1).Trim();
-                    RListStru = RListStru.Substring(i - 1);
+                    RListStru = RListStru.Substring(0, i - 1);
                 }
 
                 // An undeclared pointer is a compile error, because its type decides which
@@ -962,7 +963,7 @@ namespace VTBBuilder.VtbCompNet
                         }
                     }
 
-                    BuilderUtils.strncpy(ref NomeCampo, Lin.Substring(p + 1), j - p + 1);
+                    BuilderUtils.strncpy(ref NomeCampo, Lin.Substring(p + 1), j - p);
                     // If the scan ran to the end of the line, nothing follows the field.
                     if (j == Lin.Length)
                     {
@@ -1009,7 +1010,7 @@ namespace VTBBuilder.VtbCompNet
                     i1 = (TipiVar[StruVarGen[i].Tipo[p1]].Nbyte);
                     BuilderUtils.sprintf(ref Ret1, "{0}{1}[0]", TempNomeVarStru, SpSt);
                     Rets = Rets + Ret1;
-                    if (RPar == "")
+                    if (RPar != "")
                     {
                         if (RSpace == "")
                         {
@@ -1087,6 +1088,7 @@ namespace VTBBuilder.VtbCompNet
                     // Each replacement takes a new temporary number, so two accesses on one line
                     // never share a variable.
                     SpSt += 1;
+                    ContrSePuntStru = true;
                     PuntStruVarGen -= 1;
                     // With an insert position, only one access is handled per call.
                     if (Sposta != -1)
