@@ -93,7 +93,7 @@ namespace VTBBuilder.VtbCompNet
             if (i2 != -1)
             {
                 OrgLine = Line1.Substring(i2 + 11).Trim();
-                Lint = Lint.Substring(i2).Trim();
+                Lint = Lint.Substring(0, i2).Trim();
                 // Export lines are built only while CountTask is 2. In any other task the
                 // declaration is reported and compilation goes on without exporting.
                 if (CountTask == 2)
@@ -173,9 +173,8 @@ namespace VTBBuilder.VtbCompNet
                         return -1;
                     }
                     BuilderUtils.strncpy(ref NamePar, data[i2], n);
-                    // strncpy copies the first n characters and Substring(n) then skips the same
-                    // count, so the part that is kept is decided by strncpy's exact behaviour.
-                    NamePar = NamePar.Substring(n).Trim();
+                    // strncpy copies the first n characters, which hold the parameter name.
+                    NamePar = NamePar.Trim();
                     TypeLen = data[i2].Substring(n + 3).Trim();
                     l = TrovaLenPar(ref TypeLen);
                     if (l < 0)
@@ -851,8 +850,8 @@ namespace VTBBuilder.VtbCompNet
         }
 
         /// <summary>
-        /// Same scan as CrCastInt32 for "(FLOAT)". Here the end is marked by writing '\0' at the
-        /// new length instead of truncating the string.
+        /// Same scan as CrCastInt32 for "(FLOAT)". The rest of the line is shifted left and the
+        /// string is truncated at the new length.
         /// </summary>
         private bool CrCastFloat(ref string Line)
         {
@@ -902,7 +901,7 @@ namespace VTBBuilder.VtbCompNet
                 {
                     BuilderUtils.SetChar(ref Line, index++, Line[i]);
                 }
-                BuilderUtils.SetChar(ref Line, index, '\0');
+                Line = Line.Substring(0, index);
                 return true;
             }
             return false;
