@@ -78,9 +78,8 @@ namespace Velrazo.Core.Data.Tree
 
             if (parent.Childs.Remove(node))
             {
-                // When at most one sibling is left, the parent is collapsed and its only child
-                // moves up to the grandparent. If no sibling is left, the index lookup below
-                // throws.
+                // When at most one sibling is left, a parent below the root is collapsed and its
+                // only child (if any) moves up to the grandparent; a root parent stays.
                 if ((parent.Childs.Count <= 1) && (removeParent))
                 {
                     PxTreeNode oldParent = parent.Parent;
@@ -97,8 +96,12 @@ namespace Velrazo.Core.Data.Tree
                     }
                     else
                     {
-                        PxTreeNode only = parent.Childs[0];
-                        oldParent.Childs.Add(only);
+                        if (parent.Childs.Count == 1)
+                        {
+                            PxTreeNode only = parent.Childs[0];
+                            oldParent.Childs.Add(only);
+                        }
+                        oldParent.Childs.Remove(parent);
                         this.RaiseNodeRemoved(new PxTreeEventArgs(parent));
                     }
                 }
