@@ -39,6 +39,15 @@ namespace VTB2.Tests.VelrazoCore
         }
 
         [Fact]
+        public void ProcessPastItsTimeOutIsKilled()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Assert.Equal(999, new PxProcess { TimeOut = 100 }.RunExecutable("sh", "-c \"sleep 0.5; touch " + file + "\""));
+            Thread.Sleep(1000);
+            Assert.False(File.Exists(file));
+        }
+
+        [Fact]
         public void NetCardsHaveColonSeparatedMacs()
         {
             foreach (PxNetCard card in PxNetCards.GetNetCards())

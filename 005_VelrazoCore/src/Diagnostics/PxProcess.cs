@@ -83,12 +83,21 @@ namespace Velrazo.Core.Diagnostics
                 }
                 else if (!WaitForExit(TimeOut))
                 {
-                    // 999 marks a timeout. The child process is not killed and keeps running after
-                    // Close.
+                    // 999 marks a timeout. The child process is killed before Close, unless it
+                    // ended since the wait.
+                    try
+                    {
+                        Kill();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                     res = 999;
                 }
                 else
                 {
+                    // Wait again without a limit so that asynchronous output is drained.
+                    WaitForExit();
                     res = ExitCode;
                 }
 
