@@ -33,5 +33,22 @@ namespace VTB2.Tests.VelrazoCore
             Locale.Instance.RemoveDirectory(dir);
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void CommentAmongTheLanguagesDoesNotStopTheFile()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "t.lang"), "<Languages><!-- lingue --><Language Id=\"ita\" />" +
+                "<Strings><String Text=\"Valve closed\"><ita>Valvola chiusa</ita></String></Strings></Languages>");
+            CultureInfo old = Locale.Instance.CurrentCulture;
+            Locale.Instance.AddDirectory(dir);
+            Locale.Instance.CurrentCulture = new CultureInfo("it-IT");
+            Assert.Equal("Valvola chiusa", Locale.Instance["Valve closed"]);
+
+            Locale.Instance.CurrentCulture = old;
+            Locale.Instance.RemoveDirectory(dir);
+            Directory.Delete(dir, true);
+        }
     }
 }

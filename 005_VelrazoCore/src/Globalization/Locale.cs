@@ -231,6 +231,10 @@ namespace Velrazo.Core.Globalization
                 }
                 foreach (XmlNode node in xNodeList[0].ChildNodes)
                 {
+                    if (node.NodeType != XmlNodeType.Element)
+                    {
+                        continue;
+                    }
                     XmlAttribute attId = node.Attributes["Id"];
                     if ((attId != null) && (!string.IsNullOrEmpty(attId.Value)))
                     {
