@@ -85,6 +85,30 @@ namespace VTB2.Tests.VelrazoCore
         }
 
         [Fact]
+        public void Bit31IsReadAndWrittenLikeTheOtherBits()
+        {
+            File.WriteAllText(_file, "<Machine><AlarmData><VarName>alarms</VarName><Alarms><Alarm Id=\"20\" Bit=\"31\" Text=\"Emergency\" /></Alarms></AlarmData>" +
+                "<IODatas><IOData><VarName>outputs</VarName><Bits><Bit Id=\"31\" Text=\"Lamp\" /></Bits></IOData></IODatas></Machine>");
+            PxAlarmsManager alarms = new PxAlarmsManager();
+            alarms.Provider = _device;
+            alarms.LoadDefinitions(_file);
+            _device.Words["alarms"] = 0x80000000;
+            alarms.ReadAlarm(false);
+            Assert.Equal(20, Assert.Single(alarms.CurrentsAlarms).Id);
+
+            PxIOStatusManager io = new PxIOStatusManager();
+            io.LoadDefinitions(_file);
+            io.Provider = _device;
+            _device.Words["outputs"] = 0x100000000;
+            io.ReadStates();
+            PxIOState lamp = io.IoData[0].States[31];
+            Assert.False(lamp.On);
+            io.IoData[0].UpdateState(lamp, true);
+            io.IoData[0].UpdateState(lamp, false);
+            Assert.Equal(0x100000000UL, _device.Words["outputs"]);
+        }
+
+        [Fact]
         public void DefinitionsAreSavedOnlyUnderTheirOneNodeOrInANewFile()
         {
             PxAlarmsManager alarms = new PxAlarmsManager();

@@ -393,8 +393,8 @@ namespace Velrazo.Core.NGManagers
             foreach (PxAlarmsDataCollection data in AlarmsDefinitions.Values)
             {
                 Int32 alarmVal = this.Provider.ReadValue(data.VarName);
-                // Only bits 0 to 30 are tested, so an alarm defined on bit 31 is never reported.
-                for (Int32 i = 0; i < 31; i++)
+                // All bits 0 to 31 are tested.
+                for (Int32 i = 0; i < 32; i++)
                 {
                     // Example: i = 3 gives mask 0x8. The value is 1 in alarmVal's bit 3 when alarm
                     // 3 is active.
