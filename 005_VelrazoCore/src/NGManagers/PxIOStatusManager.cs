@@ -164,9 +164,9 @@ namespace Velrazo.Core.NGManagers
                 if (States.ContainsKey(i))
                 {
                     PxIOState ioState = States[i];
-                    // The shift is done on a 32-bit int, so i = 31 gives a negative value. That
-                    // value sign-extends into bits 32 to 63 once it is cast to ulong.
-                    long mask = (0x00000001 << i);
+                    // The shift is done on a 64-bit long, so i = 31 gives a positive value. That
+                    // value has only bit i set once it is cast to ulong.
+                    long mask = (0x00000001L << i);
                     if ((states & (ulong)mask) != 0)
                     {
                         ioState.On = true;
@@ -211,7 +211,7 @@ namespace Velrazo.Core.NGManagers
             {
                 // Example: Index 2 gives mask 0x4, and ~mask clears only bit 2.
                 Int32 mask = (0x00000001 << state.Index);
-                states &= ~mask;
+                states &= ~(long)(uint)mask;
             }
             else
             {
