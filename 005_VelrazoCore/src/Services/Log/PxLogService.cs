@@ -176,8 +176,11 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsDebugEnabled)
             {
-                _type = "DEBUG";
-                Write(message, null);
+                lock (_lockObj)
+                {
+                    _type = "DEBUG";
+                    Write(message, null);
+                }
             }
         }
 
@@ -198,8 +201,11 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsInfoEnabled)
             {
-                _type = "INFO";
-                Write(message, null);
+                lock (_lockObj)
+                {
+                    _type = "INFO";
+                    Write(message, null);
+                }
             }
         }
 
@@ -224,8 +230,11 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsWarnEnabled)
             {
-                _type = "WARN";
-                Write(message, exception);
+                lock (_lockObj)
+                {
+                    _type = "WARN";
+                    Write(message, exception);
+                }
             }   
         }
 
@@ -247,8 +256,11 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsErrorEnabled)
             {
-                _type = "ERROR";
-                Write(message, exception);
+                lock (_lockObj)
+                {
+                    _type = "ERROR";
+                    Write(message, exception);
+                }
             }   
         }
 
@@ -269,8 +281,11 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsFatalEnabled)
             {
-                _type = "FATAL";
-                Write(message, exception);
+                lock (_lockObj)
+                {
+                    _type = "FATAL";
+                    Write(message, exception);
+                }
             }   
         }
 
