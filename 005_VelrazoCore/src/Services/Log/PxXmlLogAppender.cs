@@ -106,14 +106,18 @@ namespace Velrazo.Core.Services.Log
                 bodyList[0].AppendChild(log);
                 body.Save(_filename);
             }
-            catch
+            catch (XmlException)
             {
-                // On any failure, such as unparsable XML, the file is replaced by an empty Logs
+                // When the file holds unparsable XML, it is replaced by an empty Logs
                 // document. Earlier entries and this message are lost.
                 PxXmlOutput output = new PxXmlOutput();
                 output.XmlDeclaration().Node("Logs");
 
                 output.GetXmlDocument().Save(_filename);
+            }
+            catch
+            {
+                // Other failures leave the file untouched; this message is not written.
             }
         }
 
