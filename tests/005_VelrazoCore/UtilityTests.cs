@@ -29,6 +29,21 @@ namespace VTB2.Tests.VelrazoCore
         }
 
         [Fact]
+        public void WorkerThreadRunsAgainAfterAStop()
+        {
+            SumWorker worker = new SumWorker();
+            worker.ThreadParameter = int.MaxValue;
+            worker.Start();
+            worker.Stop();
+            worker.Sum = 0;
+            worker.ThreadParameter = 100;
+            worker.Start();
+            Thread.Sleep(200);
+            worker.Stop();
+            Assert.Equal(5050, worker.Sum);
+        }
+
+        [Fact]
         public void ProcessOutputReachesTheSinkAndAFailedStartGivesMinusOne()
         {
             Output output = new Output();

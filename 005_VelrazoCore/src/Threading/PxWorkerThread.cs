@@ -14,6 +14,7 @@ namespace Velrazo.Core.Threading
         protected Thread _thread;
         protected bool _lock = false;
         private object _threadParameter = null;
+        private readonly object _lockSync = new object();
         protected bool _stop = false;
         private long _stopTimeout = 1000;
 
@@ -106,6 +107,7 @@ namespace Velrazo.Core.Threading
         /// </summary>
         public void Start()
         {
+            _stop = false;
             _thread = new Thread(new ParameterizedThreadStart(Run));
 
             _thread.Start(ThreadParameter);
@@ -148,23 +150,35 @@ namespace Velrazo.Core.Threading
         /// </summary>
         public bool Lock(int ms)
         {
-            if(_lock == true)
+            lock (_lockSync)
             {
-                Sleep(ms);
+                if (_lock == false)
+                {
+                    _lock = true;
+                    return true;
+                }
+            }
 
+            Sleep(ms);
+
+            lock (_lockSync)
+            {
                 if (_lock == true)
                 {
                     return false;
                 }
-            }
 
-            _lock = true;
-            return true;
+                _lock = true;
+                return true;
+            }
         }
 
         public void Unlock()
         {
-            _lock = false;            
+            lock (_lockSync)
+            {
+                _lock = false;
+            }
         }
 
         #endregion
