@@ -12,8 +12,8 @@ namespace Velrazo.Diagnostics
         #region Core.Diagnostics.IPxProcessOutput Members
 
         public void WriteLine(string text) {
-            // Appends "\n\r" rather than Environment.NewLine.
-            string newText = text + "\n\r";
+            // Appends Environment.NewLine.
+            string newText = text + System.Environment.NewLine;
             Write(newText);
         }
 
