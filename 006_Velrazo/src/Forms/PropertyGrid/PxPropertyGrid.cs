@@ -45,9 +45,8 @@ namespace Velrazo.Forms.PropertyGrid
 
 
         /// <summary>
-        /// Each non-null call runs HookEvents(true) again; if the same edit control is still
-        /// present, its DoubleClick gets one more handler and MenageDoubleClick then runs that many
-        /// times.
+        /// Each non-null call runs HookEvents(true) again; the edit control's DoubleClick keeps a
+        /// single handler, so MenageDoubleClick runs once per double-click.
         /// </summary>
         protected virtual void UpdateDataObject(object obj)
         {
@@ -78,9 +77,8 @@ namespace Velrazo.Forms.PropertyGrid
                     {
                         if (_childControl.GetType().ToString() == "System.Windows.Forms.PropertyGridInternal.PropertyGridView+GridViewEdit")
                         {
-                            if (!connect)
-                                _childControl.DoubleClick -= This_DoubleClick;
-                            else
+                            _childControl.DoubleClick -= This_DoubleClick;
+                            if (connect)
                                 _childControl.DoubleClick += This_DoubleClick;
                         }
                     }
