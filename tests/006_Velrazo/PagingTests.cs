@@ -1,5 +1,8 @@
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Velrazo.Core.Globalization;
 using Velrazo.Forms;
 using Velrazo.NGManager.OperatorPanel;
 using Xunit;
@@ -36,6 +39,31 @@ namespace VTB2.Tests.Velrazo
                 back.PerformClick();
                 Assert.Same(f.A, f.PagerCtl.CurrentPage);
             }
+        }
+
+        [Fact]
+        public void FormTextFollowsTheCultureUntilTheFormIsDisposed()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "t.lang"), "<Languages><Language Id=\"eng\" IsDefault=\"True\" /><Language Id=\"ita\" />" +
+                "<Strings><String Text=\"Settings\"><ita>Impostazioni</ita></String></Strings></Languages>");
+            CultureInfo old = Locale.Instance.CurrentCulture;
+            LanguageProvider.CreateProvider(dir, "eng");
+            TwoPagesForm f = new TwoPagesForm { Text = "Settings" };
+            f.Show();
+            Locale.Instance.CurrentCulture = new CultureInfo("it-IT");
+            Assert.Equal("Impostazioni", f.Text);
+            f.Controls.Add(new Label());
+            Locale.Instance.CurrentCulture = new CultureInfo("en-US");
+            Assert.Equal("Settings", f.Text);
+
+            f.Dispose();
+            Locale.Instance.CurrentCulture = new CultureInfo("it-IT");
+            Assert.Equal("Settings", f.Text);
+            Locale.Instance.CurrentCulture = old;
+            Locale.Instance.RemoveDirectory(dir);
+            Directory.Delete(dir, true);
         }
     }
 }

@@ -61,6 +61,7 @@ namespace Velrazo.Globalization
                     }
                     _form.ControlAdded -= new ControlEventHandler(Form_ControlAdded);
                     _form.ControlRemoved -= new ControlEventHandler(Form_ControlRemoved);
+                    _form.Disposed -= new EventHandler(Form_Disposed);
                 }
                 _form = value;
                 // Inside a process named devenv the list is not built, but the handlers below are
@@ -77,6 +78,7 @@ namespace Velrazo.Globalization
                     }
                     _form.ControlAdded += new ControlEventHandler(Form_ControlAdded);
                     _form.ControlRemoved += new ControlEventHandler(Form_ControlRemoved);
+                    _form.Disposed += new EventHandler(Form_Disposed);
                 }
             }
         }
@@ -95,6 +97,18 @@ namespace Velrazo.Globalization
             // Objects that are not Controls, such as strip items, become null here and are
             // ignored.
             RecursiveTranslateForm(ctrl as Control);
+        }
+
+        /// <summary>
+        /// Stops handling culture changes of the shared locale; runs too when Form is disposed.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _locale != null)
+            {
+                _locale.CultureChanged -= new CultureChanged(Locale_CultureChanged);
+            }
+            base.Dispose(disposing);
         }
 
         #region Build controls list
@@ -191,7 +205,7 @@ namespace Velrazo.Globalization
             if (ss == null) { return; }
             foreach (ToolStripItem it in ss.Items)
             {
-                if (it is ToolStripStatusLabel)
+                if (it is ToolStripStatusLabel && !_controls.ContainsKey(it))
                 {
                     ToolStripStatusLabel tssl = (it as ToolStripStatusLabel);
                     _controls.Add(it, new ControlStrings(tssl.Text, tssl.ToolTipText));
@@ -200,15 +214,14 @@ namespace Velrazo.Globalization
         }
 
         /// <summary>
-        /// The foreach casts every item to ToolStripMenuItem, so a separator or any other item type
-        /// throws InvalidCastException.
+        /// Only ToolStripMenuItem entries are stored; separators and other item types are skipped.
         /// </summary>
         private void GetContexMenuStripStrings(ContextMenuStrip ts)
         {
             if (ts == null) { return; }
-            foreach (ToolStripMenuItem it in ts.Items)
+            foreach (ToolStripItem it in ts.Items)
             {
-                if (!_controls.ContainsKey(it))
+                if (it is ToolStripMenuItem && !_controls.ContainsKey(it))
                 {
                     _controls.Add(it, new ControlStrings(it.Text, it.ToolTipText));
                 }
@@ -248,11 +261,11 @@ namespace Velrazo.Globalization
         private void GetMenuStripStrings(MenuStrip ms)
         {
             if (ms == null) { return; }
-            // Every top level item must be a ToolStripMenuItem; the cast in the foreach throws for
-            // any other type.
-            foreach (ToolStripMenuItem it in ms.Items)
+            // Only ToolStripMenuItem entries are scanned; separators and other item types are
+            // skipped.
+            foreach (ToolStripItem it in ms.Items)
             {
-                GetMenuItemStrings(it);
+                GetMenuItemStrings(it as ToolStripMenuItem);
             }
         }
 
@@ -429,8 +442,8 @@ namespace Velrazo.Globalization
         private void TranslateContextMenuStrings(ContextMenuStrip ts)
         {
             if (ts == null) { return; }
-            // Same cast as when scanning: every item must be a ToolStripMenuItem.
-            foreach (ToolStripMenuItem it in ts.Items)
+            // Only items stored when scanning, which are menu items, are translated.
+            foreach (ToolStripItem it in ts.Items)
             {
                 if (_controls.ContainsKey(it))
                 {
@@ -506,14 +519,19 @@ namespace Velrazo.Globalization
         private void Form_ControlAdded(object sender, EventArgs e)
         {
             if (!_formLoaded) { return; }
-            UpdateControlsList();
+            RecursiveGetControls(Form);
         }
 
         private void Form_ControlRemoved(object sender, EventArgs e)
         {
             if (!_formLoaded) { return; }
-            UpdateControlsList();
+            RecursiveGetControls(Form);
 
+        }
+
+        private void Form_Disposed(object sender, EventArgs e)
+        {
+            Dispose();
         }
 
         private void Locale_CultureChanged(object sender, LocaleEventArgs e)
