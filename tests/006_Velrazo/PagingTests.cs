@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -17,6 +18,11 @@ namespace VTB2.Tests.Velrazo
             public PxPageBase B = new PxPageBase { Name = "b", Text = "B" };
             protected override void AddPages() { AddPage(A); AddPage(B); }
             public PxPager PagerCtl { get { return Pager; } }
+        }
+
+        class Picture : PxControl
+        {
+            public void Draw(Graphics g) { DrawImage(g); }
         }
 
         [Fact]
@@ -64,6 +70,17 @@ namespace VTB2.Tests.Velrazo
             Locale.Instance.CurrentCulture = old;
             Locale.Instance.RemoveDirectory(dir);
             Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ImageIndexPastTheListDrawsNothing()
+        {
+            using (Bitmap bmp = new Bitmap(8, 8))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                Picture p = new Picture { ImageList = new PxImageList { new Bitmap(4, 4) }, ImageIndex = 3 };
+                p.Draw(g);
+            }
         }
     }
 }

@@ -399,8 +399,15 @@ namespace Velrazo.Forms
             }
             else if (ImageIndex >= 0 && ImageList != null)
             {
-                // An index past the end of the list throws here, outside the try below.
-                imgToDraw = ImageList[ImageIndex];
+                // An index past the end of the list leaves nothing to draw.
+                try
+                {
+                    imgToDraw = ImageList[ImageIndex];
+                }
+                catch
+                {
+                    imgToDraw = null;
+                }
             }
             if (imgToDraw != null)
             {
@@ -412,7 +419,7 @@ namespace Velrazo.Forms
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(ex.ToString());
+                        System.Diagnostics.Debug.WriteLine(ex.ToString());
                     }
                 }
             }
