@@ -182,7 +182,7 @@ namespace Velrazo.NGManager.OperatorPanel
             page.Size = Pager.Size;
             page.Dock = DockStyle.Fill;
             
-            _pages.Add(page.Name, page);
+            _pages.Add(name, page);
             
             page.Init();
         }
