@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
 using Velrazo.Core.NGManagers;
 using Velrazo.NGManager;
 using Velrazo.NGManager.OperatorPanel;
@@ -137,6 +138,20 @@ namespace VTB2.Tests.Velrazo
             io.LoadDefinitions(file);
             Assert.Equal("Sovratemperatura", Assert.Single(Assert.Single(alarms.AlarmsDefinitions).Value).Value.Text);
             Assert.Equal("Marcia", Assert.Single(Assert.Single(io.IoData).States).Value.Text);
+        }
+
+        [Fact]
+        public void TargetEditorStartsANewFileWithItsSectionsUnderSettings()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            PxTargetEditor target = new PxTargetEditor();
+            target.ParManager.Provider = board;
+            target.DefinitionsFileName = file;
+            target.Save();
+            XmlDocument doc = new XmlDocument();
+            doc.Load(file);
+            File.Delete(file);
+            Assert.Equal(3, doc.SelectNodes("/Target/Settings/Parameters | /Target/Settings/IODatas | /Target/Settings/AlarmsData").Count);
         }
     }
 }

@@ -82,15 +82,17 @@ namespace Velrazo.NGManager
 		{
 			// With no path set, the user is asked for one. Cancelling returns before anything is
 			// written.
+			bool pathChosen = false;
 			if(string.IsNullOrEmpty(DefinitionsFileName))
 			{
 				SaveFileDialog saveDlg = new SaveFileDialog();
 				if(saveDlg.ShowDialog()!=DialogResult.OK)
 					return;
 
-				// Goes through the property rather than the field, so the child editors also
-				// receive the chosen path.
-				DefinitionsFileName = saveDlg.FileName;
+				// Only the field is set here; the child editors receive the chosen path
+				// through the property once the definitions are saved.
+				_definitionsFileName = saveDlg.FileName;
+				pathChosen = true;
 			}
 
 			// A skeleton file with empty Parameters, IODatas and AlarmsData nodes under
@@ -105,9 +107,11 @@ namespace Velrazo.NGManager
 					.Node("Target")
 						.Within()
 						.Node("Settings")
+							.Within()
 							.Node("Parameters")
 							.Node("IODatas")
 							.Node("AlarmsData")
+							.EndWithin()
 						.EndWithin();
 
 				xml.GetXmlDocument().Save(DefinitionsFileName);
@@ -117,6 +121,9 @@ namespace Velrazo.NGManager
 			this.ParManager.SaveDefinitions(DefinitionsFileName);
 			this.AlarmsManager.SaveDefinitions(DefinitionsFileName);
 			this.IOManager.SaveDefinitions(DefinitionsFileName);
+
+			if(pathChosen)
+				DefinitionsFileName = _definitionsFileName;
 		}
 
 		//////////////////////////////////////////////////////////////////////////////
