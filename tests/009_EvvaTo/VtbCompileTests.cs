@@ -28,7 +28,8 @@ namespace VTB2.Tests.Builder
             foreach (string s in new[] { "DEFINE", "VAR OBJ", "STRUCT", "VAR SDO", "VAR GEN", "VAR VSD", "VAR VCB", "VAR STATIC_NEW", "VAR BIT", "VAR SYSTEM", "VAR STATIC" })
             {
                 pre += "BEGIN " + s + "\n" + (s == "VAR GEN" ? "C AS CHAR\nUC AS UCHAR\nI AS INT\nUI AS UINT\nL AS LONG\nUL AS ULONG\n" +
-                    "F AS FLOAT\nA AS LONG\nB AS LONG\nD AS LONG\nN AS LONG\nV(10) AS INT\nP AS *LONG\n" : s == "VAR BIT" ? "IN1 AS L.0\nOUT1 AS L.1\n" :
+                    "F AS FLOAT\nA AS LONG\nB AS LONG\nD AS LONG\nN AS LONG\nV(10) AS INT\nP AS *LONG\nCO AS COORD\nPV AS PT\nQ AS *COORD\n" :
+                    s == "STRUCT" ? "TYPE COORD\nX AS LONG\nY AS INT\nENDTYPE\nTYPE PT\nV AS LONG\nENDTYPE\n" : s == "VAR BIT" ? "IN1 AS L.0\nOUT1 AS L.1\n" :
                     s == "VAR STATIC_NEW" ? "S AS LONG\n" : "") + "END " + s + "\n";
             }
             File.WriteAllText(Path.Combine(dir, "pagina1.pre"), pre + "BEGIN CODE\nLABEL $INIT\nRETURN\nLABEL $TASK\n" + code + "\nEND CODE\n");
@@ -119,6 +120,13 @@ namespace VTB2.Tests.Builder
             {
                 Assert.Contains(line, obj);
             }
+        }
+
+        [Theory]
+        [InlineData("A = Q(1)->Y + 1", "PUSH #12,1,LONG")]
+        public void StructurePointersSizeofPopAndNestedSelectsCompile(string code, string line)
+        {
+            Assert.Contains(line, Compiled("COLDFIRE", code + "\nRETURN"));
         }
 
         [Fact]

@@ -95,7 +95,7 @@ namespace EvvaTo.Compilers.VTB
 					// Keep the index expression, parentheses included, so the base element offset
 					// can be scaled by the structure length below.
 					Calc = WStru.Substring(i - 1).Trim();
-					WStru = WStru.Substring(i - 1);
+					WStru = WStru.Substring(0, i - 1).Trim();
 				}
 				NVar = ContrVar(WStru);
 				if (NVar == -1)
@@ -285,8 +285,9 @@ namespace EvvaTo.Compilers.VTB
 						StruTemp[Sposta] = SapexStrCalc;
 					}
 					SpSt++;
-					// PuntStruVarGen drops by one for each rewrite. At zero, later calls return
-					// false at once.
+					Ok = true;
+					// Drops the entry that TrovaStru added above for the pointer, so the structure
+					// table (and the debug list made from it) keeps declared structures only.
 					PuntStruVarGen--;
 					if (Sposta != -1)
 						break;
@@ -316,7 +317,7 @@ namespace EvvaTo.Compilers.VTB
 		/// For a "VECT" line that holds exactly one "PUSH #" constant, folds that constant into the
 		/// VECT address. The constant is scaled by the element size taken from the type field after
 		/// the second comma: 2 for INT/UIN, 4 for LON/ULO, 18 when the code field is '4', otherwise
-		/// 1. Lines without VECT are returned unchanged.
+		/// 1. Other lines are returned unchanged.
 		/// </summary>
 		private bool ContrTipoPunt(string Line, ref string Rets)
 		{
@@ -329,6 +330,7 @@ namespace EvvaTo.Compilers.VTB
 
 			if (Index4 != -1)
 			{
+				Rets = Line;
 
 				var Index2 = BuilderUtils.InStr(0, Line, "PUSH #");
 
