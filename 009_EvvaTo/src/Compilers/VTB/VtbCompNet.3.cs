@@ -866,6 +866,7 @@ namespace EvvaTo.Compilers.VTB
             do
             {
 
+                Rets = Lint;
                 // converte in maiuscolo tutta la stringa
                 upstr = Lint.ToUpper(CultureInfo.InvariantCulture);
 
@@ -878,6 +879,7 @@ namespace EvvaTo.Compilers.VTB
                     return;
 
                 // estract. della stringa rappres. il tipo
+                Fstr = string.Empty;
                 Num = 0;
                 // Skips the "SIZEOF(" prefix and stops before the closing bracket to take just the
                 // type name.
@@ -1031,9 +1033,9 @@ namespace EvvaTo.Compilers.VTB
 
                 // pass istruz
                 ++w;
-                // Stops one line before the end, so w + 2 is only read while w is at least two
-                // lines before the end.
-                if (w >= PuntAreaSt - 1)
+                // Stops two lines before the end, so w + 2 is only read while it is still inside
+                // the area.
+                if (w >= PuntAreaSt - 2)
                     break; //exit loop
 
             } while (true);
@@ -1047,6 +1049,7 @@ namespace EvvaTo.Compilers.VTB
             // Rebuilds StrBox from the folded lines; PuntAreaSt is copied first because InsertBox
             // advances it while the loop runs.
             w = PuntAreaSt;
+            PuntAreaSt = 0;
             for (i = 0; i < w; i++)
             {
                 InsertBox(AreaSt[i]);
