@@ -125,6 +125,7 @@ namespace VTB2.Tests.Builder
         [Theory]
         [InlineData("A = Q(1)->Y + 1", "PUSH #12,1,LONG")]
         [InlineData("A = SIZEOF(COORD) * 10 + SIZEOF(PT)", "PUSH #84,1,LONG")]
+        [InlineData("POP A", "ASSIGN @,1,LONG")]
         public void StructurePointersSizeofPopAndNestedSelectsCompile(string code, string line)
         {
             Assert.Contains(line, Compiled("COLDFIRE", code + "\nRETURN"));

@@ -604,10 +604,10 @@ namespace EvvaTo.Compilers.VTB
                         if (flag >= -32768 && flag <= 32767)
                         {
                             u = BuilderUtils.InStr(k2, cp, "LONG");
-                            BuilderUtils.SetChar(ref cp, 4, 'N');
+                            BuilderUtils.SetChar(ref cp, u, 'N');
                             BuilderUtils.SetChar(ref cp, u - 1, 'I');
                             BuilderUtils.SetChar(ref cp, u + 1, 'T');
-                            BuilderUtils.SetChar(ref cp, u + 1, ' ');
+                            BuilderUtils.SetChar(ref cp, u + 2, ' ');
                         }
 
                         if (k3 != -1)
@@ -866,9 +866,8 @@ namespace EvvaTo.Compilers.VTB
                     else
                     {
                         // From level L4 onward, destinations starting with "?FUNC_" use ASSISS
-                        // instead of ASSIGN. Espr must therefore be at least 6 characters long at
-                        // that level.
-                        cp = Espr.Substring(0, 6);
+                        // instead of ASSIGN. Shorter destinations always use ASSIGN.
+                        cp = Espr.Length >= 6 ? Espr.Substring(0, 6) : Espr;
                         str = (cp == "?FUNC_") ? "ASSISS " : "ASSIGN ";
                     }
 
@@ -957,8 +956,10 @@ namespace EvvaTo.Compilers.VTB
                     }
                     else
                     {
-                        // Unlike INC, only a PUSH mnemonic is searched for here, not PUSP.
+                        // As for INC, a PUSP mnemonic is searched for when no PUSH is found.
                         k = BuilderUtils.InStr(0, str, "PUSH");
+                        if (k == -1)
+                            k = BuilderUtils.InStr(0, str, "PUSP");
                         BuilderUtils.sprintf(ref cp, "DEC {0}", str.Substring(k + 4));
                         Scrivi101(cp);
                     }
