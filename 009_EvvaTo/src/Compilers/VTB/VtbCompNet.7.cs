@@ -531,6 +531,7 @@ namespace EvvaTo.Compilers.VTB
 				}
 			}
 			// The last block has no following PROP line, so it is flushed here.
+			PuntFunc = Defrag(PuntFunc);
 			z = 0;
 			for (; z < PuntFunc; z++) {
 				BuilderUtils.fprintf(Stream134, "{0}\n", TotalDefr[z]);
