@@ -952,6 +952,11 @@ namespace EvvaTo.Compilers.VTB
                 // search.
                 while (true)
                 {
+                    if (d >= j)
+                    {
+                        e = 0;
+                        break;
+                    }
                     try
                     {
                         Q = Lint[d];
@@ -1004,7 +1009,8 @@ namespace EvvaTo.Compilers.VTB
                 i = a - 2;
                 if (i < 0)
                 {
-                    break;
+                    a1 = a;
+                    continue;
                 }
 
                 // Walks back from the character before "(" to the start of the name, stopping
