@@ -932,6 +932,7 @@ namespace EvvaTo.Compilers.VTB
                         StruTemp[Sposta] = Vari;
                     }
                     SpSt++;
+                    Ret = true;
                     // When inserting at a given position, only one member access is rewritten per
                     // call, and the method returns true right away.
                     if (Sposta != -1)
