@@ -34,7 +34,7 @@ namespace EvvaTo.Exporters.DotNET
             // Framework registers itself on 64-bit Windows. Older versions read the plain
             // SOFTWARE\Microsoft branch. The base is reset first so an earlier call cannot leave a
             // stale value.
-            if ((majorVer >= 6) && (minorVer >= 1))
+            if ((majorVer > 6) || ((majorVer == 6) && (minorVer >= 1)))
             {
                 // windows 7, cambiamo la chiave
                 _regKeyBase = this._fromWin7RegKey;
