@@ -79,6 +79,22 @@ namespace VTB2.Tests.Builder
             Assert.Contains("MainCsNg.CallIfs(" + addr + ",4,2,Param,TypeParam)", File.ReadAllText(Path.Combine(dir, "Demo.cs")));
         }
 
+        /// <summary>
+        /// An EXPORT alone finds SUM's address in a pagina1.BRK that holds a blank line before it.
+        /// </summary>
+        [Fact]
+        public void ExportFindsTheFunctionAddressPastABlankBrkLine()
+        {
+            string file = MakeProject("CSHARPPC", "PC:v35");
+            string dir = Path.GetDirectoryName(file);
+            PxBuildFileManager cfg = PxBuildFileManager.Load(file);
+            cfg.Tasks.Remove(PxBuild.CMD_LINK);
+            cfg.Save(file);
+            File.WriteAllText(Path.Combine(dir, "pagina1.BRK"), "_$STB N1 BRK-4 &$INIT #65536\r\n\r\n_$STB N5 BRK-4 &SUM #65580\r\n");
+            Assert.True(new PxBuild().Generate(file));
+            Assert.Contains("MainCsNg.CallIfs(65580,4,2,Param,TypeParam)", File.ReadAllText(Path.Combine(dir, "Demo.cs")));
+        }
+
         [Fact]
         public void MissingFrmwCfgFailsTheBuildWithItsMessage()
         {

@@ -410,7 +410,11 @@ namespace EvvaTo.Exporters.DotNET
             {
                 while (!StrRead.EndOfStream)
                 {
-                    FieldVar = StrRead.ReadLine().Split(' ');
+                    FieldVar = StrRead.ReadLine().Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (FieldVar.Length < 5)
+                    {
+                        continue;
+                    }
                     Temp = FieldVar[3];
                     if (Temp[0] == '&')
                     {
