@@ -349,21 +349,21 @@ namespace EvvaTo.Linkers.Arm
 
 
         /// <summary>
-        /// Loads a constant into reg. Values from -128 to 127 use a 16-bit movs. Values outside
-        /// that range use movw, plus movt when the value lies outside -32768..32767.
+        /// Loads a constant into reg. Values from 0 to 127 use a 16-bit movs. Values outside
+        /// that range use movw, plus movt when the value is negative or above 65535.
         /// </summary>
         static private void asm_movi_reg(int reg, int val)
         {
-            if((val>127 || val <-128))
+            if((val>127 || val <0))
             {
                 asm_movw_reg(reg, val &0xffff);
-	            if((val>32767 || val <-32768))
+	            if((val>65535 || val <0))
                     asm_movt_reg(reg, (val>>16) &0xffff);
             }
             else
             {
-	            // Only the low byte is encoded here, so a negative value in this range is emitted
-	            // with the byte as it stands.
+	            // Only the low byte is encoded here, so this form is used only for values
+	            // from 0 to 127.
 	            BuilderUtils.fprintf(PxArmCod32Net.t, "\r\n   movs r{0},#{1:X02}H\t\t\t;",reg,val&0xff);
 	            PxArmCod32Net.asm_code_(0x2000 | (reg<<8) | ( val &0xff ));
             }
@@ -817,6 +817,7 @@ namespace EvvaTo.Linkers.Arm
         static public void plc_ton(int var, sbyte b16)
         {
 	        jmp_plcz(PxArmCod32Net.labela);
+	        int val=opt_r6;
             if (b16 != 0)
             {
                 ldw_d0_mem(var + 2);
@@ -839,6 +840,7 @@ namespace EvvaTo.Linkers.Arm
             branch_short_label(C_BAL, PxArmCod32Net.labela + 1);
 
             plc_label(PxArmCod32Net.labela);
+            opt_r6 = val;
             if (b16 != 0)
             {
                 ldw_d0_mem(var);
@@ -1912,6 +1914,8 @@ namespace EvvaTo.Linkers.Arm
                     PxArmCod32Net.cerr++;
                     break;
             }
+            if (cmp != 0 && PxArmCod32Net.flag_push <= 6)
+                test_d0();
             PxArmCod32Net.flag_push = 0;
         }
 
@@ -2571,7 +2575,6 @@ namespace EvvaTo.Linkers.Arm
 	        {
 		        ad-=START_VSTACK;
                 asm_add_r0_r4(ad);
-		        PxArmCod32Net.cerr++;
             }
 	        else
 		        asm_movi_reg(0, ad);
