@@ -82,6 +82,8 @@ namespace VTB2.Tests.Builder
         [InlineData("COLDFIRE", "PROPL\r\nPUSH #5,1,LONG\r\nCALL G,LONG,ULONG,\r\nASSIGN @ 96,1,LONG\r\n", @"JSR.L G[^\n]*\n\s*LEA A7@\(4\),A7")]
         [InlineData("ARM", "PROPL\r\nPUSH #-1,1,LONG\r\nASSIGN @ 96,1,LONG\r\n", @"movw r0,#FFFFH[^\n]*\n\s*movt r0,#FFFFH")]
         [InlineData("ARM", "PROPL\r\nPUSH @ 96,1,LONG\r\nJMPF $L\r\nLABEL $L\r\n", @"ldr r0,\[r6,#0\][^\n]*\n\s*cmp r0,#0")]
+        [InlineData("ARM", "SETBIT @ 97,1,1,CHAR\r\n", @"ldrb r0,\[r6,#0\][^\n]*\n\s*movs r1,#02H[^\n]*\n[^\n]*\n\s*strb r0")]
+        [InlineData("ARM", "PROPL\r\nPUSH #5,1,LONG\r\nCALL G,LONG,ULONG,\r\nASSIGN @ 96,1,LONG\r\n", @"blx r5[^\n]*\n\s*add sp,#4")]
         public void TaskInstructionsAreListedAsEmitted(string cpu, string task, string code)
         {
             // Each task's instructions, as the listing shows them with the bytes emitted.

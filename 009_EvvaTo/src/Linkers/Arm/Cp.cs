@@ -300,9 +300,9 @@ namespace EvvaTo.Linkers.Arm
                 case PC_UCHAR + PC_PIND:
                     if (var.bit >= 0 && var.bit < 8)
                     {
-                        Arm.ldw_d0_mem(var.ad);
+                        Arm.ldb_d0_mem(var.ad);
                         Arm.or_d0((int)mskor[var.bit]);
-                        Arm.ldw_mem_d0(var.ad);
+                        Arm.ldb_mem_d0(var.ad);
                         PxArmCod32Net.errore = 0;
                     }
                     else
@@ -535,6 +535,8 @@ namespace EvvaTo.Linkers.Arm
             if ((PxArmCod32Net.dati = fp.ReadLine()) == null)
             {
                 PxArmCod32Net.errore = 6;
+                fp.Close();
+                return 0;
             }
             size = int.Parse(PxArmCod32Net.dati);
             fp.Close();
@@ -974,7 +976,7 @@ namespace EvvaTo.Linkers.Arm
                     // + 8 = 12, which add_sp then releases after the call. Unknown type names add
                     // nothing.
                     if (PxArmCod32Net.label == "FLOAT") size+=8;
-                    if (PxArmCod32Net.label == "LONG") size+=4;
+                    if (PxArmCod32Net.label == "LONG" || PxArmCod32Net.label == "ULONG") size+=4;
                     if (PxArmCod32Net.label == "INT") size += 4;
                     if (PxArmCod32Net.label == "UINT") size += 4;
                     if (PxArmCod32Net.label == "CHAR") size += 4;
@@ -988,8 +990,8 @@ namespace EvvaTo.Linkers.Arm
             // matching width. It is converted when its type differs from the current expression
             // mode (float or integer).
             if (st =="FLOAT"){
-                if(PxArmCod32Net.expr_float!=0)set_push_regf();
-                else Arm.cv_ftol();
+                set_push_regf();
+                if(PxArmCod32Net.expr_float==0) Arm.cv_ftol();
             }
             if (st == "LONG")
             {
@@ -1550,7 +1552,7 @@ namespace EvvaTo.Linkers.Arm
                 case PC_UINT:
                 case PC_UINT + PC_PIND:
                     if (PxArmCod32Net.expr_float != 0) Arm.cv_ftol();
-                    Arm.ld_punt(4);
+                    Arm.ld_punt(2);
                     Arm.pushw_punt(var.ad, 1);
                     if (PxArmCod32Net.expr_float != 0) Arm.cv_ltof();
                     PxArmCod32Net.errore = 0;
@@ -1560,7 +1562,7 @@ namespace EvvaTo.Linkers.Arm
                 case PC_CHAR + PC_IND:
                 case PC_CHAR + PC_EXT:
                     if (PxArmCod32Net.expr_float != 0) Arm.cv_ftol();
-                    Arm.ld_punt(4);
+                    Arm.ld_punt(1);
                     Arm.pushbe_punt(var.ad, 1);
                     if (PxArmCod32Net.expr_float != 0) Arm.cv_ltof();
                     PxArmCod32Net.errore = 0;
@@ -1570,7 +1572,7 @@ namespace EvvaTo.Linkers.Arm
                 case PC_UCHAR + PC_IND:
                 case PC_UCHAR + PC_EXT:
                     if (PxArmCod32Net.expr_float != 0) Arm.cv_ftol();
-                    Arm.ld_punt(4);
+                    Arm.ld_punt(1);
                     Arm.pushb_punt(var.ad, 1);
                     if (PxArmCod32Net.expr_float != 0) Arm.cv_ltof();
                     PxArmCod32Net.errore = 0;
