@@ -92,6 +92,16 @@ namespace VTB2.Tests.Builder
             Assert.Matches(code, File.ReadAllText(Path.Combine(Path.GetDirectoryName(cfg), "pagina1.$$$")));
         }
 
+        [Theory]
+        [InlineData("ARM")]
+        public void LinkWithAModuleLeftUnreadFailsInsteadOfKeepingTheOldImage(string cpu)
+        {
+            string cfg = MakeProject(cpu, 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nRETURN\r\n");
+            Assert.True(new PxBuild().Generate(cfg));
+            File.Delete(Path.Combine(Path.GetDirectoryName(cfg), "pagina1.OBJ"));
+            Assert.False(new PxBuild().Generate(cfg));
+        }
+
         [Fact]
         public void ColdFirePlcContactsReadTheBitsByteAtItsFullAddress()
         {

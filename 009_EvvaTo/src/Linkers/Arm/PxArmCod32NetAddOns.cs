@@ -83,7 +83,7 @@ namespace EvvaTo.Linkers.Arm
 
                 Char[] seps = { ' ', '\t' };
                 // Every line of mem.cfg needs at least two space- or tab-separated fields,
-                // otherwise list[1] throws and the outer catch returns the count so far.
+                // otherwise list[1] throws and the outer catch returns -1.
                 if (fc != null)
                 {
                     b = 0;
@@ -197,6 +197,7 @@ namespace EvvaTo.Linkers.Arm
                             START_CODE = START_DLF;
                             compila_modulo(e);
                             b += cerr;
+                            start += pc;
                         }
                         if (cmd == "COD")
                         {
@@ -206,21 +207,22 @@ namespace EvvaTo.Linkers.Arm
                                 dati = f.ReadLine();
                                 if (dati == null) break;
                                 String[] list_ = dati.Split(' ');
-                                cmd = list[0];
+                                if (list_.Length < 4) continue;
+                                cmd = list_[0];
                                 l = Val(list_[1]);
                                 n = Val(list_[2]);
                                 Val(list_[3]);
 
                                 if (cmd == "Dati")
                                 {
-                                    // Data starts after the last byte n, rounded up to a multiple
-                                    // of 4; for n = 0x1001 this gives 0x1004.
-                                    ad_var = n + 1;
+                                    // Data starts after the last byte (third field, hex), rounded up
+                                    // to a multiple of 4; for 00001001 this gives 0x1004.
+                                    ad_var = Convert.ToInt32(list_[2], 16) + 1;
                                     while ((ad_var & 3) != 0) ad_var++;
                                 }
                                 if (cmd == "VSD")
                                 {
-                                    ad_vsd = l;
+                                    ad_vsd = Convert.ToInt32(list_[1], 16);
                                 }
 
                             }
@@ -278,7 +280,7 @@ namespace EvvaTo.Linkers.Arm
                                         c = ll[0];
                                         if (String.Compare(c, "Modulo", true) != 0)
                                         {
-                                            l = Val(ll[1]);
+                                            l = Val("0x" + ll[1]);
                                             n = Val(ll[2]);
                                             Val(ll[3]);
                                             if (c == "Codice")
@@ -342,7 +344,7 @@ namespace EvvaTo.Linkers.Arm
                                     if (n == 14)
                                         BuilderUtils.fsprintf(File, "{0:X02} {1:X02} \r\n{2:X02} {3:X02}", (ag >> 24) & 0xFF, (ag >> 16) & 0xFF, (ag >> 8) & 0xFF, ag & 0xFF);
                                     if (n == 15)
-                                        BuilderUtils.fsprintf(File, "{0:X02} \r\n{1:X02} \r\n{2:X02} {3:X02}", (ag >> 24) & 0xFF, (ag >> 16) & 0xFF, (ag >> 8) & 0xFF, ag & 0xFF);
+                                        BuilderUtils.fsprintf(File, "{0:X02} \r\n{1:X02} {2:X02} {3:X02}", (ag >> 24) & 0xFF, (ag >> 16) & 0xFF, (ag >> 8) & 0xFF, ag & 0xFF);
                                 }
                                 // PUSH_H and PUSH_L write 16 bits low byte first, with a line
                                 // break only when they start at the last column.
@@ -377,6 +379,7 @@ namespace EvvaTo.Linkers.Arm
             }
             catch (Exception)
             {
+                return -1;
             }
 
             return b;
@@ -521,7 +524,7 @@ namespace EvvaTo.Linkers.Arm
                             {
                             }
                             BuilderUtils.fprintf(t, "\r\n    dcb {0}\t\t;", label);
-                            BuilderUtils.fprintf(fstr, "{0}\r\n", cstr);
+                            if (stringhe != 0) BuilderUtils.fprintf(fstr, "{0}\r\n", cstr);
                             k = 0;
                             while (k < label.Length)
                             {
