@@ -89,9 +89,9 @@ namespace EvvaTo.Linkers
 
             try
             {
-                // OpenWrite does not truncate, so a shorter new file leaves old bytes at the end
-                // of an existing one.
-                fstream = File.OpenWrite(filename);
+                // Create truncates an existing file, so a shorter new file leaves no old bytes
+                // at the end.
+                fstream = File.Create(filename);
                 fbinString = new BinaryWriter(fstream);
 
                 fbinString.Write(Data);
