@@ -1278,7 +1278,7 @@ if (b > 7)
     {
 	PxLinkerMessages.SetVerboseError(12, "shift_d7>7");
 	NorvaVan32Net.cerr++;}
-else
+else if (b != 0)
     {EvvaTo.Utility.BuilderUtils.fprintf(NorvaVan32Net.t,"\r\n   LSR.L #{0},D7\t\t;", b);
 NorvaVan32Net.asm_code(C_LSRI_D7 + b * 512);}
 }
