@@ -93,6 +93,7 @@ namespace VTB2.Tests.Builder
         }
 
         [Theory]
+        [InlineData("COLDFIRE")]
         [InlineData("ARM")]
         public void LinkWithAModuleLeftUnreadFailsInsteadOfKeepingTheOldImage(string cpu)
         {

@@ -42,8 +42,7 @@ namespace EvvaTo.Linkers.ColdFire
 
 		/// <summary>
 		/// Returns -1 when mem.cfg or list.cmd is missing or mem.cfg lacks a section, else the
-		/// summed error count of all modules; exceptions are swallowed and return the count reached
-		/// so far.
+		/// summed error count of all modules; an exception also returns -1.
 		/// </summary>
 		public short Scanner(PxBuildFileManager Par)
 		{
@@ -198,6 +197,7 @@ namespace EvvaTo.Linkers.ColdFire
 							START_CODE = START_DLF;
 							compila_modulo(app);
 							cont += cerr;
+							start += pc;
 						}
 
 						if (cmd == "COD")
@@ -206,6 +206,7 @@ namespace EvvaTo.Linkers.ColdFire
 							while ((dati = f.ReadLine()) != null)
 							{
 								string[] strTemp1 = dati.Split(new char[] { ' ' });
+								if (strTemp1.Length < 4) continue;
 								cmd = strTemp1[0];
 								val = Val(strTemp1[1]);
 								VAL = Val(strTemp1[2]);
@@ -214,11 +215,11 @@ namespace EvvaTo.Linkers.ColdFire
 								{
 									// Data starts after the last used byte, rounded up to 4: end
 									// 0x103 gives 0x104, end 0x104 gives 0x108.
-									ad_var = VAL + 1;
+									ad_var = Convert.ToInt32(strTemp1[2], 16) + 1;
 									while ((ad_var & 3) != 0) ad_var++;
 								}
 								if (cmd == "VSD")
-									ad_vsd = val;
+									ad_vsd = Convert.ToInt32(strTemp1[1], 16);
 							}
 							f.Close();
 						}
@@ -271,7 +272,7 @@ namespace EvvaTo.Linkers.ColdFire
 											VAL = Val(strTemp1[2]);
 											VAL1 = Val(strTemp1[3]);
 											if (path == "Codice")
-												start = val;
+												start = Convert.ToInt32(strTemp1[1], 16);
 											if (path == "Task")
 												break;
 										}
@@ -324,7 +325,7 @@ namespace EvvaTo.Linkers.ColdFire
 									if (p == 14)
 										BuilderUtils.fsprintf(fr, "{0:X02} {1:X02} \r\n{2:X02} {3:X02}", ((ag >> 24) & 0xff), ((ag >> 16) & 0xff), ((ag >> 8) & 0xff), ((ag) & 0xff));
 									if (p == 15)
-										BuilderUtils.fsprintf(fr, "{0:X02} \r\n{1:X02} \r\n{2:X02} {3:X02}", ((ag >> 24) & 0xff), ((ag >> 16) & 0xff), ((ag >> 8) & 0xff), ((ag) & 0xff));
+										BuilderUtils.fsprintf(fr, "{0:X02} \r\n{1:X02} {2:X02} {3:X02}", ((ag >> 24) & 0xff), ((ag >> 16) & 0xff), ((ag >> 8) & 0xff), ((ag) & 0xff));
 								}
 
 								// PUSH_H writes the label address low byte first.
@@ -358,7 +359,7 @@ namespace EvvaTo.Linkers.ColdFire
 			}
 			catch (Exception e)
 			{
-
+				return -1;
 			}
 			return cont;
 		}
@@ -511,7 +512,8 @@ namespace EvvaTo.Linkers.ColdFire
 						{
 						}
 						BuilderUtils.fprintf(t, "\r\n    dcb {0}\t\t;", label);
-						BuilderUtils.fprintf(fstr, "{0}\r\n", cstr);
+						if (stringhe != 0)
+							BuilderUtils.fprintf(fstr, "{0}\r\n", cstr);
 
 						for (k = 0; k < label.Length; k++)
 						{
