@@ -313,6 +313,9 @@ namespace EvvaTo.Protocols.CANOpen
 
 
 							Nodi[i].IDNODO = Int16.Parse(sp[1].Trim());
+							Nodi[i].Pdo.Clear();
+							Nodi[i].Para.Clear();
+							Nodi[i].NPAR = 0;
 							Nodi[i].NPDO = 0;
 							Nodi[i].TOCFG = 0;
 							Nodi[i].NPCFG = 0;
@@ -383,7 +386,7 @@ namespace EvvaTo.Protocols.CANOpen
 						case "OBJECT":
 							sp[1] = sp[1].Replace("h", "");
 							int prova = EvvaTo.Utility.ValueConverter.Val("0x" + sp[1]);
-							Nodi[i].Pdo[j].Mappa[k].IDX = System.Convert.ToInt16(prova);
+							Nodi[i].Pdo[j].Mappa[k].IDX = unchecked((short)prova);
 							Nodi[i].Pdo[j].Mappa[k].SUB_IDX = Int16.Parse(sp[2]);
 							break;
 						case "LEN":
@@ -436,11 +439,11 @@ namespace EvvaTo.Protocols.CANOpen
 							if (sp[1][0] == 'h')
 							{
 								sp[1] = sp[1].Replace("h", "");
-								Nodi[i].Para[l].VALO = System.Convert.ToInt16(ValueConverter.Val("0x" + sp[1]));
+								Nodi[i].Para[l].VALO = System.Convert.ToInt32(ValueConverter.Val("0x" + sp[1]));
 							}
 							else
 							{
-								Nodi[i].Para[l].VALO = System.Convert.ToInt16(ValueConverter.Val(sp[1]));
+								Nodi[i].Para[l].VALO = System.Convert.ToInt32(ValueConverter.Val(sp[1]));
 							}
 							break;
 						default:
