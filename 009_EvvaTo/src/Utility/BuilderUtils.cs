@@ -109,9 +109,9 @@ namespace EvvaTo.Utility
 
             if ((str[0] == '0') && (str[1] == 'X'))
             {
-                // Convert.ToInt32 with base 16 accepts the "0X" prefix, so "0X1F" gives ret "31".
-                // Values above 0x7FFFFFFF throw OverflowException even though val is Int64.
-                Int64 val = Convert.ToInt32(str, 16);
+                // Convert.ToInt64 with base 16 accepts the "0X" prefix, so "0X1F" gives ret "31".
+                // Values up to 16 hex digits are parsed into the 64-bit val.
+                Int64 val = Convert.ToInt64(str, 16);
                 ret = val.ToString();
                 return true;
             }
