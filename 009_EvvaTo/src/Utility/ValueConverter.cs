@@ -69,11 +69,12 @@ namespace EvvaTo.Utility
         {
             Int32 ret;
             string _str = Str.Trim();
-            // A one-character string skips the patterns and goes straight to Convert, so a single
-            // non-digit throws instead of returning 0.
+            // A one-character string skips the patterns and is parsed directly; an empty string or
+            // a single non-digit returns 0.
             if (_str.Length < 2)
             {
-                return Convert.ToInt32(_str);
+                Int32.TryParse(_str, out ret);
+                return ret;
             }
             CreateExRegex();
             CreateNumericInfo();
@@ -106,6 +107,8 @@ namespace EvvaTo.Utility
                     //leggo soltanto la prima parte
                     string[] vals = _str.Split('.');
                     if (vals.Length != 2)
+                        ret = 0;
+                    else if (vals[0].Length == 0 || vals[0] == "-")
                         ret = 0;
                     else
                         ret = Convert.ToInt32(vals[0]);
