@@ -197,7 +197,7 @@ namespace PxEtCatConfig
                 BitSize = int.Parse(MyVar[i].BitSize);
                 for (int z = BitOffs; z < BitOffs + BitSize; z++)
                 {
-                    MyMem.AddrList[i] = i;
+                    MyMem.AddrList[z] = i;
                     // One entry per bit: 1 means used by some variable.
                     MyMem.Mem[z] = 1;
                 }
@@ -207,7 +207,7 @@ namespace PxEtCatConfig
             int MarkPos = 0;
             int Count = 0;
             int PosM = 0;
-            int CntFit = 0;
+            int PosF = 0;
             // A free run gives Uscite / 8 fillers starting at the run's first bit. Leftover bits
             // under a byte get none. For example, 20 free bits from 40 give fillers at 40 and 48,
             // and 4 bits stay uncovered.
@@ -223,6 +223,7 @@ namespace PxEtCatConfig
                         {
                             if (MyMem.Mem[i++] != 0)
                             {
+                                i -= 2;
                                 break;
                             }
                             Uscite++;
@@ -241,11 +242,14 @@ namespace PxEtCatConfig
                                     V.BitSize = FitterVar[Iz].BitSize;
                                     V.DataType = FitterVar[Iz].DataType;
                                     V.Name = FitterVar[Iz].Name;
-                                    MyVar.Insert(PosM + CntFit, V);
+                                    MyVar.Insert(PosF + Iz, V);
                                     Count ++;
+                                    PosM ++;
                                 }
                                 FitterVar.Clear();
                             }
+                            // This gap's fillers go after the variable before it.
+                            PosF = PosM + 1;
                         }
                         for (int Iz = 0; Iz < SizeFit; Iz++)
                         {
@@ -256,7 +260,6 @@ namespace PxEtCatConfig
                             TempVar.BitSize = "8";
                             TempVar.BitOffs = MarkPos.ToString();
                             MarkPos += 8;
-                            CntFit++;
                             FitterVar.Add(TempVar);
                         }
                     }
@@ -269,8 +272,8 @@ namespace PxEtCatConfig
                 }
             }
 
-            // Fillers from the last gap have no later gap to trigger them, so they are appended at
-            // the end.
+            // Fillers from the last gap have no later gap to trigger them, so they are inserted
+            // here; after a trailing gap that is the end of the list.
             if (FitterVar.Count != 0)
             {
                 for (int Iz = 0; Iz < FitterVar.Count; Iz++)
@@ -280,7 +283,7 @@ namespace PxEtCatConfig
                     V.BitSize = FitterVar[Iz].BitSize;
                     V.DataType = FitterVar[Iz].DataType;
                     V.Name = FitterVar[Iz].Name;
-                    MyVar.Add(V);
+                    MyVar.Insert(PosF + Iz, V);
                 }
                 FitterVar.Clear();
             }
