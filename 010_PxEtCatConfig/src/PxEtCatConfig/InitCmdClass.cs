@@ -170,7 +170,7 @@ namespace PxEtCatConfig
 			if (MyCmd.ValidateData != null || MyCmd.ValidateDataMask != null || MyCmd.ValidateTimeOut != null)
 			{
 								Flag |= 0x0040;
-				if (MyCmd.ValidateDataMask != string.Empty)
+				if (MyCmd.ValidateDataMask != null && MyCmd.ValidateDataMask != string.Empty)
 								Flag |= 0x0080;
 			}
 
