@@ -139,6 +139,25 @@ namespace VTB2.Tests.EtCat
 		}
 
 		/// <summary>
+		/// A TAU that the IDE writes with a leading comma keeps its digits.
+		/// </summary>
+		[Fact]
+		public void RegistryTauWithLeadingCommaKeepsItsDigits()
+		{
+			Registry.SetValue(KeyName, "VTB", "");
+			Registry.SetValue(KeyName, "TAU", ",5");
+			try
+			{
+				using (MainForm form = new MainForm(new string[0]))
+					Assert.Equal(0.5, PxEtCatSettings.Instance.VTBTau);
+			}
+			finally
+			{
+				Registry.SetValue(KeyName, "TAU", -1);
+			}
+		}
+
+		/// <summary>
 		/// An output renamed to an input's name is refused with its message, and nothing is written.
 		/// </summary>
 		[Fact]

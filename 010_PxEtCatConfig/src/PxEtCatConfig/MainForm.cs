@@ -102,9 +102,9 @@ namespace PxEtCatConfig
 			
 			try {
 			tau = ((string)tau).Trim();
-			// A value starting with a comma has its first two characters replaced by "0.".
+			// A value starting with a comma has that comma replaced by "0.".
 			if (((string)tau).IndexOf(",") == 0) {
-				tau = ((string)tau).Remove(0, 2);
+				tau = ((string)tau).Remove(0, 1);
 				tau = "0." + (string)tau;
 				
 			}
