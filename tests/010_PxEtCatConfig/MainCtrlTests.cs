@@ -158,6 +158,46 @@ namespace VTB2.Tests.EtCat
 		}
 
 		/// <summary>
+		/// Outputs of type BYTE and UDINT are declared in the saved .PxE as inputs of those types are.
+		/// </summary>
+		[Theory]
+		[InlineData("BYTE", "8", "IO_Outputs As char")]
+		[InlineData("UDINT", "32", "IO_Outputs As long")]
+		public void SaveDeclaresByteAndUdintOutputs(string type, string bits, string line)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "etcat" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			XmlDocument xml = new XmlDocument();
+			xml.Load(Sample());
+			XmlNode v = xml.SelectSingleNode("//Outputs/Variable[Name='IO.Outputs']");
+			v["DataType"].InnerText = type;
+			v["BitSize"].InnerText = bits;
+			xml.SelectSingleNode("//Slave[Info/Name='IO']/ProcessData/Send/BitLength").InnerText = bits;
+			xml.Save(Path.Combine(dir, "plant.xml"));
+			using (Form host = new Form())
+			using (Timer timer = new Timer())
+			{
+				MainCtrl ctrl = new MainCtrl();
+				host.Controls.Add(ctrl);
+				host.Show();
+				ctrl.LoadXml(Path.Combine(dir, "plant.xml"));
+				ctrl.ShowSaveMessage = false;
+				// Closes the error message that a refused type opens.
+				timer.Interval = 300;
+				timer.Tick += delegate
+				{
+					foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+						if (f != host)
+							f.Close();
+				};
+				timer.Start();
+				ctrl.SaveCfg(Path.Combine(dir, "plant"));
+			}
+			Assert.Contains("\r\n" + line + "\r\n", File.ReadAllText(Path.Combine(dir, "plant.PxE")));
+			Directory.Delete(dir, true);
+		}
+
+		/// <summary>
 		/// An output renamed to an input's name is refused with its message, and nothing is written.
 		/// </summary>
 		[Fact]

@@ -109,7 +109,7 @@ namespace PxEtCatConfig
                 {
                     FirstVarOut = VarOut.Variable[i].Name + "()";
                 }
-                // The output map has no UDINT or BYTE, so those throw here.
+                // The output map matches the input map.
                 if (VarOut.Variable[i].DataType == "SINT")
                 {
                     OutVar.Add(VarOut.Variable[i].Name + " As char");
@@ -133,6 +133,14 @@ namespace PxEtCatConfig
                 else if (VarOut.Variable[i].DataType == "WORD")
                 {
                     OutVar.Add(VarOut.Variable[i].Name + " As uint");
+                }
+                else if (VarOut.Variable[i].DataType == "UDINT")
+                {
+                    OutVar.Add(VarOut.Variable[i].Name + " As long");
+                }
+                else if (VarOut.Variable[i].DataType == "BYTE")
+                {
+                    OutVar.Add(VarOut.Variable[i].Name + " As char");
                 }
                 else
                 {
