@@ -19,6 +19,7 @@ namespace PxEtCatConfig
 			if (StruSLave.Count == 0)
 				return false;
 			Cfg = new string[StruSLave.Count];
+			MyEcs.Clear();
 			for (int i = 0 ; i < StruSLave.Count ; i ++)
 			{
 				MyEcs.Add(new Ecs(StruSLave[i]));
