@@ -34,6 +34,7 @@ namespace ValmeTix.Data.Graphic
         public void Clear()
         {
             _data.Clear();
+            CurrentPos = -1;
         }
 
         /// <summary>
