@@ -345,8 +345,8 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
                         first = false;
                     }
                     
-                    startRow += net.Height;
                 }
+                startRow += net.Height;
             }
         }
 
@@ -1310,6 +1310,10 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ValmeTixEditorSettings.Instance.SettingsModified -= new SettingsModified(EditorSettings_SettingsModified);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
