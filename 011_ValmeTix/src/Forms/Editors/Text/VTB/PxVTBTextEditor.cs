@@ -112,6 +112,10 @@ namespace ValmeTix.Forms.Editors.Text.VTB
 
 		protected override void Dispose(bool disposing)
 		{
+			if (disposing)
+			{
+				ValmeTixEditorSettings.Instance.SettingsModified -= new SettingsModified(EditorSettings_SettingsModified);
+			}
 			if (disposing && (components != null))
 			{
 				components.Dispose();
