@@ -141,6 +141,20 @@ namespace VTB2.Tests.ValmeTix
         }
 
         [Fact]
+        public void DebugModeKeepsTheTextFromEditsUntilItEnds()
+        {
+            PxVTBTextCodeEditor code = new PxVTBTextCodeEditor();
+            FastColoredTextBox ed = (FastColoredTextBox)code.EditorControl;
+            ed.Text = "A = 1";
+            code.DebugMode = true;
+            ed.InsertText("B");
+            Assert.Equal("A = 1", ed.Text);
+            code.DebugMode = false;
+            ed.InsertText("B");
+            Assert.Equal("BA = 1", ed.Text);
+        }
+
+        [Fact]
         public void SaveCommandWritesTheEditedTextToThePouAndItsXml()
         {
             ValmeTixPOUCollection pous = new ValmeTixPOUCollection();

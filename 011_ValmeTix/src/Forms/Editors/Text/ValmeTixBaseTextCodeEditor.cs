@@ -187,6 +187,7 @@ namespace ValmeTix.Forms.Editors.Text
 		protected virtual void MenageChangeDebugState()
 		{
 			this.ReadOnly = DebugMode;
+			this._textEditor.ReadOnly = DebugMode;
 			if (!DebugMode)
 			{
 				StopDebugMode();
