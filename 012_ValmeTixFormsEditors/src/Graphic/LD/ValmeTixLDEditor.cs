@@ -255,6 +255,8 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
 							return;
 						}
 					}
+					Invalidate();
+					return;
 				}
 				pos+=net.Height;
 			}
@@ -400,9 +402,9 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
 						DrawObjectAtLocation(e.Graphics,obj,row+pos,col,first);
 						first=false;
 					}
-
-					pos+=net.Height;
 				}
+
+				pos+=net.Height;
 			}
 		}
 
@@ -1289,6 +1291,7 @@ namespace ValmeTix.Forms.Editors.Graphic.LD
 		{
 			if( disposing )
 			{
+				ValmeTixEditorSettings.Instance.SettingsModified-=new SettingsModified(EditorSettings_SettingsModified);
 				if (components != null) 
 				{
 					components.Dispose();
