@@ -314,8 +314,7 @@ namespace ValmeTix.Forms.Editors.Graphic
             }
         }
         /// <summary>
-        /// These three fields are only disposed in Dispose. Drawing uses the virtual properties,
-        /// except DrawIECObjects, which fills with _selectionBrush.
+        /// These three fields are only disposed in Dispose. Drawing uses the virtual properties.
         /// </summary>
         private Pen _gridPen;
 
@@ -403,14 +402,14 @@ namespace ValmeTix.Forms.Editors.Graphic
         /// <summary>
         /// Integer division truncates toward zero. With a 100 px header and 16 px cells, X = 140
         /// gives column (140-100)/16 = 2. Any X below the header is forced to column -1 because
-        /// truncation would otherwise report column 0. The row adds the vertical scroll, but the
-        /// column ignores horizontal scroll. GridCellSize must be non-zero before this is called,
+        /// truncation would otherwise report column 0. The row adds the vertical scroll and the
+        /// column adds the horizontal scroll. GridCellSize must be non-zero before this is called,
         /// or it throws DivideByZeroException.
         /// </summary>
         public virtual ValmeTixPoint GetCellCoordFromPoint(Point pt)
         {
             ValmeTixPoint p = new ValmeTixPoint();
-            p.Column = (pt.X - NetworkHeaderSize) / GridCellSize.Width;
+            p.Column = (pt.X - NetworkHeaderSize + HorizontalScrollPosition) / GridCellSize.Width;
             p.Row = (pt.Y + VerticalScrollPosition) / GridCellSize.Height;
             if (pt.X < NetworkHeaderSize)
                 p.Column = -1;
@@ -692,7 +691,7 @@ namespace ValmeTix.Forms.Editors.Graphic
                     dimensions = GetCellRectangle(r, c);
                     if (dimensions.Left > this.Right) break;
                     if (SelectedRange.InRange(r, c))
-                        e.Graphics.FillRectangle(_selectionBrush, dimensions);
+                        e.Graphics.FillRectangle(NetworkSelectedBrush, dimensions);
                     c++;
                 }
                 r++;
