@@ -202,6 +202,37 @@ namespace VTB2.Tests.EldeTroTests
             File.Delete(cop);
         }
 
+        /// <summary>
+        /// A .cop written by the manager, with a mapped index and a 4-byte parameter value above
+        /// 0x7FFF, loaded into a generator that read another file before, gives its block alone.
+        /// </summary>
+        [Fact]
+        public void SecondCopWithWideIndexAndValueGivesItsOwnBlock()
+        {
+            VTBObjectCANOpenNodeData n = new VTBObjectCANOpenNodeData { Node = 2 };
+            AddPdo(n, PDOType.TX, 1, PDOModality.Slow, 0xA000, 1, 1);
+            VTBObjectCANOpenParameter par = n.Parameters.AddNew();
+            par.Index = 0x2000;
+            par.Dimension = 4;
+            par.Value = 0x12345678;
+            par.IsHexadecimal = true;
+            n.PDOs.UpdateCobIds(2);
+            VTBObjectCANOpenManager mng = new VTBObjectCANOpenManager();
+            mng.AddObject(new Device { IsCANOpenCfgEnabled = true, CANOpenData = n });
+            string cop = Path.GetTempFileName();
+            File.WriteAllText(cop, "NODO,3\nPDO,RX,1\nMODO,FAST\nBYTE,4\nNMAP,0\nNPAR,1\nOBJ,h1017,0\nNBYTE,2\nVAL,500\n");
+            CANOpenDataGenerator gen = new CANOpenDataGenerator();
+            Assert.True(gen.LoadCOPFile(cop));
+            mng.CreateCopFile(cop);
+            Assert.True(gen.LoadCOPFile(cop));
+            File.Delete(cop);
+
+            int a = 0;
+            MemoryStream ms = new MemoryStream();
+            gen.RiempiDatiCan(new BinaryWriter(ms), gen.NNodi, ref a);
+            Assert.Equal("01-82-01-10-00-01-00-A0-01-08-00-01-00-20-00-04-78-56-34-12", BitConverter.ToString(ms.ToArray()));
+        }
+
         [Fact]
         public void PxeGivesTheEthercatBlock()
         {
