@@ -93,6 +93,18 @@ namespace VTB2.Tests.EldeTroTests
         }
 
         [Fact]
+        public void EdsEntriesWithSpacesOrWithoutValueAreRead()
+        {
+            string dir = TempDir();
+            VTBCANOpenDeviceFile f = new CANOpenEdsReader().LoadFile(Write(dir, "s.eds", FileInfo + DeviceInfo + "[6000sub1]\nParameterName = Inputs\nDefaultValue\nAccessType = ro\nPDOMapping = 0\n"));
+            Directory.Delete(dir, true);
+            VTBCANOpenDeviceObject o = f.FindFromData(0x6000, 1);
+            Assert.Equal("Inputs", o.ParameterName);
+            Assert.Equal(ObjectAccesType.oatRO, o.AccessType);
+            Assert.False(o.PDOMapping);
+        }
+
+        [Fact]
         public void NodeXmlRoundTrip()
         {
             VTBCANOpenFileLib lib = new VTBCANOpenFileLib { Version = "2", Description = "I/O <node>" };

@@ -232,17 +232,16 @@ namespace EldeTro.CANOpen.DeviceInfo.EDS
                 if ((line[0] != ';') && (line[0] != '['))
                 {
                   string[] items = line.Split('=');
-                  // A line with no '=' still splits into one item, so reading items[1] throws and
-                  // LoadFile returns null.
+                  // A line with no '=' still splits into one item and is read with an empty value.
                   if (items.Length >= 1)
                   {
                     // obtain entry and value
                     string entry = items[0].Trim();
                     string value = "";
-                    if (!string.IsNullOrEmpty(items[1]))
+                    if (items.Length > 1 && !string.IsNullOrEmpty(items[1]))
                     {
-                      // The value is not trimmed, so spaces after '=' stay part of it.
-                      value = items[1];
+                      // The value is trimmed, so spaces around it are dropped.
+                      value = items[1].Trim();
                     }
 
                     // update obj fields
