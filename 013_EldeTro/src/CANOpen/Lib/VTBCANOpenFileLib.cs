@@ -32,8 +32,8 @@ namespace EldeTro.CANOpen.Lib
         }
         
         /// <summary>
-        /// Clears first, so a failed load leaves empty or partial data. Any error is swallowed and
-        /// the method still returns true. A file with no "CANOpenLib" root, or more than one, loads
+        /// Clears first, so a failed load leaves empty or partial data. Any error makes the method
+        /// return false. A file with no "CANOpenLib" root, or more than one, loads
         /// nothing.
         /// </summary>
         public bool Load(string filename)
@@ -69,6 +69,7 @@ namespace EldeTro.CANOpen.Lib
             }
             catch
             { 
+                return false;
                 
             }
 
