@@ -80,7 +80,7 @@ namespace EldeTro.Ethercat
                 .Within()
                 .Node("Enabled").InnerText(Enabled.ToString())
                 .EndWithin();
-        return false;
+        return true;
     }
 
     #endregion Xml
