@@ -272,6 +272,18 @@ namespace VTB2.Tests.EldeTroTests
             Assert.Equal(new byte[] { 0xFF, 0xFF, 2, 0, 0x80, 0x0A, 0xFF, 0xFF }, block.Skip(16));
         }
 
+        [Fact]
+        public void PxeWithABadByteFailsTheBlock()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "#SLAVES#\r\n0x5,0xG0,0x3\r\n#ENDSLAVES#\r\n#INIT_CMD#\r\n0xFF,0xFF\r\n#ENDINIT_CMD#\r\n");
+            VTBPxeFileParser parser = new VTBPxeFileParser();
+            Assert.True(parser.Load(file));
+            File.Delete(file);
+            int addr = 0;
+            Assert.Throws<FormatException>(() => parser.RiempiDatiEthercat(new BinaryWriter(new MemoryStream()), ref addr));
+        }
+
         /// <summary>
         /// A .cop written by the manager (read by 009's own reader) and a .PxE as 010 writes it,
         /// named in the build configuration, sit in the image right after the header, CAN first;

@@ -149,8 +149,8 @@ namespace EldeTro.Ethercat
         try
         {
             List<String> righe = new List<string>();
-            // If either record is missing, the lookup throws and the catch ends the call; the
-            // return value then counts only the bytes handled so far.
+            // If either record is missing, the lookup throws and the exception is passed on to
+            // the caller.
             righe.AddRange(Records[SLAVES_REC].Data);
             righe.AddRange(Records[INIT_CMD_REC].Data);
 
@@ -187,6 +187,7 @@ namespace EldeTro.Ethercat
             {
                 rdr.Close();
             }
+            throw;
         }
         return counter;
     }
