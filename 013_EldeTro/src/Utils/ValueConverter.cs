@@ -63,10 +63,11 @@ namespace EldeTro.Utils
             int val = 0;
             String sTemp = Str.Trim();
             // Inputs of one character skip the pattern checks. A non-digit such as "a", or an
-            // empty or blank string, throws FormatException here instead of giving 0.
+            // empty or blank string, gives 0.
             if (sTemp.Length < 2)
             {
-                return Convert.ToInt32(sTemp);
+                int.TryParse(sTemp, out val);
+                return val;
             }
             CreateExRegex();
             CreateNumericInfo();
@@ -103,7 +104,7 @@ namespace EldeTro.Utils
                     }
                     else
                     {
-                        val = Convert.ToInt32(sub[0]);
+                        val = (sub[0].Length == 0 || sub[0] == "-") ? 0 : Convert.ToInt32(sub[0]);
                     }
                 }
             }
