@@ -13,7 +13,8 @@ namespace VTB2ObjectConverter
     	
     	/// <summary>
     	/// Line index 2 holds "name$version". Example: "Pompa-A/B $Rev 1.2" gives the name
-    	/// "Pompa_A_B" and the version "1.2".
+    	/// "Pompa_A_B" and the version "1.2". A line with no '$' names no object, so the name is
+    	/// empty.
     	/// </summary>
     	public string ObjectName
     	{
@@ -23,7 +24,7 @@ namespace VTB2ObjectConverter
     			string name = this[2];
     			int i = name.IndexOf('$');
     			return name
-    				.Substring(0, i)
+    				.Substring(0, i < 0 ? 0 : i)
     				.Replace('-', ' ')
     				.Replace('/', ' ')
     				.Trim()

@@ -71,6 +71,16 @@ namespace VTB2.Tests.ObjectConverter
 			Directory.Delete(dir, true);
 		}
 
+		/// <summary>
+		/// A third line with no '$' names no object, as for the importer, so the run reports the
+		/// block and goes on instead of stopping.
+		/// </summary>
+		[Fact]
+		public void BlockWithoutDollarHasNoName()
+		{
+			Assert.Equal(string.Empty, new LinesList { "#CODICE#", "x", "Pompa" }.ObjectName);
+		}
+
 		[Fact]
 		public void ImporterRefusesBlockWithoutName()
 		{
