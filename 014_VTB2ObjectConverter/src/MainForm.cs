@@ -449,7 +449,7 @@ namespace VTB2ObjectConverter
 							if(split.Length >= 2)
 							{
 								string filename = split[1];
-								string fullPath = ImageFolder + Path.DirectorySeparatorChar + filename;
+								string fullPath = _iniManager.LastImageSourcePath + Path.DirectorySeparatorChar + filename;
 								if(File.Exists(fullPath))
 								{
 									try
@@ -565,6 +565,7 @@ namespace VTB2ObjectConverter
 			// The worker reads these options from _iniManager, so they are copied before it
 			// starts.
 			_iniManager.LastDestinationPath = this.DestinationFolder;
+			_iniManager.LastImageSourcePath = this.ImageFolder;
 			_iniManager.NoCreateObjectFolder = this.NoCreateObjectFolder;
 			_iniManager.TargetVersion = this.TargetVersion;
 			
