@@ -126,6 +126,7 @@ namespace VTB2.Tests.Builder
         [InlineData("A = Q(1)->Y + 1", "PUSH #12,1,LONG")]
         [InlineData("A = SIZEOF(COORD) * 10 + SIZEOF(PT)", "PUSH #84,1,LONG")]
         [InlineData("POP A", "ASSIGN @,1,LONG")]
+        [InlineData("SELECT A\nCASE 1\nSELECT B\nCASE ELSE\nD = 2\nENDSELECT\nENDSELECT", "LABEL $END_SELET1")]
         public void StructurePointersSizeofPopAndNestedSelectsCompile(string code, string line)
         {
             Assert.Contains(line, Compiled("COLDFIRE", code + "\nRETURN"));

@@ -79,7 +79,7 @@ public partial class VtbCompNet
 		isFor = 0;
 		isNext = 0;
 		isExitFor = 0;
-		int caseElse = 0;
+		int[] caseElse = new int[NseletConcatenati];
 		this.PuntSelet = 0;
 		int selectDepth = 0;
 		isSelect = 0;
@@ -348,6 +348,7 @@ public partial class VtbCompNet
 							// The SELECT id is 1-based and stored per depth. StackSelet counts the
 							// CASE lines seen so far, and PuntStCase is reset for this select.
 							this.VeryStackSelect[selectDepth] = this.PuntSelet + 1;
+							caseElse[selectDepth] = 0;
 							this.StackSelet[selectDepth++] = 0;
 							this.PuntStCase[this.VeryStackSelect[selectDepth - 1] - 1] = 0;
 							this.PuntSelet++;
@@ -507,13 +508,14 @@ public partial class VtbCompNet
 							this.Nlinea = this.InsertFile(this.NlineaReal, this.Nlinea, "ENDIF");
 						}
 						// CASE ELSE writes no IF. Its body runs whenever no earlier case jumped
-						// out, and caseElse then stops ENDSELECT from adding an extra ENDIF.
+						// out, and caseElse of this depth then stops ENDSELECT from adding an
+						// extra ENDIF; a nested SELECT keeps its own flag.
 						if (argument == "ELSE")
 						{
-							caseElse = 1;
+							caseElse[selectDepth - 1] = 1;
 							continue;
 						}
-						caseElse = 0;
+						caseElse[selectDepth - 1] = 0;
 						// There are three forms: a single value becomes IF sel=(v), "a TO b"
 						// becomes a range test, and "a,b" becomes an OR of equalities. For
 						// example, "1,2" gives IF (sel=1) || (sel=2).
@@ -566,7 +568,7 @@ public partial class VtbCompNet
 							this.ListCase[this.VeryStackSelect[selectDepth - 1] - 1, this.PuntStCase[this.VeryStackSelect[selectDepth - 1] - 1] - 1].NlineaEnd = this.NlineaReal;
 						}
 						// Without CASE ELSE, the last case's IF is still open and is closed here.
-						if (caseElse == 0)
+						if (caseElse[selectDepth - 1] == 0)
 						{
 							this.Nlinea = this.InsertFile(this.NlineaReal, this.Nlinea, "ENDIF");
 						}
