@@ -447,6 +447,12 @@ namespace VTBBuilder.VtbCompNet
                 // not counted.
                 for (; ; )
                 {
+                    // A "(" left open up to the end of the line stops the search.
+                    if (Fine_funz >= r)
+                    {
+                        Sparea = 0;
+                        break;
+                    }
                     curr_char = Lint[Fine_funz];
                     if (curr_char == '"')
                     {
@@ -477,6 +483,9 @@ namespace VTBBuilder.VtbCompNet
                 // stopping at an operator, space or comma. Dots and "->" are part of the name. If
                 // r drops to 0 or below, the loop ends, so a call must not begin the line.
                 r = Inizio_funz - 2;
+                // A "(" that opens the line has no name before it, so the search goes on after it.
+                if (r < 0)
+                    continue;
                 if (r <= 0)
                     break;
 
