@@ -199,10 +199,10 @@ namespace VTBBuilder.VtbCompNet
 				Istr = Stream133.ReadLine();
 				if (Istr == null)
 					break;
-				// The ASSISS form assigns and keeps the value on the stack. When the next two
-				// lines are PROP and a push of the same operand, it is kept as is and the PROP
-				// plus the redundant push are dropped. Otherwise it is turned into the plain form
-				// by setting letters 4 and 5 to 'G' and 'N'.
+				// ASSISS stores a function result. When the next two lines are PROP and a push of
+				// the same operand, all three are dropped and the result is used from the stack;
+				// ASSISS itself never reaches the linker. Otherwise it is turned into the plain
+				// form by setting letters 4 and 5 to 'G' and 'N'.
 				if (BuilderUtils.strncmp(Istr, "ASSISS", 6) == 0)
 				{
 					BuilderUtils.sprintf(ref Lint, "PUSH{0}", Istr.Substring(6));
@@ -663,8 +663,8 @@ namespace VTBBuilder.VtbCompNet
 				if (Istr == null)
 					break;
 				// Lines from one PROPL/PROPF marker up to the next are buffered in TotalDefr and
-				// reordered by Defrag. The tail buffered after the last marker is flushed after
-				// the loop.
+				// reordered by Defrag. The tail buffered after the last marker is reordered and
+				// flushed after the loop.
 				if (Istr == "PROPL" || Istr == "PROPF")
 					Indice67 = ((Indice67) + (1));
 				if (Indice67 == 1)
@@ -686,6 +686,7 @@ namespace VTBBuilder.VtbCompNet
 					BuilderUtils.fprintf(Stream134, "{0}\n", Istr);
 				}
 			}
+			PunInt1 = Defrag(PunInt1);
 			Indice67 = 0;
 			for (; Indice67 < PunInt1; Indice67 = ((Indice67) + (1)))
 			{
