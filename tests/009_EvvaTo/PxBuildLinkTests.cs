@@ -104,6 +104,17 @@ namespace VTB2.Tests.Builder
         }
 
         [Fact]
+        public void ProjectWithoutProtocolNamesLinksWithoutCanAndEthercat()
+        {
+            string file = MakeProject("ARM", 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nRETURN\r\n");
+            PxBuildFileManager cfg = PxBuildFileManager.Load(file);
+            cfg.CANOpenProtocollName = null;
+            cfg.EthercatProtocollName = null;
+            cfg.Save(file);
+            Assert.True(new PxBuild().Generate(file));
+        }
+
+        [Fact]
         public void ColdFirePlcContactsReadTheBitsByteAtItsFullAddress()
         {
             // Bit 0 of the LONG at DATA 0x20000 + 96 is in its last byte, 0x20063.

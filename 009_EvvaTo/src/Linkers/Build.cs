@@ -588,7 +588,7 @@ namespace EvvaTo.Linkers
             try
             {
                 // "NESSUNO" means no EtherCAT, and no bytes are counted.
-                if (Param.EthercatProtocollName.ToUpper(CultureInfo.InvariantCulture) == "NESSUNO")
+                if (string.IsNullOrEmpty(Param.EthercatProtocollName) || Param.EthercatProtocollName.ToUpper(CultureInfo.InvariantCulture) == "NESSUNO")
                     return;
 
                 // Apre il file di configurazione eSO !!!
@@ -629,8 +629,8 @@ namespace EvvaTo.Linkers
                             addr++; // Get line, normalize in hex lenght
                             if (se)
                             {
-                                // Each non-empty comma field is one signed hex byte; a value above
-                                // 0x7F throws and ends the pass, leaving the count cut short.
+                                // Each non-empty comma field is one hex byte (0x80 to 0xFF give
+                                // negative sbytes); a field that is not hex throws and fails the link.
                                 s = Convert.ToSByte(temp[i1].Replace("0x", ""), 16);
                                 File1.Write(s);
                             }
@@ -642,6 +642,7 @@ namespace EvvaTo.Linkers
             catch (Exception)
             {
                 if (streamReader != null) streamReader.Close();
+                throw;
             }
         }
 
@@ -650,7 +651,7 @@ namespace EvvaTo.Linkers
             // Reset on every call so that an earlier run's CAN size doesn't carry over into
             // CambiaCfg.
             addrcan = 0;
-            if (Param.CANOpenProtocollName.ToUpper(CultureInfo.InvariantCulture) == "NESSUNO")
+            if (string.IsNullOrEmpty(Param.CANOpenProtocollName) || Param.CANOpenProtocollName.ToUpper(CultureInfo.InvariantCulture) == "NESSUNO")
                 return;
 
             _canopenMng.CompilerPath = CompilerPath;
