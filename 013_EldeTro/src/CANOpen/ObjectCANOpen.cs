@@ -175,7 +175,7 @@ namespace EldeTro.CANOpen
 
             output.EndWithin();
 
-            return false;
+            return true;
         }
 
         #endregion
