@@ -29,6 +29,21 @@ namespace VTB2.Tests.VelrazoCore
         }
 
         [Fact]
+        public void WorkerThreadRunsAgainAfterAStop()
+        {
+            SumWorker worker = new SumWorker();
+            worker.ThreadParameter = int.MaxValue;
+            worker.Start();
+            worker.Stop();
+            worker.Sum = 0;
+            worker.ThreadParameter = 100;
+            worker.Start();
+            Thread.Sleep(200);
+            worker.Stop();
+            Assert.Equal(5050, worker.Sum);
+        }
+
+        [Fact]
         public void ProcessOutputReachesTheSinkAndAFailedStartGivesMinusOne()
         {
             Output output = new Output();
@@ -36,6 +51,15 @@ namespace VTB2.Tests.VelrazoCore
             Assert.Equal(0, process.RunExecutable("echo", "hello"));
             Assert.Equal("hello\n", output.Text);
             Assert.Equal(-1, new PxProcess { ProcessOutput = output }.RunExecutable("no-such-program-here", ""));
+        }
+
+        [Fact]
+        public void ProcessPastItsTimeOutIsKilled()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Assert.Equal(999, new PxProcess { TimeOut = 100 }.RunExecutable("sh", "-c \"sleep 0.5; touch " + file + "\""));
+            Thread.Sleep(1000);
+            Assert.False(File.Exists(file));
         }
 
         [Fact]

@@ -78,6 +78,42 @@ namespace VTB2.Tests.Builder
             Assert.Contains(build.LinkerErrors, e => e.Error == "EL0001 : Label <NOWHERE> not found");
         }
 
+        [Theory]
+        [InlineData("COLDFIRE", "PROPL\r\nPUSH #5,1,LONG\r\nCALL G,LONG,ULONG,\r\nASSIGN @ 96,1,LONG\r\n", @"JSR.L G[^\n]*\n\s*LEA A7@\(4\),A7")]
+        [InlineData("ARM", "PROPL\r\nPUSH #-1,1,LONG\r\nASSIGN @ 96,1,LONG\r\n", @"movw r0,#FFFFH[^\n]*\n\s*movt r0,#FFFFH")]
+        [InlineData("ARM", "PROPL\r\nPUSH @ 96,1,LONG\r\nJMPF $L\r\nLABEL $L\r\n", @"ldr r0,\[r6,#0\][^\n]*\n\s*cmp r0,#0")]
+        [InlineData("ARM", "SETBIT @ 97,1,1,CHAR\r\n", @"ldrb r0,\[r6,#0\][^\n]*\n\s*movs r1,#02H[^\n]*\n[^\n]*\n\s*strb r0")]
+        [InlineData("ARM", "PROPL\r\nPUSH #5,1,LONG\r\nCALL G,LONG,ULONG,\r\nASSIGN @ 96,1,LONG\r\n", @"blx r5[^\n]*\n\s*add sp,#4")]
+        public void TaskInstructionsAreListedAsEmitted(string cpu, string task, string code)
+        {
+            // Each task's instructions, as the listing shows them with the bytes emitted.
+            string cfg = MakeProject(cpu, 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\n" + task + "RETURN\r\nLABEL G\r\nRETURN\r\n");
+            Assert.True(new PxBuild().Generate(cfg));
+            Assert.Matches(code, File.ReadAllText(Path.Combine(Path.GetDirectoryName(cfg), "pagina1.$$$")));
+        }
+
+        [Theory]
+        [InlineData("COLDFIRE")]
+        [InlineData("ARM")]
+        public void LinkWithAModuleLeftUnreadFailsInsteadOfKeepingTheOldImage(string cpu)
+        {
+            string cfg = MakeProject(cpu, 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nRETURN\r\n");
+            Assert.True(new PxBuild().Generate(cfg));
+            File.Delete(Path.Combine(Path.GetDirectoryName(cfg), "pagina1.OBJ"));
+            Assert.False(new PxBuild().Generate(cfg));
+        }
+
+        [Fact]
+        public void ProjectWithoutProtocolNamesLinksWithoutCanAndEthercat()
+        {
+            string file = MakeProject("ARM", 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nRETURN\r\n");
+            PxBuildFileManager cfg = PxBuildFileManager.Load(file);
+            cfg.CANOpenProtocollName = null;
+            cfg.EthercatProtocollName = null;
+            cfg.Save(file);
+            Assert.True(new PxBuild().Generate(file));
+        }
+
         [Fact]
         public void ColdFirePlcContactsReadTheBitsByteAtItsFullAddress()
         {

@@ -93,6 +93,18 @@ namespace VTB2.Tests.EldeTroTests
         }
 
         [Fact]
+        public void EdsEntriesWithSpacesOrWithoutValueAreRead()
+        {
+            string dir = TempDir();
+            VTBCANOpenDeviceFile f = new CANOpenEdsReader().LoadFile(Write(dir, "s.eds", FileInfo + DeviceInfo + "[6000sub1]\nParameterName = Inputs\nDefaultValue\nAccessType = ro\nPDOMapping = 0\n"));
+            Directory.Delete(dir, true);
+            VTBCANOpenDeviceObject o = f.FindFromData(0x6000, 1);
+            Assert.Equal("Inputs", o.ParameterName);
+            Assert.Equal(ObjectAccesType.oatRO, o.AccessType);
+            Assert.False(o.PDOMapping);
+        }
+
+        [Fact]
         public void NodeXmlRoundTrip()
         {
             VTBCANOpenFileLib lib = new VTBCANOpenFileLib { Version = "2", Description = "I/O <node>" };
@@ -202,6 +214,37 @@ namespace VTB2.Tests.EldeTroTests
             File.Delete(cop);
         }
 
+        /// <summary>
+        /// A .cop written by the manager, with a mapped index and a 4-byte parameter value above
+        /// 0x7FFF, loaded into a generator that read another file before, gives its block alone.
+        /// </summary>
+        [Fact]
+        public void SecondCopWithWideIndexAndValueGivesItsOwnBlock()
+        {
+            VTBObjectCANOpenNodeData n = new VTBObjectCANOpenNodeData { Node = 2 };
+            AddPdo(n, PDOType.TX, 1, PDOModality.Slow, 0xA000, 1, 1);
+            VTBObjectCANOpenParameter par = n.Parameters.AddNew();
+            par.Index = 0x2000;
+            par.Dimension = 4;
+            par.Value = 0x12345678;
+            par.IsHexadecimal = true;
+            n.PDOs.UpdateCobIds(2);
+            VTBObjectCANOpenManager mng = new VTBObjectCANOpenManager();
+            mng.AddObject(new Device { IsCANOpenCfgEnabled = true, CANOpenData = n });
+            string cop = Path.GetTempFileName();
+            File.WriteAllText(cop, "NODO,3\nPDO,RX,1\nMODO,FAST\nBYTE,4\nNMAP,0\nNPAR,1\nOBJ,h1017,0\nNBYTE,2\nVAL,500\n");
+            CANOpenDataGenerator gen = new CANOpenDataGenerator();
+            Assert.True(gen.LoadCOPFile(cop));
+            mng.CreateCopFile(cop);
+            Assert.True(gen.LoadCOPFile(cop));
+            File.Delete(cop);
+
+            int a = 0;
+            MemoryStream ms = new MemoryStream();
+            gen.RiempiDatiCan(new BinaryWriter(ms), gen.NNodi, ref a);
+            Assert.Equal("01-82-01-10-00-01-00-A0-01-08-00-01-00-20-00-04-78-56-34-12", BitConverter.ToString(ms.ToArray()));
+        }
+
         [Fact]
         public void PxeGivesTheEthercatBlock()
         {
@@ -227,6 +270,18 @@ namespace VTB2.Tests.EldeTroTests
             byte[] block = ms.ToArray();
             Assert.Equal(new byte[] { 0x0E, 0, 0xE9, 3 }, block.Take(4));
             Assert.Equal(new byte[] { 0xFF, 0xFF, 2, 0, 0x80, 0x0A, 0xFF, 0xFF }, block.Skip(16));
+        }
+
+        [Fact]
+        public void PxeWithABadByteFailsTheBlock()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "#SLAVES#\r\n0x5,0xG0,0x3\r\n#ENDSLAVES#\r\n#INIT_CMD#\r\n0xFF,0xFF\r\n#ENDINIT_CMD#\r\n");
+            VTBPxeFileParser parser = new VTBPxeFileParser();
+            Assert.True(parser.Load(file));
+            File.Delete(file);
+            int addr = 0;
+            Assert.Throws<FormatException>(() => parser.RiempiDatiEthercat(new BinaryWriter(new MemoryStream()), ref addr));
         }
 
         /// <summary>
