@@ -439,11 +439,11 @@ namespace EvvaTo.Protocols.CANOpen
 							if (sp[1][0] == 'h')
 							{
 								sp[1] = sp[1].Replace("h", "");
-								Nodi[i].Para[l].VALO = System.Convert.ToInt32(ValueConverter.Val("0x" + sp[1]));
+								Nodi[i].Para[l].VALO = ValueConverter.Val("0x" + sp[1]);
 							}
 							else
 							{
-								Nodi[i].Para[l].VALO = System.Convert.ToInt32(ValueConverter.Val(sp[1]));
+								Nodi[i].Para[l].VALO = ValueConverter.Val(sp[1]);
 							}
 							break;
 						default:

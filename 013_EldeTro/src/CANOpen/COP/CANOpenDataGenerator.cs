@@ -188,7 +188,7 @@ namespace EldeTro.CANOpen.COP
                         case "OBJECT":
                             field[1] = field[1].Replace("h", "");
                             var obj = ValueConverter.Val("0x" + field[1]);
-                            Nodi[i].Pdo[k].Mappa[j].IDX = unchecked((short)Convert.ToInt32(obj));
+                            Nodi[i].Pdo[k].Mappa[j].IDX = unchecked((short)obj);
                             Nodi[i].Pdo[k].Mappa[j].SUB_IDX = short.Parse(field[2]);
                             break;
                             // la lunghezza in bit
@@ -241,9 +241,9 @@ namespace EldeTro.CANOpen.COP
                             // written.
                             if (field[1][0] == 'h') {
                                 field[1] = field[1].Replace("h", "");
-                                Nodi[i].Para[l].VALO = Convert.ToInt32(ValueConverter.Val("0x" + field[1]));
+                                Nodi[i].Para[l].VALO = ValueConverter.Val("0x" + field[1]);
                             } else
-                                Nodi[i].Para[l].VALO = Convert.ToInt32(ValueConverter.Val(field[1]));
+                                Nodi[i].Para[l].VALO = ValueConverter.Val(field[1]);
                             break;
                     }
                 } while (true);
