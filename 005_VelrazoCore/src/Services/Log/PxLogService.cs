@@ -11,7 +11,6 @@ namespace Velrazo.Core.Services.Log
 
         private static object _lockObj = new object();
         private static PxAppendersCollection _appenders = new PxAppendersCollection();
-        private static string _type = string.Empty;
         /// <summary>
         /// The initializer does not run the EnableFlag setter, so every Is*Enabled flag stays false
         /// until EnableFlag is assigned (Initialize assigns it).
@@ -38,7 +37,7 @@ namespace Velrazo.Core.Services.Log
             EnableFlag = (int)LogEnableFlag.leAll;
         }
 
-        private static void Write(object message, Exception exception)
+        private static void Write(string type, object message, Exception exception)
         {
             // One lock around all appenders, so lines from different threads are not interleaved
             // inside an appender.
@@ -46,7 +45,7 @@ namespace Velrazo.Core.Services.Log
             {
                 foreach (IPxLogAppender appender in Appenders)
                 {
-                    appender.Write(_type, message, exception);
+                    appender.Write(type, message, exception);
                 }
             }
         }
@@ -176,11 +175,7 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsDebugEnabled)
             {
-                lock (_lockObj)
-                {
-                    _type = "DEBUG";
-                    Write(message, null);
-                }
+                Write("DEBUG", message, null);
             }
         }
 
@@ -201,11 +196,7 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsInfoEnabled)
             {
-                lock (_lockObj)
-                {
-                    _type = "INFO";
-                    Write(message, null);
-                }
+                Write("INFO", message, null);
             }
         }
 
@@ -230,11 +221,7 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsWarnEnabled)
             {
-                lock (_lockObj)
-                {
-                    _type = "WARN";
-                    Write(message, exception);
-                }
+                Write("WARN", message, exception);
             }   
         }
 
@@ -256,11 +243,7 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsErrorEnabled)
             {
-                lock (_lockObj)
-                {
-                    _type = "ERROR";
-                    Write(message, exception);
-                }
+                Write("ERROR", message, exception);
             }   
         }
 
@@ -281,11 +264,7 @@ namespace Velrazo.Core.Services.Log
         {
             if (IsFatalEnabled)
             {
-                lock (_lockObj)
-                {
-                    _type = "FATAL";
-                    Write(message, exception);
-                }
+                Write("FATAL", message, exception);
             }   
         }
 
