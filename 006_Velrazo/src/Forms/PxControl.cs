@@ -397,17 +397,10 @@ namespace Velrazo.Forms
             {
                 imgToDraw = Image;
             }
-            else if (ImageIndex >= 0 && ImageList != null)
+            else if (ImageIndex >= 0 && ImageList != null && ImageIndex < ImageList.Count)
             {
                 // An index past the end of the list leaves nothing to draw.
-                try
-                {
-                    imgToDraw = ImageList[ImageIndex];
-                }
-                catch
-                {
-                    imgToDraw = null;
-                }
+                imgToDraw = ImageList[ImageIndex];
             }
             if (imgToDraw != null)
             {
