@@ -226,7 +226,8 @@ namespace Velrazo.TreeListView
                 // When no height is set, the height is the measured height of "Ag" in Font plus 2,
                 // truncated. For example, 15.2 gives 17.
                 if( _itemHeight < 0 )
-                    return (int)(CreateGraphics().MeasureString("Ag", Font).Height + 2);
+                    using (Graphics g = CreateGraphics())
+                        return (int)(g.MeasureString("Ag", Font).Height + 2);
                 else
                     return _itemHeight; 
             }
