@@ -66,6 +66,18 @@ namespace VTB2.Tests.ValmeTix
         }
 
         [Fact]
+        public void SingleLineIfOpensNoIndentBlock()
+        {
+            PxVTBSyntaxHighlighter h = new PxVTBSyntaxHighlighter();
+            AutoIndentEventArgs single = new AutoIndentEventArgs(1, "    IF T = 12 THEN PRINT \"on\"", "FUNCTION RUN() AS VOID", 4);
+            AutoIndentEventArgs block = new AutoIndentEventArgs(1, "    IF T = 12 THEN ' on", "FUNCTION RUN() AS VOID", 4);
+            h.VTBAutoIndentNeeded(null, single);
+            h.VTBAutoIndentNeeded(null, block);
+            Assert.Equal(0, single.ShiftNextLines);
+            Assert.Equal(4, block.ShiftNextLines);
+        }
+
+        [Fact]
         public void FindNextSelectsTheHitAndTheFindDialogTellsTheHost()
         {
             PxVTBTextCodeEditor code = new PxVTBTextCodeEditor();

@@ -125,12 +125,12 @@ namespace ValmeTix.Forms.Editors.Text.VTB
 		}
 
 		/// <summary>
-		/// Rules are tried in order and the first match wins. "If a Then b" is caught by the first
-		/// rule before the Then rule.
+		/// Rules are tried in order and the first match wins. "If a Then b" (a statement, not a
+		/// comment, after Then) is passed over by the first rule and opens no block.
 		/// </summary>
 		public virtual void VTBAutoIndentNeeded(object sender, AutoIndentEventArgs args)
 		{
-			if (Regex.IsMatch(args.LineText, @"^\s*(If|While|For|Do|Select)\b", RegexOptions.IgnoreCase))
+			if (Regex.IsMatch(args.LineText, @"^\s*(If|While|For|Do|Select)\b(?!.*\bThen\b\s*[^\s'])", RegexOptions.IgnoreCase))
 			{
 				args.ShiftNextLines = args.TabLength;
 				return;
