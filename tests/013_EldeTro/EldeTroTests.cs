@@ -245,6 +245,43 @@ namespace VTB2.Tests.EldeTroTests
             Assert.Equal("01-82-01-10-00-01-00-A0-01-08-00-01-00-20-00-04-78-56-34-12", BitConverter.ToString(ms.ToArray()));
         }
 
+        /// <summary>
+        /// Inhibit and event times and a parameter index above 0x7FFF, as the manager writes them,
+        /// load in the .cop readers of 013, 003 and 009 and reach the block as two bytes each.
+        /// </summary>
+        [Fact]
+        public void CopWithTimesAndParameterIndexAbove7FFFLoadsInEachReader()
+        {
+            VTBObjectCANOpenNodeData n = new VTBObjectCANOpenNodeData { Node = 2 };
+            VTBObjectCANOpenPDO pdo = AddPdo(n, PDOType.TX, 1, PDOModality.Slow, 0x6000, 1, 1);
+            pdo.Pcfg.Flags = 0x0C;
+            pdo.Pcfg.Inh_Time = 0x8000;
+            pdo.Pcfg.Event_Time = 40000;
+            VTBObjectCANOpenParameter par = n.Parameters.AddNew();
+            par.Index = 0xA000;
+            par.Dimension = 1;
+            n.PDOs.UpdateCobIds(2);
+            VTBObjectCANOpenManager mng = new VTBObjectCANOpenManager();
+            mng.AddObject(new Device { IsCANOpenCfgEnabled = true, CANOpenData = n });
+            string cop = Path.GetTempFileName();
+            mng.CreateCopFile(cop);
+            CANOpenDataGenerator gen = new CANOpenDataGenerator();
+            ProtocollsCANOpen p = new ProtocollsCANOpen();
+            EvvaTo.Protocols.CANOpen.CANOpenManager e = new EvvaTo.Protocols.CANOpen.CANOpenManager();
+            Assert.True(gen.LoadCOPFile(cop));
+            Assert.True(p.LoadCOPFile(cop));
+            Assert.True(e.LoadCOPFile(cop));
+            File.Delete(cop);
+
+            MemoryStream[] blocks = { new MemoryStream(), new MemoryStream(), new MemoryStream() };
+            int a = 0, b = 0, c = 0;
+            gen.RiempiDatiCan(new BinaryWriter(blocks[0]), gen.NNodi, ref a);
+            p.RiempiDatiCan(new BinaryWriter(blocks[1]), p.NNodi, ref b);
+            e.RiempiDatiCan(new BinaryWriter(blocks[2]), e.NNodi, ref c);
+            foreach (MemoryStream ms in blocks)
+                Assert.Equal("01-82-01-10-0C-00-80-40-9C-01-00-60-01-08-00-01-00-A0-00-01-00", BitConverter.ToString(ms.ToArray()));
+        }
+
         [Fact]
         public void PxeGivesTheEthercatBlock()
         {

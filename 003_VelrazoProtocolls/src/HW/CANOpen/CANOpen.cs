@@ -208,10 +208,10 @@ namespace Velrazo.Protocolls.HW.CANOpen
                             Nodi[i].Pdo[j].COMM = Convert.ToInt16(ValueConverter.Val("0x" + substrings[1]));
                             break;
                         case "INH_TIME":
-                            Nodi[i].Pdo[j].INH = Convert.ToInt16(ValueConverter.Val("0x" + substrings[1]));
+                            Nodi[i].Pdo[j].INH = ValueConverter.Val("0x" + substrings[1]);
                             break;
                         case "EVENT_TIME":
-                            Nodi[i].Pdo[j].EVENT = Convert.ToInt16(ValueConverter.Val("0x" + substrings[1]));
+                            Nodi[i].Pdo[j].EVENT = ValueConverter.Val("0x" + substrings[1]);
                             break;
                         case "NMAP":
                             Nodi[i].Pdo[j].NMAP = Convert.ToInt16(ValueConverter.Val("0x" + substrings[1]));
@@ -282,7 +282,7 @@ namespace Velrazo.Protocolls.HW.CANOpen
                             Nodi[i].Para.Add(par);
                             // Unlike the mapping's "OBJECT", the sub-index here is read as hex
                             // too.
-                            Nodi[i].Para[kk].IDX = (Convert.ToInt16(ValueConverter.Val("0x"+substrings[1]))); ;
+                            Nodi[i].Para[kk].IDX = unchecked((short)ValueConverter.Val("0x"+substrings[1])); ;
                             Nodi[i].Para[kk].SUB_IDX = (Convert.ToInt16(ValueConverter.Val("0x" + substrings[2]))); 
 
                             break;

@@ -357,10 +357,10 @@ namespace EvvaTo.Protocols.CANOpen
 							Nodi[i].Pdo[j].COMM = System.Convert.ToInt16(ValueConverter.Val("0x" + sp[1]));
 							break;
 						case "INH_TIME":
-							Nodi[i].Pdo[j].INH = System.Convert.ToInt16(ValueConverter.Val("0x" + sp[1]));
+							Nodi[i].Pdo[j].INH = ValueConverter.Val("0x" + sp[1]);
 							break;
 						case "EVENT_TIME":
-							Nodi[i].Pdo[j].EVENT = System.Convert.ToInt16(ValueConverter.Val("0x" + sp[1]));
+							Nodi[i].Pdo[j].EVENT = ValueConverter.Val("0x" + sp[1]);
 							break;
 						case "NMAP":
 							Nodi[i].Pdo[j].NMAP = System.Convert.ToInt16(ValueConverter.Val("0x" + sp[1]));
@@ -428,7 +428,7 @@ namespace EvvaTo.Protocols.CANOpen
 							Par pp = new Par();
 							sp[1] = sp[1].Replace("h", "");
 							Nodi[i].Para.Add(pp);
-							Nodi[i].Para[l].IDX = System.Convert.ToInt16(ValueConverter.Val("0x" + sp[1]));
+							Nodi[i].Para[l].IDX = unchecked((short)ValueConverter.Val("0x" + sp[1]));
 							Nodi[i].Para[l].SUB_IDX = System.Convert.ToInt16(ValueConverter.Val("0x" + sp[2]));
 							break;
 						case "NBYTE":

@@ -159,11 +159,11 @@ namespace EldeTro.CANOpen.COP
                             break;
                             // l'inhibit_time
                         case "INH_TIME":
-                            Nodi[i].Pdo[k].INH = Convert.ToInt16(ValueConverter.Val("0x" + field[1]));
+                            Nodi[i].Pdo[k].INH = ValueConverter.Val("0x" + field[1]);
                             break;
                             // l'event_time
                         case "EVENT_TIME":
-                            Nodi[i].Pdo[k].EVENT = Convert.ToInt16(ValueConverter.Val("0x" + field[1]));
+                            Nodi[i].Pdo[k].EVENT = ValueConverter.Val("0x" + field[1]);
                             break;
                             // le variabili mappate
                         case "NMAP":
@@ -228,7 +228,7 @@ namespace EldeTro.CANOpen.COP
                             Par par = new Par();
                             field[1] = field[1].Replace("h", "");
                             Nodi[i].Para.Add(par);
-                            Nodi[i].Para[l].IDX = Convert.ToInt16(ValueConverter.Val("0x" + field[1]));
+                            Nodi[i].Para[l].IDX = unchecked((short)ValueConverter.Val("0x" + field[1]));
                             Nodi[i].Para[l].SUB_IDX = Convert.ToInt16(ValueConverter.Val("0x" + field[2]));
                             break;
                             //la dimensione dell'oggetto
