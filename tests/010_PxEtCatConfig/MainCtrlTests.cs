@@ -198,6 +198,46 @@ namespace VTB2.Tests.EtCat
 		}
 
 		/// <summary>
+		/// A network without its ProcessImage section is reported when loaded, not shown half-loaded
+		/// in silence.
+		/// </summary>
+		[Fact]
+		public void LoadWithoutProcessImageShowsTheError()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "etcat" + Guid.NewGuid().ToString("N") + ".xml");
+			XmlDocument xml = new XmlDocument();
+			xml.Load(Sample());
+			XmlNode image = xml.SelectSingleNode("//ProcessImage");
+			image.ParentNode.RemoveChild(image);
+			xml.Save(file);
+			List<string> shown = new List<string>();
+			using (Form host = new Form())
+			using (Timer timer = new Timer())
+			{
+				MainCtrl ctrl = new MainCtrl();
+				host.Controls.Add(ctrl);
+				host.Show();
+				// Closes the message box that the load opens.
+				timer.Interval = 300;
+				timer.Tick += delegate
+				{
+					foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+					{
+						if (f != host)
+						{
+							shown.Add(f.Text);
+							f.Close();
+						}
+					}
+				};
+				timer.Start();
+				ctrl.LoadXml(file);
+			}
+			File.Delete(file);
+			Assert.Equal(new[] { "PxEtCatConfig" }, shown);
+		}
+
+		/// <summary>
 		/// An output renamed to an input's name is refused with its message, and nothing is written.
 		/// </summary>
 		[Fact]

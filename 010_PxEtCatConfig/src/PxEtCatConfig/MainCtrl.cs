@@ -245,8 +245,10 @@ namespace PxEtCatConfig
                 MyMaster.Config.TAU = _settings.TAU;
                 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show("ERROR FOUND:\n" + ex.Message + "\n\n" + ex.StackTrace,
+                    "PxEtCatConfig", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             pxPager.CurrentPage = _nullPage;
         }
