@@ -22,6 +22,8 @@ namespace NgBoardStub
 		/// <summary>Where the flash writes go: set by open, advanced by each write.</summary>
 		public int FlashPos;
 		public int AutostartAddr = -1;
+		/// <summary>Above 0, memory reads are answered in pieces of this many bytes, 20 ms apart, as TCP may deliver them.</summary>
+		public int ReplySegment;
 		private TcpListener listener;
 
 		public NgBoard(int port) { listener = new TcpListener(IPAddress.Loopback, port); }
@@ -64,7 +66,10 @@ namespace NgBoardStub
 					switch (h[0]) {
 					case 0x11: case 0x13: case 0x03:	// read char / int16 / int32 memory
 						Array.Copy(Memory, addr, data, 0, len);
-						s.Send(data);
+						for (int i = 0, n = ReplySegment > 0 ? ReplySegment : len; i < len; i += n) {
+							if (i > 0) Thread.Sleep(20);
+							s.Send(data, i, Math.Min(n, len - i), SocketFlags.None);
+						}
 						break;
 					case 0x10: case 0x12: case 0x02:	// write char / int16 / int32 memory
 						if (!ReadAll(s, data, len)) return;

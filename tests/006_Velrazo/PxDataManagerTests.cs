@@ -60,6 +60,14 @@ namespace VTB2.Tests.Velrazo
         }
 
         [Fact]
+        public void ReadReplyInSegmentsIsReadWhole()
+        {
+            dm.WriteInt32Memory(0x300, 2, new[] { 0x12345678, -7 });
+            board.ReplySegment = 3;
+            Assert.Equal(new[] { 0x12345678, -7 }, dm.ReadInt32Memory(0x300, 2));
+        }
+
+        [Fact]
         public void BulkDownloadRaisesBlockEventsAndLandsInMemory()
         {
             var tx = new List<int>();

@@ -354,7 +354,11 @@ namespace Velrazo.NGManager
             byte[] BuffRx = new byte[LenDati];
             try
             {
-                Ng35Connect.Receive(BuffRx, LenDati, SocketFlags.None);
+                // TCP may deliver the reply in several segments: receive until all LenDati bytes
+                // are in. A link closed by the board ends it as a socket error.
+                for (int got = 0, n; got < LenDati; got += n)
+                    if ((n = Ng35Connect.Receive(BuffRx, got, LenDati - got, SocketFlags.None)) == 0)
+                        throw new SocketException((int)SocketError.ConnectionReset);
                 return BuffRx;
             }
             catch (SocketException err)
