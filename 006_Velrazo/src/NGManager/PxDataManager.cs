@@ -385,7 +385,7 @@ namespace Velrazo.NGManager
                 int i;
                 int Pos = 0;
                 int covia = 0;
-                int j, Tot;
+                int Tot;
                 int nprove = 0;
                 // Stays at 12 for every full sub-block and drops to the remainder only on the last
                 // one.
@@ -469,28 +469,7 @@ namespace Velrazo.NGManager
                     }//while
                 }//while(!FlgEndBlocco)
 
-                // The reply checksum covers the SYNC byte and the LenRx data bytes, and is the
-                // ones' complement of their 8-bit sum, the same rule InviaRs232 uses on the send
-                // side.
-                byte CheckSum = 0;
-
-                if (LenRx > 1)
-                {
-                    //Verifica CheckSum
-                    for (j = 0; j < (LenRx + 1); j++)
-                        CheckSum += BuffRx[j];
-                    CheckSum = (byte)~CheckSum;
-                    if (CheckSum != BuffRx[LenRx + 1])
-                    {
-                        if (nprove++ == N_PROVE)
-                        {// 3 Prove in Errore
-                            BuffRx = null;
-                            throw new Exception("RS232 ERROR SYNC");
-                        }
-                        Thread.Sleep(1000);
-                        RS232.DiscardInBuffer();
-                    }
-                }
+                // InviaRs232 checks the reply checksum; the loop above resends on a bad one.
                 if (LenRx == 0)
                 {
                     return null; //setter mode - nothing more to do
@@ -511,8 +490,9 @@ namespace Velrazo.NGManager
 
         /// <summary>
         /// Sends one framed sub-block of Len bytes from ParzBuffOut and waits for a reply of
-        /// exactly LenRx bytes. Ret is 0 on success and 1 on timeout, on any exception or on a
-        /// wrong SYNC byte; the returned array is null in every failure case.
+        /// exactly LenRx bytes. Ret is 0 on success, 1 on timeout, on any exception or on a wrong
+        /// SYNC byte, and 2 on a bad reply checksum; the returned array is null in every failure
+        /// case.
         /// </summary>
         private byte[] InviaRs232(int Len, int LenRx, out int Ret)
         {
@@ -561,9 +541,21 @@ namespace Velrazo.NGManager
                 Ret = 1;
                 return null;
             }
-            // The frame counter advances only after a reply with a valid SYNC byte, so a retried
-            // sub-block goes out again with the same counter. Being a byte, it wraps from 255 to
-            // 0.
+            // A reply with more than one data byte (SYNC, data, checksum) ends with the ones'
+            // complement of the 8-bit sum of its SYNC and data bytes, the same rule as on the send
+            // side. A bad checksum fails like a wrong SYNC byte, so the caller sends the sub-block
+            // again.
+            //Verifica CheckSum
+            CheckSum = 0;
+            for (i = 0; i < LenRx - 1; i++)
+                CheckSum += BuffRx[i];
+            if (LenRx > 3 && (byte)~CheckSum != BuffRx[LenRx - 1])
+            {// checksum errato
+                Ret = 2;
+                return null;
+            }
+            // The frame counter advances only after a valid reply, so a retried sub-block goes out
+            // again with the same counter. Being a byte, it wraps from 255 to 0.
             ContaBl++;
 
             Ret = 0;
