@@ -79,6 +79,22 @@ namespace VTB2.Tests.Velrazo
         }
 
         [Fact]
+        public void ListInlineEditOfTextThatIsNoNumberKeepsTheValue()
+        {
+            using (Form form = new Form())
+            {
+                ClickableList list = ShowList(form);
+                string text = list.Items[0].SubItems[1].Text;
+                list.ClickValue(0);
+                list.Controls.OfType<TextBox>().Last().Text = "abc";
+                list.EndEditing(true);
+                Assert.Empty(board.Writes);
+                Assert.Equal(0.5, manager.Parameters[1].Value);
+                Assert.Equal(text, list.Items[0].SubItems[1].Text);
+            }
+        }
+
+        [Fact]
         public void ListKeypadWritesThroughManager()
         {
             using (Form form = new Form())

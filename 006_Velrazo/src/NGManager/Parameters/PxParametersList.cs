@@ -571,8 +571,17 @@ namespace Velrazo.NGManager.Parameters
             else
             {
                 // On cancel, DisplayText is the unchanged cell text, so the old value is parsed
-                // back.
-                par.Value = Convert.ToDouble(e.DisplayText, NumberFormatInfo);
+                // back. Text that is not a number is dropped as a cancel: the cell keeps its text.
+                double val;
+                if (double.TryParse(e.DisplayText, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo, out val))
+                {
+                    par.Value = val;
+                }
+                else
+                {
+                    e.DisplayText = sub.Text;
+                    e.Cancel = true;
+                }
                 if (!e.Cancel)
                 {
                     ParManager.WriteParValue(par, par.Value);
