@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -91,6 +92,19 @@ namespace VTB2.Tests.Velrazo
                 Assert.Empty(board.Writes);
                 Assert.Equal(0.5, manager.Parameters[1].Value);
                 Assert.Equal(text, list.Items[0].SubItems[1].Text);
+            }
+        }
+
+        [Fact]
+        public void ListHitTestFollowsTheColumnsDisplayOrder()
+        {
+            using (Form form = new Form())
+            {
+                ClickableList list = ShowList(form);
+                list.Columns[1].DisplayIndex = 0;
+                Rectangle row = list.Items[0].GetBounds(ItemBoundsPortion.Entire);
+                ListViewItem item;
+                Assert.Equal(1, list.GetSubItemAt(row.Left + 10, row.Top + 2, out item));
             }
         }
 

@@ -681,12 +681,21 @@ namespace Velrazo.NGManager.Parameters
             }
             this.ResumeLayout();
         }
+        /// <summary>
+        /// The column indices in display order, which the user changes by dragging a header
+        /// (AllowColumnReorder).
+        /// </summary>
         public int[] GetColumnOrder()
         {
-            return null;
+            int[] order = new int[Columns.Count];
+            foreach (ColumnHeader header in Columns)
+            {
+                order[header.DisplayIndex] = header.Index;
+            }
+            return order;
         }
         /// <summary>
-        /// Walks the columns in collection order, adding widths from the item's left edge. With
+        /// Walks the columns in display order, adding widths from the item's left edge. With
         /// widths 501 and 120 and the left edge at 0, x = 550 gives column 1 and x = 650 gives -1.
         /// </summary>
         public int GetSubItemAt(int x, int y, out ListViewItem item)
@@ -699,7 +708,7 @@ namespace Velrazo.NGManager.Parameters
                 int subItemX = bounds.Left;
                 for (int i = 0; i < Columns.Count; i++)
                 {
-                    ColumnHeader header = Columns[i];
+                    ColumnHeader header = Columns[columnOrder[i]];
                     if (x < subItemX + header.Width)
                     {
                         return header.Index;
@@ -723,14 +732,14 @@ namespace Velrazo.NGManager.Parameters
             int i;
             for (i = 0; i < Columns.Count; i++)
             {
-                colHeader = Columns[i];
+                colHeader = Columns[order[i]];
                 if (colHeader.Index == SubItem)
                 {
                     break;
                 }
                 subItemX += colHeader.Width;
             }
-            return new Rectangle(subItemX, ItemBounds.Top, this.Columns[i].Width, ItemBounds.Height);
+            return new Rectangle(subItemX, ItemBounds.Top, this.Columns[order[i]].Width, ItemBounds.Height);
         }
         protected override void WndProc(ref Message msg)
         {
