@@ -1,8 +1,11 @@
+using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
+using Velrazo.Controls;
 using Velrazo.Core.Globalization;
 using Velrazo.Forms;
 using Velrazo.NGManager.OperatorPanel;
@@ -23,6 +26,33 @@ namespace VTB2.Tests.Velrazo
         class Picture : PxControl
         {
             public void Draw(Graphics g) { DrawImage(g); }
+        }
+
+        class Steps : ILongOperationProvider
+        {
+            public int Done;
+            public bool Completed;
+            public int StatesNum { get { return 3; } }
+            public string NextMessage { get { return "step " + Done; } }
+            public bool ResetState(object obj) { Done = 0; return true; }
+            public bool ExecuteNextState(object obj) { Done++; return true; }
+            public void WorkCompleted(RunWorkerCompletedEventArgs e) { Completed = true; }
+        }
+
+        [Fact]
+        public void LongOperationRunsEverySuccessfulState()
+        {
+            Steps steps = new Steps();
+            using (PxLongOperationForm f = new PxLongOperationForm { Provider = steps })
+            {
+                f.Start();
+                for (int i = 0; i < 500 && !steps.Completed; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+                Assert.Equal(3, steps.Done);
+            }
         }
 
         [Fact]

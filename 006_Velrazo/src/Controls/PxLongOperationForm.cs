@@ -142,10 +142,12 @@ namespace Velrazo.Controls
             if (_provider == null) { return;}
             Provider.ResetState(this);
             _worker.ReportProgress(-1);
+            int state = 0;
             while (!_stop)
             {
-                // A true result means the last state is done and ends the loop.
-                if (!Provider.ExecuteNextState(this))
+                // A true result means the state succeeded; a failed state, or the last of
+                // StatesNum, ends the loop.
+                if (Provider.ExecuteNextState(this) && ++state < Provider.StatesNum)
                 {
                     _worker.ReportProgress(pbState.Value + 1);
                     Thread.Sleep(10);
