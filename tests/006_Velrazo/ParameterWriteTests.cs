@@ -109,6 +109,20 @@ namespace VTB2.Tests.Velrazo
         }
 
         [Fact]
+        public void ListInlineEditAboveTheLimitShowsTheLimitedValue()
+        {
+            using (Form form = new Form())
+            {
+                ClickableList list = ShowList(form);
+                list.ClickValue(0);
+                list.Controls.OfType<TextBox>().Last().Text = "50";
+                list.EndEditing(true);
+                Assert.Equal(new[] { "1=10000" }, board.Writes);
+                Assert.Equal("10", list.Items[0].SubItems[1].Text);
+            }
+        }
+
+        [Fact]
         public void ListKeypadWritesThroughManager()
         {
             using (Form form = new Form())

@@ -584,7 +584,9 @@ namespace Velrazo.NGManager.Parameters
                 }
                 if (!e.Cancel)
                 {
+                    // The cell shows the value written, which the manager may have limited.
                     ParManager.WriteParValue(par, par.Value);
+                    e.DisplayText = par.Value.ToString(NumberFormatInfo);
                 }
                 this.Invalidate();
             }
