@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -75,6 +76,49 @@ namespace VTB2.Tests.Velrazo
                 list.EndEditing(false);
                 Assert.Single(board.Writes);
                 Assert.Equal(0.8, manager.Parameters[1].Value);
+            }
+        }
+
+        [Fact]
+        public void ListInlineEditOfTextThatIsNoNumberKeepsTheValue()
+        {
+            using (Form form = new Form())
+            {
+                ClickableList list = ShowList(form);
+                string text = list.Items[0].SubItems[1].Text;
+                list.ClickValue(0);
+                list.Controls.OfType<TextBox>().Last().Text = "abc";
+                list.EndEditing(true);
+                Assert.Empty(board.Writes);
+                Assert.Equal(0.5, manager.Parameters[1].Value);
+                Assert.Equal(text, list.Items[0].SubItems[1].Text);
+            }
+        }
+
+        [Fact]
+        public void ListHitTestFollowsTheColumnsDisplayOrder()
+        {
+            using (Form form = new Form())
+            {
+                ClickableList list = ShowList(form);
+                list.Columns[1].DisplayIndex = 0;
+                Rectangle row = list.Items[0].GetBounds(ItemBoundsPortion.Entire);
+                ListViewItem item;
+                Assert.Equal(1, list.GetSubItemAt(row.Left + 10, row.Top + 2, out item));
+            }
+        }
+
+        [Fact]
+        public void ListInlineEditAboveTheLimitShowsTheLimitedValue()
+        {
+            using (Form form = new Form())
+            {
+                ClickableList list = ShowList(form);
+                list.ClickValue(0);
+                list.Controls.OfType<TextBox>().Last().Text = "50";
+                list.EndEditing(true);
+                Assert.Equal(new[] { "1=10000" }, board.Writes);
+                Assert.Equal("10", list.Items[0].SubItems[1].Text);
             }
         }
 
