@@ -1150,8 +1150,19 @@ namespace VTBBuilder.VtbCompNet
                 {
                     NormalFile = false;
                     StreamTemp = new System.IO.StreamWriter("cptem.$$$");
-                    ContrSeFunz(ref av, 0);
-                    Nlinea = InsertFile(NlineaReal, Nlinea, au);
+                    // A call error is reported as the code pass reports it, and the update is not
+                    // written.
+                    int RetFunz = ContrSeFunz(ref av, 0);
+                    if (RetFunz == -6)
+                        ErrorRaise(SyntaxError[45], NlineaReal, Espr, 45);
+                    else if (RetFunz == -5)
+                        ErrorRaise(SyntaxError[ISTR_PLC_TOFF], NlineaReal, Espr, ISTR_PLC_TOFF);
+                    else if (RetFunz == -4)
+                        ErrorRaise(SyntaxError[ISTR_PLC_ANDS], NlineaReal, Espr, ISTR_PLC_ANDS);
+                    else if (RetFunz == -3)
+                        ErrorRaise(SyntaxError[ISTR_PLC_OR], NlineaReal, Espr, ISTR_PLC_OR);
+                    else
+                        Nlinea = InsertFile(NlineaReal, Nlinea, au);
                     StreamTemp.Flush();
                     StreamTemp.Close();
                 }
