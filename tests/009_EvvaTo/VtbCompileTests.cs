@@ -161,5 +161,20 @@ namespace VTB2.Tests.Builder
             // Lines count from the one after BEGIN CODE: LABEL $INIT, RETURN, LABEL $TASK, A = B.
             Assert.Equal(5, error.Nline);
         }
+
+        [Fact]
+        public void AStringPropertySetToATooLongLiteralIsReported()
+        {
+            Build("COLDFIRE", "RETURN", out _, out string dir);
+            string pre = Path.Combine(dir, "pagina1.pre");
+            File.WriteAllText(pre, File.ReadAllText(pre).Replace("BEGIN VAR OBJ\n", "BEGIN VAR OBJ\nTXT SETTXT PROPERTYLETSTRING\n")
+                .Replace("LABEL $TASK\n", "LABEL $TASK\nTXT = \"" + new string('X', 120) + "\"\n"));
+            File.AppendAllText(Path.Combine(dir, "ifscall35.inf"), "STRCPY,131300,0,2,9,9\n");
+            PxBuild build = new PxBuild();
+            Assert.False(build.Generate(Path.Combine(dir, "build.xml")));
+            PxBuildError error = Assert.Single(build.CompilerErrors);
+            Assert.Equal("String parameter too long", error.Error);
+            Assert.Equal("TXT", error.AddInfo);
+        }
     }
 }

@@ -352,11 +352,21 @@ namespace EvvaTo.Compilers.VTB
                     return;
                 }
                 // A call is expanded into the temporary file: NormalFile = false makes InsertFile
-                // write to StreamTemp, and the stream is flushed and closed before returning.
+                // write to StreamTemp, and the stream is flushed and closed before returning. A
+                // call error is reported as the code pass reports it, and the setter is not written.
                 NormalFile = false;
                 StreamTemp = new StreamWriter(GetFilePath("cptem.$$$"));
-                ContrSeFunz(ref CallFunc, 0);
-                Nlinea = InsertFile(NlineaReal, Nlinea, MatAr);
+                int RetFunz = ContrSeFunz(ref CallFunc, 0);
+                if (RetFunz == -6)
+                    ErrorRaise(SyntaxError[45], NlineaReal, Espr, 45);
+                else if (RetFunz == -5)
+                    ErrorRaise(SyntaxError[42], NlineaReal, Espr, 42);
+                else if (RetFunz == -4)
+                    ErrorRaise(SyntaxError[39], NlineaReal, Espr, 39);
+                else if (RetFunz == -3)
+                    ErrorRaise(SyntaxError[32], NlineaReal, Espr, 32);
+                else
+                    Nlinea = InsertFile(NlineaReal, Nlinea, MatAr);
                 StreamTemp.Flush();
                 StreamTemp.Close();
                 return;			// ha fatto output negli statement superiori
