@@ -95,6 +95,27 @@ namespace VTB2.Tests.Builder
             Assert.Contains("MainCsNg.CallIfs(65580,4,2,Param,TypeParam)", File.ReadAllText(Path.Combine(dir, "Demo.cs")));
         }
 
+        /// <summary>
+        /// A template without the shipped one's "#pragma warning disable" leaves the generated
+        /// code's warnings in the compiler results, which do not fail the Compact Framework build.
+        /// </summary>
+        [Fact]
+        public void CompactFrameworkExportWithOnlyWarningsSucceeds()
+        {
+            SetCompactFrameworkFolder(true);
+            string file = MakeProject("CSHARPCE", "WCE:v35");
+            string template = Path.Combine(Path.GetDirectoryName(file), "My.ngs");
+            File.WriteAllText(template, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NgSerie.ngs")).Replace("#pragma warning disable", ""));
+            PxBuildFileManager cfg = PxBuildFileManager.Load(file);
+            cfg.FrameworkData.TemplateFile = template;
+            cfg.Save(file);
+            PxBuild build = new PxBuild();
+            string failed = "";
+            build.BuildFailed += (s, e) => failed += e.Message;
+            Assert.True(build.Generate(file));
+            Assert.Equal("", failed);
+        }
+
         [Fact]
         public void MissingFrmwCfgFailsTheBuildWithItsMessage()
         {

@@ -131,9 +131,9 @@ namespace EvvaTo.Exporters.DotNET
                 return;
             }
 
-            // As in the desktop build, any entry in Errors counts as a failure, and each one is
-            // listed with its source line.
-            if (objCompilerResults.Errors.Count > 0)
+            // An error in Errors fails the build, and every entry is listed with its source line;
+            // warnings alone do not.
+            if (objCompilerResults.Errors.HasErrors)
             {
                 // errori di compilazione
                 string errori = "Failed\n";
