@@ -124,5 +124,22 @@ namespace VTB2.Tests.Builder
             Assert.Contains("MOVE.B (20063H),D7", listing);
             Assert.Contains("MOVE.B (20063H),D0", listing);
         }
+
+        [Fact]
+        public void ImageBuiltTwiceByOneBuilderIsTheSame()
+        {
+            // Board type 0 with record memory: the free-memory field starts anew on each run.
+            string file = MakeProject("COLDFIRE", 1, "LABEL $INIT\r\nRETURN\r\nLABEL $TASK\r\nRETURN\r\n");
+            Assert.True(new PxBuild().Generate(file));
+            PxBuildFileManager cfg = PxBuildFileManager.Load(file);
+            cfg.MemBl = 1;
+            cfg.MemProg = 4;
+            string bin = Path.Combine(Path.GetDirectoryName(file), "prj.bin");
+            EvvaTo.Linkers.Build builder = new EvvaTo.Linkers.Build();
+            Assert.True(builder.Compila(cfg));
+            byte[] first = File.ReadAllBytes(bin);
+            Assert.True(builder.Compila(cfg));
+            Assert.Equal(first, File.ReadAllBytes(bin));
+        }
     }
 }

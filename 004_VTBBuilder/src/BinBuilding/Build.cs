@@ -120,11 +120,15 @@ namespace VTBBuilder.BinBuilding
             File1.Write(Convert.ToByte(33));
 
 
-            // vall is set only for board type 2. On other boards it keeps its value from any
-            // earlier call and otherwise starts at 0.
+            // vall is 3072 for board type 2. On other boards it starts at 0 on each call, not from
+            // an earlier call's value.
             if (Param.TipoScheda == 2)
             {  //CAN
                 vall = 3072;
+            }
+            else
+            {
+                vall = 0;
             }
             // templ = MemBl * MemProg * 256. The value written is the total space in KB times 1024
             // minus templ. For example, MemBl=2 and MemProg=4 give templ=2048, and board 2 then

@@ -114,9 +114,13 @@ namespace EvvaTo.Linkers
             //Calcola la quantità di record xler 
             if (Param.TipoScheda == 2)
             {
-                // Any other board type keeps whatever vall held from an earlier run, zero on the
-                // first.
                 vall = 3072; //Per Termometro
+            }
+            else
+            {
+                // Any other board type starts from zero on each run, not from an earlier run's
+                // value.
+                vall = 0;
             }
             templ = Param.MemBl;
             templ = templ * Param.MemProg;
