@@ -161,5 +161,11 @@ namespace VTB2.Tests.Builder
             // Lines count from the one after BEGIN CODE: LABEL $INIT, RETURN, LABEL $TASK, A = B.
             Assert.Equal(5, error.Nline);
         }
+
+        [Fact]
+        public void AFunctionDeclaredWithoutReturnTypeReturnsNothing()
+        {
+            Assert.Contains("CALL CLR,VOID,", Compiled("COLDFIRE", "CLR()\nRETURN\nFUNCTION CLR()\nA = 0\nENDFUNCTION"));
+        }
     }
 }

@@ -116,14 +116,17 @@ namespace VTBBuilder.VtbCompNet
                 FlgExt = 1;
             }
             n = BuilderUtils.InStr(s, Lint, "AS ");
+            // Up to 100 characters after the "AS" match are taken as the return type; without
+            // "AS" the function returns nothing, as with "AS VOID". TrovaLenPar may rewrite exp,
+            // so the normalised name is what goes into TypePar and the export line.
             if (n == -1)
             {
-                i3 = 0;
+                exp = "VOID";
             }
-            // Up to 100 characters after the "AS" match are taken as the return type. TrovaLenPar
-            // may rewrite exp, so the normalised name is what goes into TypePar and the export
-            // line.
-            BuilderUtils.strncpy(ref exp, Lint.Substring(n + 1), 100);
+            else
+            {
+                BuilderUtils.strncpy(ref exp, Lint.Substring(n + 1), 100);
+            }
             exp = exp.Trim();
             l = TrovaLenPar(ref exp);
             if (l < 0)

@@ -276,9 +276,13 @@ namespace EvvaTo.Compilers.VTB
             sepPos = BuilderUtils.InStr(closePos, Lint, "AS ");
             if (sepPos == -1)
             {
-                returnLen = 0;
+                // No "AS" after the parameters: the function returns nothing, as with "AS VOID".
+                returnType = "VOID";
             }
-            BuilderUtils.strncpy(ref returnType, Lint.Substring(sepPos + 1), 100);
+            else
+            {
+                BuilderUtils.strncpy(ref returnType, Lint.Substring(sepPos + 1), 100);
+            }
             returnType = returnType.Trim();
             typeIndex = TrovaLenPar(ref returnType);
             if (typeIndex < 0)
