@@ -167,5 +167,16 @@ namespace VTB2.Tests.Builder
         {
             Assert.Contains("CALL CLR,VOID,", Compiled("COLDFIRE", "CLR()\nRETURN\nFUNCTION CLR()\nA = 0\nENDFUNCTION"));
         }
+
+        [Fact]
+        public void ALineWithErrorInsideAStringIsCompiled()
+        {
+            Build("COLDFIRE", "RETURN", out _, out string dir);
+            File.AppendAllText(Path.Combine(dir, "ifscall35.inf"), "MSG,131208,0,1,9\n");
+            string pre = Path.Combine(dir, "pagina1.pre");
+            File.WriteAllText(pre, File.ReadAllText(pre).Replace("LABEL $TASK\n", "LABEL $TASK\nMSG(\"NO #ERROR HERE\")\n"));
+            Assert.True(new PxBuild().Generate(Path.Combine(dir, "build.xml")));
+            Assert.Contains("CALL #131208,VOID,PUNT,", File.ReadAllLines(Path.Combine(dir, "pagina1.obj")));
+        }
     }
 }

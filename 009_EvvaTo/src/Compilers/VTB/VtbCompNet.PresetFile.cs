@@ -106,7 +106,7 @@ public partial class VtbCompNet
 			// An #ERROR line inside a skipped #IF block is ignored. It raises an error only when
 			// #ERROR starts the trimmed line; any trailing text after a quote is dropped from the
 			// message. When #ERROR comes after a quote, the line counts as a comment and is
-			// skipped.
+			// skipped; elsewhere (as in a string) the line is handled as any other.
 			if (BuilderUtils.InStr(0, line, "#ERROR") != -1)
 			{
 				if (skipBlock != 0)
@@ -128,7 +128,8 @@ public partial class VtbCompNet
 					hasError = true;
 					break;
 				}
-				if (errorText.IndexOf("'") < errorPos)
+				int commentPos = errorText.IndexOf("'");
+				if (commentPos != -1 && commentPos < errorPos)
 				{
 					continue;
 				}
