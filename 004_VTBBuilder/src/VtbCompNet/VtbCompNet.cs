@@ -576,7 +576,7 @@ namespace VTBBuilder.VtbCompNet
             while (true)
             {
                 // NextPosition moves past each handled dot so one dot is never processed twice.
-                ScanStru(Lin, NextPosition);
+                ScanStru(ref Lin, NextPosition);
                 p = BuilderUtils.InStr(NextPosition, Lin, ".");
                 NextPosition = p + 1;
                 if ((p == -1))

@@ -537,7 +537,7 @@ namespace VTBBuilder.VtbCompNet
         /// name before it is a known structure. Returns early when there is no "()", when a '.'
         /// comes right before it, or when the name already contains a dot.
         /// </summary>
-        private void ScanStru(string NomeVar, int Start)
+        private void ScanStru(ref string NomeVar, int Start)
         {
             string nome1 = string.Empty;
             string nome2 = string.Empty;
@@ -611,7 +611,6 @@ namespace VTBBuilder.VtbCompNet
             {
                 if (StruVarGen[i].NomeStru == nome1)
                 {
-                    // NomeVar is a value parameter, so this assignment is not seen by the caller.
                     nome2 = nome2 + "." + nff;
                     NomeVar = nome2;
                     return;

@@ -648,10 +648,9 @@ namespace EvvaTo.Compilers.VTB
 
         /// <summary>
         /// Looks for "()" after a structure name and, if the token before it names a known
-        /// structure, rewrites it with a "." inserted. Nome is a value parameter, so the rewritten
-        /// name is not passed back to the caller.
+        /// structure, rewrites it with a "." inserted; the rewritten line is passed back in Nome.
         /// </summary>
-        private void ScanStru(string Nome, int Start)
+        private void ScanStru(ref string Nome, int Start)
         {
             string head = string.Empty;
             string full = string.Empty;

@@ -671,7 +671,7 @@ namespace EvvaTo.Compilers.VTB
             {/* 13/12/05, modificato il primo operatore '.' errato nella lin...*/
                 // ScanStru runs on the line and start offset as they stand at the top of this
                 // pass, before the next dot is searched for.
-                ScanStru(Lin, Start);
+                ScanStru(ref Lin, Start);
                 r = EvvaTo.Utility.BuilderUtils.InStr(Start, Lin, ".");
                 // Start is set past the dot before the -1 test, so a dot with an unknown struct
                 // name is skipped on the next pass instead of being found again.
