@@ -116,14 +116,17 @@ namespace VTBBuilder.VtbCompNet
                 FlgExt = 1;
             }
             n = BuilderUtils.InStr(s, Lint, "AS ");
+            // Up to 100 characters after the "AS" match are taken as the return type; without
+            // "AS" the function returns nothing, as with "AS VOID". TrovaLenPar may rewrite exp,
+            // so the normalised name is what goes into TypePar and the export line.
             if (n == -1)
             {
-                i3 = 0;
+                exp = "VOID";
             }
-            // Up to 100 characters after the "AS" match are taken as the return type. TrovaLenPar
-            // may rewrite exp, so the normalised name is what goes into TypePar and the export
-            // line.
-            BuilderUtils.strncpy(ref exp, Lint.Substring(n + 1), 100);
+            else
+            {
+                BuilderUtils.strncpy(ref exp, Lint.Substring(n + 1), 100);
+            }
             exp = exp.Trim();
             l = TrovaLenPar(ref exp);
             if (l < 0)
@@ -534,7 +537,7 @@ namespace VTBBuilder.VtbCompNet
         /// name before it is a known structure. Returns early when there is no "()", when a '.'
         /// comes right before it, or when the name already contains a dot.
         /// </summary>
-        private void ScanStru(string NomeVar, int Start)
+        private void ScanStru(ref string NomeVar, int Start)
         {
             string nome1 = string.Empty;
             string nome2 = string.Empty;
@@ -608,7 +611,6 @@ namespace VTBBuilder.VtbCompNet
             {
                 if (StruVarGen[i].NomeStru == nome1)
                 {
-                    // NomeVar is a value parameter, so this assignment is not seen by the caller.
                     nome2 = nome2 + "." + nff;
                     NomeVar = nome2;
                     return;

@@ -276,9 +276,13 @@ namespace EvvaTo.Compilers.VTB
             sepPos = BuilderUtils.InStr(closePos, Lint, "AS ");
             if (sepPos == -1)
             {
-                returnLen = 0;
+                // No "AS" after the parameters: the function returns nothing, as with "AS VOID".
+                returnType = "VOID";
             }
-            BuilderUtils.strncpy(ref returnType, Lint.Substring(sepPos + 1), 100);
+            else
+            {
+                BuilderUtils.strncpy(ref returnType, Lint.Substring(sepPos + 1), 100);
+            }
             returnType = returnType.Trim();
             typeIndex = TrovaLenPar(ref returnType);
             if (typeIndex < 0)
@@ -644,10 +648,9 @@ namespace EvvaTo.Compilers.VTB
 
         /// <summary>
         /// Looks for "()" after a structure name and, if the token before it names a known
-        /// structure, rewrites it with a "." inserted. Nome is a value parameter, so the rewritten
-        /// name is not passed back to the caller.
+        /// structure, rewrites it with a "." inserted; the rewritten line is passed back in Nome.
         /// </summary>
-        private void ScanStru(string Nome, int Start)
+        private void ScanStru(ref string Nome, int Start)
         {
             string head = string.Empty;
             string full = string.Empty;
