@@ -97,13 +97,15 @@ namespace VTB2.Tests.Builder
 
         /// <summary>
         /// A template without the shipped one's "#pragma warning disable" leaves the generated
-        /// code's warnings in the compiler results, which do not fail the Compact Framework build.
+        /// code's warnings in the compiler results, which do not fail the build.
         /// </summary>
-        [Fact]
-        public void CompactFrameworkExportWithOnlyWarningsSucceeds()
+        [Theory]
+        [InlineData("CSHARPPC", "PC:v35")]
+        [InlineData("CSHARPCE", "WCE:v35")]
+        public void ExportWithOnlyWarningsSucceeds(string type, string target)
         {
             SetCompactFrameworkFolder(true);
-            string file = MakeProject("CSHARPCE", "WCE:v35");
+            string file = MakeProject(type, target);
             string template = Path.Combine(Path.GetDirectoryName(file), "My.ngs");
             File.WriteAllText(template, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NgSerie.ngs")).Replace("#pragma warning disable", ""));
             PxBuildFileManager cfg = PxBuildFileManager.Load(file);

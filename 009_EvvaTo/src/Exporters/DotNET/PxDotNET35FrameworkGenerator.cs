@@ -54,9 +54,9 @@ namespace EvvaTo.Exporters.DotNET
                 return;
             }
 
-            // Any entry in Errors, warnings included, is treated as a failed build and no success
-            // event is raised.
-            if (objCompilerResults.Errors.Count > 0)
+            // An error in Errors fails the build and no success event is raised; every entry is
+            // listed with its source line. Warnings alone do not fail it.
+            if (objCompilerResults.Errors.HasErrors)
             {
                 // errori di compilazione
                 string errori = "Failed\n";
