@@ -210,28 +210,13 @@ namespace VTB2.Tests.EtCat
 			XmlNode image = xml.SelectSingleNode("//ProcessImage");
 			image.ParentNode.RemoveChild(image);
 			xml.Save(file);
-			List<string> shown = new List<string>();
+			List<string> shown;
 			using (Form host = new Form())
-			using (Timer timer = new Timer())
 			{
 				MainCtrl ctrl = new MainCtrl();
 				host.Controls.Add(ctrl);
 				host.Show();
-				// Closes the message box that the load opens.
-				timer.Interval = 300;
-				timer.Tick += delegate
-				{
-					foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-					{
-						if (f != host)
-						{
-							shown.Add(f.Text);
-							f.Close();
-						}
-					}
-				};
-				timer.Start();
-				ctrl.LoadXml(file);
+				shown = BoxesShownBy(host, () => ctrl.LoadXml(file));
 			}
 			File.Delete(file);
 			Assert.Equal(new[] { "PxEtCatConfig" }, shown);
@@ -244,15 +229,27 @@ namespace VTB2.Tests.EtCat
 		public void SaveRefusesDuplicateName()
 		{
 			string path = Path.Combine(Path.GetTempPath(), "etcat" + Guid.NewGuid().ToString("N"));
-			List<string> shown = new List<string>();
+			List<string> shown;
 			using (Form host = new Form())
-			using (Timer timer = new Timer())
 			{
 				MainCtrl ctrl = Shown(host);
 				TreeView tree = Find<TreeView>(ctrl, "ActualConfig");
 				tree.SelectedNode = tree.Nodes[5].Nodes[0];
 				Find<TextBox>(ctrl, "tbName").Text = "Drive_Status_Word";
-				// Closes the message box that the save opens.
+				shown = BoxesShownBy(host, () => ctrl.SaveCfg(path));
+			}
+			Assert.Equal(new[] { "PxEtCatConfig" }, shown);
+			Assert.False(File.Exists(path + ".PxE"));
+		}
+
+		/// <summary>
+		/// Runs act and returns the titles of the message boxes it opens beside host, closing each.
+		/// </summary>
+		private static List<string> BoxesShownBy(Form host, Action act)
+		{
+			List<string> shown = new List<string>();
+			using (Timer timer = new Timer())
+			{
 				timer.Interval = 300;
 				timer.Tick += delegate
 				{
@@ -266,10 +263,9 @@ namespace VTB2.Tests.EtCat
 					}
 				};
 				timer.Start();
-				ctrl.SaveCfg(path);
+				act();
 			}
-			Assert.Equal(new[] { "PxEtCatConfig" }, shown);
-			Assert.False(File.Exists(path + ".PxE"));
+			return shown;
 		}
 	}
 }
