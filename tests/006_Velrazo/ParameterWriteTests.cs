@@ -28,6 +28,13 @@ namespace VTB2.Tests.Velrazo
         class ClickableList : PxParametersList
         {
             public void ClickValue(int row) { OnSubItemClicked(new SubItemEventArgs(Items[row], 1)); }
+            /// <summary>Types text into the first row's value box and ends the edit.</summary>
+            public void EditValue(string text, bool accept)
+            {
+                ClickValue(0);
+                Controls.OfType<TextBox>().Last().Text = text;
+                EndEditing(accept);
+            }
         }
 
         private Board board = new Board();
@@ -66,14 +73,10 @@ namespace VTB2.Tests.Velrazo
             using (Form form = new Form())
             {
                 ClickableList list = ShowList(form);
-                list.ClickValue(0);
-                list.Controls.OfType<TextBox>().Last().Text = "0.8";
-                list.EndEditing(true);
+                list.EditValue("0.8", true);
                 Assert.Equal(new[] { "1=800" }, board.Writes);
 
-                list.ClickValue(0);
-                list.Controls.OfType<TextBox>().Last().Text = "5";
-                list.EndEditing(false);
+                list.EditValue("5", false);
                 Assert.Single(board.Writes);
                 Assert.Equal(0.8, manager.Parameters[1].Value);
             }
@@ -86,9 +89,7 @@ namespace VTB2.Tests.Velrazo
             {
                 ClickableList list = ShowList(form);
                 string text = list.Items[0].SubItems[1].Text;
-                list.ClickValue(0);
-                list.Controls.OfType<TextBox>().Last().Text = "abc";
-                list.EndEditing(true);
+                list.EditValue("abc", true);
                 Assert.Empty(board.Writes);
                 Assert.Equal(0.5, manager.Parameters[1].Value);
                 Assert.Equal(text, list.Items[0].SubItems[1].Text);
@@ -114,9 +115,7 @@ namespace VTB2.Tests.Velrazo
             using (Form form = new Form())
             {
                 ClickableList list = ShowList(form);
-                list.ClickValue(0);
-                list.Controls.OfType<TextBox>().Last().Text = "50";
-                list.EndEditing(true);
+                list.EditValue("50", true);
                 Assert.Equal(new[] { "1=10000" }, board.Writes);
                 Assert.Equal("10", list.Items[0].SubItems[1].Text);
             }
