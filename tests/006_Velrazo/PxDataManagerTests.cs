@@ -19,9 +19,9 @@ namespace VTB2.Tests.Velrazo
         public PxDataManagerTests()
         {
             // The manager sends its block events through the context of the thread that makes it
-            // (a form's, in a host); the test thread has none.
+            // (a form's, in a host); here it is made on a thread with none.
             var old = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            SynchronizationContext.SetSynchronizationContext(null);
             dm = new PxDataManager { IpAddr = "127.0.0.1", IPPort = board.Port };
             SynchronizationContext.SetSynchronizationContext(old);
             dm.Connect();
@@ -65,6 +65,16 @@ namespace VTB2.Tests.Velrazo
             dm.WriteInt32Memory(0x300, 2, new[] { 0x12345678, -7 });
             board.ReplySegment = 3;
             Assert.Equal(new[] { 0x12345678, -7 }, dm.ReadInt32Memory(0x300, 2));
+        }
+
+        [Fact]
+        public void SerialReadsStopAtWhatTheLengthByteCarries()
+        {
+            var serial = new PxDataManager { PortType = PxDataManager.TpcCon.RS232 };
+            foreach (Action read in new Action[] { () => serial.ReadCharMemory(0, 256), () => serial.ReadIntMemory(0, 128), () => serial.ReadInt32Memory(0, 64) })
+            {
+                Assert.Equal("MAX LEN DATA", Assert.Throws<Exception>(read).Message);
+            }
         }
 
         [Fact]

@@ -88,8 +88,9 @@ namespace Velrazo.NGManager
         public PxDataManager()
         {
             // Captured here so progress events can later be marshalled back to the thread that
-            // created the component.
-            mContext = SynchronizationContext.Current;
+            // created the component. A thread without a context gets a plain one, which runs
+            // them on the thread that raises them.
+            mContext = SynchronizationContext.Current ?? new SynchronizationContext();
             InitializeComponent();
             InitializeInternalResource();
             InitializeValues();
@@ -97,7 +98,7 @@ namespace Velrazo.NGManager
 
         public PxDataManager(IContainer container)
         {
-            mContext = SynchronizationContext.Current;
+            mContext = SynchronizationContext.Current ?? new SynchronizationContext();
             container.Add(this);
 
             InitializeComponent();
@@ -683,7 +684,8 @@ namespace Velrazo.NGManager
         /// </summary>
         private byte[] ReadCharMemoryRS232(int Addr, int LenData)
         {
-            if (LenData > RS232_MAX_LEN_DATI)
+            // The length byte carries at most 255.
+            if (LenData > 255)
                 throw new Exception("MAX LEN DATA");
             try
             {
@@ -755,8 +757,8 @@ namespace Velrazo.NGManager
         {
             byte[] BuffRx;
             short[] OutDato = new short[LenData];
-            // 150 values of 2 bytes are 300 bytes, the RS232_MAX_LEN_DATI limit.
-            if (LenData > 150)
+            // The length byte carries at most 255, so 127 values of 2 bytes.
+            if (LenData > 127)
                 throw new Exception("MAX LEN DATA");
             BuffRx = new byte[LenData * 2];
             try
@@ -849,9 +851,8 @@ namespace Velrazo.NGManager
         {
             byte[] BuffRx;
             int[] OutDato = new int[LenData];
-            // The constant's value, 75, is used here as a count: 75 values of 4 bytes are 300
-            // bytes, the RS232_MAX_LEN_DATI limit.
-            if (LenData > INTPC296ERRORALLOC1FLASH)
+            // The length byte carries at most 255, so 63 values of 4 bytes.
+            if (LenData > 63)
                 throw new Exception("MAX LEN DATA");
             BuffRx = new byte[LenData * 4];
             try
@@ -1458,7 +1459,7 @@ namespace Velrazo.NGManager
         /// <summary>
         /// Send runs the handler synchronously on the SynchronizationContext captured in the
         /// constructor, so on a Windows Forms thread handlers run on the UI thread and the transfer
-        /// waits for them.
+        /// waits for them. Made on a thread without a context, handlers run on the transfer's thread.
         /// </summary>
         private void RaiseEventTxBlock(int Total, int Partial, double Time)
         {
