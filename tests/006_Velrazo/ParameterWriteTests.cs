@@ -121,25 +121,39 @@ namespace VTB2.Tests.Velrazo
             }
         }
 
+        /// <summary>Clicks the row's value, types text on the keypad it opens and accepts it;
+        /// returns what the keypad showed first.</summary>
+        private static string EnterOnKeypad(ClickableList list, int row, string text)
+        {
+            string shown = null;
+            Timer t = new Timer { Interval = 50 };
+            t.Tick += delegate
+            {
+                PxNumericPadForm pad = Application.OpenForms.OfType<PxNumericPadForm>().FirstOrDefault();
+                if (pad == null) return;
+                t.Stop();
+                shown = pad.Value;
+                pad.Value = text;
+                pad.DialogResult = DialogResult.OK;
+            };
+            t.Start();
+            list.ClickValue(row);
+            return shown;
+        }
+
         [Fact]
         public void ListKeypadWritesThroughManager()
         {
+            manager.Parameters.Add(new PxParameterData { Id = 3, Name = "Quota", DisplayName = "Quota", ParType = typeof(long), Value = 3000000000 });
             using (Form form = new Form())
             {
                 ClickableList list = ShowList(form);
-                Timer t = new Timer { Interval = 50 };
-                t.Tick += delegate
-                {
-                    PxNumericPadForm pad = Application.OpenForms.OfType<PxNumericPadForm>().FirstOrDefault();
-                    if (pad == null) return;
-                    t.Stop();
-                    pad.Value = "2000";
-                    pad.DialogResult = DialogResult.OK;
-                };
-                t.Start();
-                list.ClickValue(1);
+                EnterOnKeypad(list, 1, "2000");
                 Assert.Equal(new[] { "2=2000" }, board.Writes);
                 Assert.Equal("2000", list.Items[1].SubItems[1].Text);
+
+                Assert.Equal("3000000000", EnterOnKeypad(list, 2, "5000000000"));
+                Assert.Equal("3=5000000000", board.Writes.Last());
             }
         }
 

@@ -279,7 +279,7 @@ namespace Velrazo.NGManager.Parameters
             }
             else
             {
-                f.Value = ((int)par.Value).ToString();
+                f.Value = ((long)par.Value).ToString();
             }
             if ( f.ShowDialog() != DialogResult.OK)
             {
@@ -299,7 +299,7 @@ namespace Velrazo.NGManager.Parameters
             else
             {
                 // Resolution 1 truncates toward zero: "12.7" becomes 12 and "-3.9" becomes -3.
-                par.Value = (int)Convert.ToDouble(f.Value, NumberFormatInfo);
+                par.Value = (long)Convert.ToDouble(f.Value, NumberFormatInfo);
             }
 
             return true;
