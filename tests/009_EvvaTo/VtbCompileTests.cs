@@ -84,10 +84,10 @@ namespace VTB2.Tests.Builder
         {
             string[] obj = Compiled(cpu, "IF A > B\nA = A - 1\nELSE\nA = A + 1\nENDIF\nWHILE N < 10\nINC N\nLOOP\n" +
                 "FOR N = 1 TO N <= B\nD = D + N\nNEXT\nSELECT A\nCASE 1\nB = 1\nCASE 2,3\nB = 2\nCASE 4 TO 6\nB = 3\nCASE ELSE\nB = 0\nENDSELECT\n" +
-                "GOSUB SUB1\nRETURN\nLABEL SUB1\nDEC D\nRETURN");
+                "GOSUB SUB1\nGOSUB TUB1\nRETURN\nLABEL SUB1\nDEC D\nRETURN\nLABEL TUB1\nRETURN");
             foreach (string line in new[] { "JMLE $_ELSE0", "JMP $END_IF0", "LABEL $_ELSE0", "LABEL $END_IF0", "LABEL $INIT_WHILE0",
                 "JMP $INIT_WHILE0", "LABEL $END_WHILE0", "LABEL $INIT_FOR0", "JMP $INIT_FOR0", "LABEL $END_FOR0",
-                "JMP $END_SELET1", "LABEL $END_SELET1", "CALL SUB1", "LABEL SUB1", "DEC @,1,LONG" })
+                "JMP $END_SELET1", "LABEL $END_SELET1", "CALL SUB1", "LABEL SUB1", "DEC @,1,LONG", "LABEL TUB1" })
             {
                 Assert.Contains(line, obj);
             }
@@ -148,9 +148,11 @@ namespace VTB2.Tests.Builder
         }
 
         [Theory]
-        [InlineData("A = B\nA B", 25, "Missing assignment operator: A", "")]
-        [InlineData("A = B\nA = ZZ + 1", 4, "Variable not declared: ", "ZZ")]
-        public void SourceErrorsStopTheBuildWithTheirMessageAndLine(string code, int number, string message, string info)
+        [InlineData("A = B\nA B", 25, "Missing assignment operator: A", "", 5)]
+        [InlineData("A = B\nA = ZZ + 1", 4, "Variable not declared: ", "ZZ", 5)]
+        [InlineData("' no #ERROR\nA B", 25, "Missing assignment operator: A", "", 5)]
+        [InlineData("#IF 0\n#ERROR off\n#ENDIF\nA B", 25, "Missing assignment operator: A", "", 7)]
+        public void SourceErrorsStopTheBuildWithTheirMessageAndLine(string code, int number, string message, string info, int line)
         {
             PxBuild build = Build("COLDFIRE", code + "\nRETURN", out bool ok, out _);
             Assert.False(ok);
@@ -158,8 +160,8 @@ namespace VTB2.Tests.Builder
             Assert.Equal(number, error.ErroNumber);
             Assert.Equal(message, error.Error);
             Assert.Equal(info, error.AddInfo);
-            // Lines count from the one after BEGIN CODE: LABEL $INIT, RETURN, LABEL $TASK, A = B.
-            Assert.Equal(5, error.Nline);
+            // Lines count from the one after BEGIN CODE: LABEL $INIT, RETURN, LABEL $TASK, then the code.
+            Assert.Equal(line, error.Nline);
         }
 
         [Fact]

@@ -261,9 +261,9 @@ namespace VTBBuilder.VtbCompNet
 
 
 
-                    // ContrLabel is given the keyword, the text after the separator and the full
-                    // line.
-                    ContrLabel(Word, Line.Substring(Pos + 1), Line);
+                    // ContrLabel is given the keyword, the text after the separator (Pos is
+                    // 1-based, so it starts at index Pos) and the full line.
+                    ContrLabel(Word, Line.Substring(Math.Max(Pos, 0)), Line);
 
                     if (Word == "FUNCTION")
                     {

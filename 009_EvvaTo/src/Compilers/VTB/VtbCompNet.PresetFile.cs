@@ -106,11 +106,14 @@ public partial class VtbCompNet
 			// An #ERROR line inside a skipped #IF block is ignored. It raises an error only when
 			// #ERROR starts the trimmed line; any trailing text after a quote is dropped from the
 			// message. When #ERROR comes after a quote, the line counts as a comment and is
-			// skipped; elsewhere (as in a string) the line is handled as any other.
+			// skipped; elsewhere (as in a string) the line is handled as any other. Skipped code
+			// lines still count in the line numbers.
 			if (BuilderUtils.InStr(0, line, "#ERROR") != -1)
 			{
 				if (skipBlock != 0)
 				{
+					this.Nlinea++;
+					this.NlineaReal++;
 					continue;
 				}
 				string errorText = line.Trim();
@@ -131,6 +134,11 @@ public partial class VtbCompNet
 				int commentPos = errorText.IndexOf("'");
 				if (commentPos != -1 && commentPos < errorPos)
 				{
+					if (inCode != 0)
+					{
+						this.Nlinea++;
+						this.NlineaReal++;
+					}
 					continue;
 				}
 			}
@@ -241,9 +249,10 @@ public partial class VtbCompNet
 						BuilderUtils.strncpy(ref keyword, line, position - 1);
 					}
 					keyword = keyword.ToUpper(CultureInfo.InvariantCulture);
-					// When no space or paren is found, position is -1, so this Substring(0) passes
-					// the whole line.
-					this.ContrLabel(keyword, line.Substring(position + 1), line);
+					// position is 1-based, so the text after the separator starts at index
+					// position. When no space or paren is found, position is -1 and the whole
+					// line is passed.
+					this.ContrLabel(keyword, line.Substring(Math.Max(position, 0)), line);
 					// FUNCTION lines are never copied to the output. ContrFunzNew returns -1 or -2
 					// to mark the two different declaration errors.
 					if (keyword == "FUNCTION")
