@@ -83,6 +83,26 @@ namespace VTB2.Tests.Velrazo
         }
 
         [Fact]
+        public void ListInlineEditKeptAsShownInACommaCultureKeepsTheValue()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("it-IT");
+            try
+            {
+                using (Form form = new Form())
+                {
+                    ClickableList list = ShowList(form);
+                    list.EditValue(list.Items[0].SubItems[1].Text, true);
+                    Assert.Equal(new[] { "1=500" }, board.Writes);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void ListInlineEditOfTextThatIsNoNumberKeepsTheValue()
         {
             using (Form form = new Form())

@@ -651,7 +651,7 @@ namespace Velrazo.NGManager.Parameters
                 ListViewItem item = this.Items.Add(name);
                 item.Tag = par;
 
-                ListViewItem.ListViewSubItem sub = item.SubItems.Add(par.Value.ToString());
+                ListViewItem.ListViewSubItem sub = item.SubItems.Add(par.Value.ToString(NumberFormatInfo));
                 PxParameterCellTag tag = new PxParameterCellTag();
                 // Data must be set before Renderer and Editor, because their setters copy it.
                 tag.Data = par;
