@@ -1459,7 +1459,8 @@ namespace Velrazo.NGManager
         /// <summary>
         /// Send runs the handler synchronously on the SynchronizationContext captured in the
         /// constructor, so on a Windows Forms thread handlers run on the UI thread and the transfer
-        /// waits for them. Made on a thread without a context, handlers run on the transfer's thread.
+        /// waits for them. Made on a thread without a context, handlers run on the transfer's
+        /// thread.
         /// </summary>
         private void RaiseEventTxBlock(int Total, int Partial, double Time)
         {
